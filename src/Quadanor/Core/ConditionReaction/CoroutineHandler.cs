@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Quadanor.Core.ConditionReaction
+{
+    /// <summary>
+    /// Empty singleton whose instance serves as a shared MonoBehaviour host for delayed reactions.
+    /// </summary>
+    public class CoroutineHandler : Singleton<CoroutineHandler>
+    {
+    }
+}

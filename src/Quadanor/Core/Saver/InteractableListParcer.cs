@@ -1,0 +1,64 @@
+using Quadanor.Core.ConditionReaction;
+using Quadanor.Core.User;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Quadanor.Core.Saver
+{
+    public class InteractableListParcer : MonoBehaviour
+    {
+        List<Interactable> interractables;
+        public Transform[] transforms;
+
+        /// <summary>
+        /// Collects Interactables from the listed transforms once, then registers with the
+        /// project-wide list.
+        /// </summary>
+        void Start()
+        {
+            if (transforms.Length > 0)
+            {
+                interractables = new List<Interactable>();
+                for (int count = 0; count < transforms.Length; count++)
+                {
+                    // Null entries and transforms without an Interactable are skipped.
+                    if (transforms[count] != null)
+                    {
+                        Interactable tInteractable = transforms[count].GetComponent<Interactable>();
+                        if (tInteractable != null)
+                        {
+                            interractables.Add(tInteractable);
+                        }
+                    }
+                }
+            }
+            ProjectInteractableListCreator.GetInstance().ListParcers.Add(this);
+        }
+
+        void Update()
+        {
+        }
+
+        /// <summary>
+        /// With no transforms listed, every Interactable in the scene is returned. Otherwise the
+        /// list built at Start is returned.
+        /// </summary>
+        public List<Interactable> GetComponent()
+        {
+            List<Interactable> tinteractables;
+            if (transforms.Length > 0)
+            {
+                tinteractables = interractables;
+            }
+            else tinteractables = new List<Interactable>(FindObjectsOfType<Interactable>());
+            return tinteractables;
+        }
+
+        public void CreateList()
+        {
+            // Includes this object's own transform. The Interactable list is built only in Start,
+            // so this takes effect on the next Start.
+            transforms = GetComponentsInChildren<Transform>();
+        }
+    }
+}

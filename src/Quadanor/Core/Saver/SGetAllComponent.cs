@@ -1,0 +1,88 @@
+using UnityEngine;
+using Quadanor.Core.ConditionReaction;
+using Quadanor.Core.Tools.EventPostman;
+using Quadanor.Riddlord.Camera;
+
+namespace Quadanor.Core.Saver
+{
+    /// <summary>
+    /// Debug keys: F5 saves and F9 loads this object's state, keyed by its name.
+    /// </summary>
+    public class SGetAllComponent : MonoBehaviour
+    {
+        void Start()
+        {
+        }
+
+        void Update()
+        {
+            if (Input.GetKeyUp(KeyCode.F5))
+            {
+                Save();
+            }
+            else if (Input.GetKeyUp(KeyCode.F9))
+            {
+                Load();
+            }
+        }
+
+        private void Save()
+        {
+            Component[] components = GetComponents<Component>();
+            // The path is the object name, so objects sharing a name share one save folder.
+            string path = gameObject.name;
+            for (int j = 0; j < components.Length; ++j)
+            {
+                if (components[j] is Transform)
+                {
+                    Transform transform = components[j] as Transform;
+                    MetaGameObject tGO = new MetaGameObject(transform.gameObject);
+                    MetaSerializer.SerializeToJson(tGO, path, "GameObject");
+                    continue;
+                }
+                // Not followed by continue, so the CameraOrbitCenter check below also runs for
+                // this component.
+                if (components[j] is BoxCollider)
+                {
+                    BoxCollider BoxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider tGO = new MetaBoxCollider(BoxCollider);
+                    MetaSerializer.SerializeToJson(tGO, path, "BoxCollider");
+                }
+                // CameraOrbitCenter is only logged, not saved.
+                if (components[j] is CameraOrbitCenter)
+                {
+                    Debug.Log("CameraOrbitCenter");
+                }
+            }
+            Debug.Log("SaveComponent");
+        }
+
+        private void Load()
+        {
+            Component[] components = GetComponents<Component>();
+            string path = gameObject.name;
+            for (int j = 0; j < components.Length; ++j)
+            {
+                if (components[j] is Transform)
+                {
+                    Transform transform = components[j] as Transform;
+                    // Expects files from an earlier F5 on an object with this name.
+                    MetaGameObject tGO = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(path, "GameObject");
+                    tGO.Apply(transform.gameObject);
+                    continue;
+                }
+                if (components[j] is BoxCollider)
+                {
+                    BoxCollider BoxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider tGO = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(path, "BoxCollider");
+                    tGO.Apply(BoxCollider);
+                }
+                if (components[j] is CameraOrbitCenter)
+                {
+                    Debug.Log("CameraOrbitCenter");
+                }
+            }
+            Debug.Log("LoadComponent");
+        }
+    }
+}
