@@ -2,7 +2,6 @@ using System.Security.AccessControl;
 using Quadanor.Core.Audio;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Rendering;
 
 namespace Quadanor.Core.Audio
 {
@@ -39,6 +38,7 @@ namespace Quadanor.Core.Audio
 
         private void Awake()
         {
+            Init();
             if (PlayOnAwake)
             {
                 Play(Delay);

@@ -1,5 +1,4 @@
 using Quadanor.Core.ConditionReaction;
-using Quadanor.Core.Tools.EventPostman;
 using UnityEngine;
 
 namespace Quadanor.Core.Saver

@@ -9,7 +9,7 @@ namespace Quadanor.Core.Settings
         public static void Apply()
         {
             Settings.GraphicsSettings.GetInstance().Apply();  
-            Settings.LanguageSettings.Apply();
+            Settings.LanguageSettings.GetInstance().Apply();
             Settings.ApplicationSettings.GetInstance().Apply();
             Settings.AudioSettings.GetInstance().Apply();
         }

@@ -23,13 +23,13 @@ namespace Quadanor.Core.Settings
             m_label = GetComponent<Text>();
 
             // Unknown languages fall back to index 0, the first entry.
-            m_currState = WhatCurrentState(Settings.LanguageSettings.GetLanguge());
+            m_currState = WhatCurrentState(Settings.LanguageSettings.GetInstance().GetLanguge());
             m_stateCount = m_states.Count;
         }
 
         private void OnEnable()
         {
-            m_currState = WhatCurrentState(Settings.LanguageSettings.GetLanguge());
+            m_currState = WhatCurrentState(Settings.LanguageSettings.GetInstance().GetLanguge());
             SetLabelText();
         }
 
@@ -58,7 +58,7 @@ namespace Quadanor.Core.Settings
 
             // Passes the language to LanguageSettings, which in turn can raise OnLanguageChanged
             // for localized labels.
-            Settings.LanguageSettings.SetLanguage(m_keys[m_currState]);
+            Settings.LanguageSettings.GetInstance().SetLanguage(m_keys[m_currState]);
             SetLabelText();
         }
 
