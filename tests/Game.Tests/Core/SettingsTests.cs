@@ -6,6 +6,7 @@ using Quadanor.Core.Settings;
 using Quadanor.Core.User;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 using AudioSettings = Quadanor.Core.Settings.AudioSettings;
@@ -241,6 +242,46 @@ namespace Game.Tests.Core
             root.SetActive(true);
             Click(left);
             Assert.Equal(new[] { "right", "left", "left" }, sides);
+        }
+
+        [Fact]
+        public void GraphicsOptionsReachTheScreenOnApply()
+        {
+            Resolution[] modes = { Res(1280, 720), Res(1600, 900), Res(1920, 1080) };
+            Screen.SetDisplay(modes, modes[2], true, 96f);
+            PostProcessingProfile[] profiles = { Asset<PostProcessingProfile>("Near"), Asset<PostProcessingProfile>("Far") };
+            SwitchAntialiasing antialiasing = null;
+            Build("Antialiasing", go =>
+            {
+                go.AddComponent<Text>();
+                antialiasing = go.AddComponent<SwitchAntialiasing>();
+                antialiasing.PostProcessProfiles = profiles;
+            });
+            Switch<SwitchResolution>().Right();
+            Switch<SwitchScreenMode>().Left();
+            Switch<SwitchShadowsResolution>().Right();
+            antialiasing.Right();
+            antialiasing.Right();
+            GraphicsSettings.GetInstance().WriteVsync(false);
+            GraphicsSettings.GetInstance().WriteMotionBlur(true);
+
+            ApplySettings.Apply();
+
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+            Assert.Equal(ShadowResolution.High, QualitySettings.shadowResolution);
+            Assert.Equal(0, QualitySettings.vSyncCount);
+            foreach (PostProcessingProfile profile in profiles)
+            {
+                Assert.True(profile.antialiasing.enabled && profile.motionBlur.enabled);
+                Assert.Equal(AntialiasingModel.Method.Fxaa, profile.antialiasing.settings.method);
+                Assert.Equal(AntialiasingModel.FxaaPreset.Default, profile.antialiasing.settings.fxaaSettings.preset);
+            }
+
+            antialiasing.Left();
+            antialiasing.Left();
+            GraphicsSettings.GetInstance().WriteMotionBlur(false);
+            ApplySettings.Apply();
+            Assert.All(profiles, p => Assert.False(p.antialiasing.enabled || p.motionBlur.enabled));
         }
     }
 }

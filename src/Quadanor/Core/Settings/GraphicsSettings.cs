@@ -46,6 +46,12 @@ namespace Quadanor.Core.Settings
         public GraphicsSettings()
         {
             OnAdvancedLightingValueChanged = new BooleanGraphicOptionEvent();
+
+            // Pending values start from the ones in force, so an Apply with no edits keeps them.
+            resolution = Screen.currentResolution;
+            isFullScreen = Screen.fullScreen;
+            shadowResolution = QualitySettings.shadowResolution;
+            vSync = QualitySettings.vSyncCount > 0;
         }
 
         public static GraphicsSettings GetInstance()
@@ -205,11 +211,22 @@ namespace Quadanor.Core.Settings
 
 
         /// <summary>
-        /// Only raises the lighting event with the pending value; the other pending fields are not
-        /// pushed here.
+        /// Puts the pending values in force: screen mode, shadows and vertical sync, the
+        /// post-processing profiles once SwitchAntialiasing has handed them over, and the lighting
+        /// event.
         /// </summary>
         public void Apply()
         {
+            Screen.SetResolution(resolution.width, resolution.height, isFullScreen);
+            QualitySettings.shadowResolution = shadowResolution;
+            QualitySettings.vSyncCount = vSync ? 1 : 0;
+
+            if (m_postProcessingProfiles != null)
+            {
+                SwitchAntiAliasing();
+                SwitchMotionBlur();
+            }
+
             if (OnAdvancedLightingValueChanged != null)
                 OnAdvancedLightingValueChanged.Invoke(advancedLighting);
         }
