@@ -183,6 +183,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(c => !(c.wait is WaitForEndOfFrame) && !(c.wait is WaitForFixedUpdate));
             Send(ActiveBehaviours(), "LateUpdate");
+            GUI.BeginFrame();
             Send(ActiveBehaviours(), "OnGUI");
             ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
             RunDestroys();
