@@ -1,0 +1,10 @@
+namespace Quadanor.Core.WebServices
+{
+    public enum AssetRequestStatus
+    {
+        None,
+        InProgress,
+        Success,
+        Error
+    }
+}

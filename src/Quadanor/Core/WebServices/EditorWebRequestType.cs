@@ -1,0 +1,8 @@
+namespace Quadanor.Core.WebServices
+{
+    public enum EditorWebRequestType
+    {
+        GET,
+        POST
+    }
+}
