@@ -1,6 +1,5 @@
 using UnityEngine;
 using Quadanor.Core;
-using Quadanor.Core.Attributes;
 using Quadanor.Core.Events;
 using Quadanor.Riddlord.Camera;
 using Quadanor.Riddlord.Inventory;

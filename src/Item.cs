@@ -2,7 +2,6 @@ using UnityEngine;
 using Quadanor.Core;
 using Quadanor.Core.InventorySystem;
 using Quadanor.Core.InventorySystem.UnityComponents;
-using Quadanor.JohnsonMurphy;
 
 /// <summary>
 /// Asset definition for an item; fields are filled in the editor and read by the inventory slot

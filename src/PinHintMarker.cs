@@ -4,7 +4,6 @@ public class PinHintMarker : MonoBehaviour {
 
     public Image ProgressImage;
     public GameObject HintOn;
-    private Hint owner;
     // Use this for initialization
     void Start () {
 		

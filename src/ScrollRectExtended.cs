@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quadanor.Riddlord.UI;
 using UnityEngine.UI;
 
 /// <summary>

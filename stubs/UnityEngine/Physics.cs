@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics components: colliders keep their shape and flags.
 namespace UnityEngine
 {
-    public class Collider : Component
+    public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }

@@ -196,7 +196,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
 
-        internal void CopyLocal(Transform other)
+        internal virtual void CopyLocal(Transform other)
         {
             m_localPosition = other.m_localPosition;
             m_localRotation = other.m_localRotation;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Quadanor.Core.ConditionReaction;
 using Quadanor.Riddlord.Camera;
-using Quadanor.Core.ConditionReaction.Utilities;
 
 namespace Quadanor.Core.ConditionReaction
 {

@@ -1,4 +1,3 @@
-using Quadanor.Core.ConditionReaction.Utilities;
 using UnityEngine;
 namespace Quadanor.Core.ConditionReaction
 {

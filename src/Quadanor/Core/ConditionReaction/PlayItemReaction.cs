@@ -1,4 +1,3 @@
-using Quadanor.Core.ConditionReaction.Utilities;
 using Quadanor.Riddlord;
 using Quadanor.Riddlord.Inventory;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quadanor.Core.ConditionReaction.Utilities;
 using Quadanor.Riddlord.Managers;
 using UnityEngine.SceneManagement;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Quadanor.Core.ConditionReaction;
-using Quadanor.Core.Tools.EventPostman;
 using Quadanor.Riddlord.Camera;
 
 namespace Quadanor.Core.Saver

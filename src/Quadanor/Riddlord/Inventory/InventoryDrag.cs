@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Quadanor.Core;
 using Quadanor.Core.ConditionReaction;
+using Quadanor.Core.InventorySystem;
 using Quadanor.Riddlord.Interactions;
 using Quadanor.Riddlord.Camera;
 using CameraType = Quadanor.Riddlord.Interactions.CameraType;

@@ -1,5 +1,4 @@
 using Quadanor.Core.InventorySystem.UnityComponents;
-using Quadanor.Natwick;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Quadanor.Riddlord.Inventory
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Turns the main camera off and on around previews; every call is ignored if no object named
     /// CameraMain exists.
