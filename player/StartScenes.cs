@@ -1,0 +1,30 @@
+using Quadanor.Core.ConditionReaction;
+using Quadanor.Riddlord;
+using Quadanor.Riddlord.Managers;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    /// <summary>
+    /// The scenes the start loads, as the player's scene files would hold them.
+    /// </summary>
+    public static class StartScenes
+    {
+        public static readonly string[] TransitionBackgrounds = { "BackgroundPreL01", "BackgroundPreL02", "BackgroundPreL03", "BackgroundDefault", "BackgroundBlack" };
+
+        public static void Register()
+        {
+            SceneManager.RegisterSceneBuilder("Persistent", () =>
+                new GameObject("Persistent", typeof(AppManager), typeof(TransitionManager), typeof(CoroutineHandler)));
+            SceneManager.RegisterSceneBuilder("Transition", () =>
+            {
+                var panel = new GameObject("TransitionPanel", typeof(CanvasGroup)) { tag = "TransitionPanel" };
+                foreach (string background in TransitionBackgrounds)
+                    new GameObject(background).transform.SetParent(panel.transform, false);
+            });
+            SceneManager.RegisterSceneBuilder("Plugins", () => { });
+            SceneManager.RegisterSceneBuilder("MainMenu", () => { });
+        }
+    }
+}
