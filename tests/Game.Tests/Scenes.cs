@@ -30,7 +30,7 @@ namespace Game.Tests
         public PreviewItemController Preview;
         public InteractionIndication Indication;
         public ScrollFocusManager Focus;
-        public Camera CameraMain;
+        public Camera CameraMain, CameraUI;
         public CameraOrbitController Orbit;
         public CameraOrbitCenter Desk, Shelf;
         public PreviewItem KeyPreview;
@@ -55,7 +55,8 @@ namespace Game.Tests
             Focus = root.GetComponent<ScrollFocusManager>();
             Indication = root.GetComponent<InteractionIndication>();
             Indication.ParticleSystems = new List<ParticleSystem> { Node("Sparks", root.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>() };
-            Node("CameraUI", root.transform, typeof(Camera)).transform.position = new Vector3(0, 0, -1);
+            CameraUI = Node("CameraUI", root.transform, typeof(Camera)).GetComponent<Camera>();
+            CameraUI.transform.position = new Vector3(0, 0, -1);
 
             var canvas = (RectTransform)Node("Canvas", root.transform, typeof(RectTransform)).transform;
             canvas.localScale = Vector3.one * Pixel;
