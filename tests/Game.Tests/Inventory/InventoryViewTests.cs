@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Quadanor.Core.ConditionReaction;
+using Quadanor.Core.InventorySystem;
 using Quadanor.Core.InventorySystem.UnityComponents;
 using Quadanor.Riddlord.Inventory;
 using UnityEngine;
@@ -104,6 +106,68 @@ namespace Game.Tests.Inventory
             Assert.Equal(1f, slot.transform.localScale.x);
             Assert.Equal(1f, slot.CanvasGroup.alpha);
             Assert.False(ui.Snapping.Snap);
+        }
+
+        /// <summary>A box in the location that takes a dragged item when it has a condition collection (without requirements).</summary>
+        Interactable Target(string name, Vector3 position, params Reaction[] reactions)
+        {
+            return Build(name, go =>
+            {
+                go.transform.position = position;
+                go.AddComponent<BoxCollider>();
+                var interactable = go.AddComponent<Interactable>();
+                interactable.Save = false;
+                if (reactions.Length == 0) return;
+                var collection = go.AddComponent<ReactionCollection>();
+                collection.reactions = reactions;
+                interactable.conditionCollections = new[] { new ConditionCollection { reactionCollection = collection } };
+            }).GetComponent<Interactable>();
+        }
+
+        [Fact]
+        public void ItemDraggedOntoASceneObjectIsAppliedWhereItsConditionsHold()
+        {
+            InventoryUI ui = Open();
+            Item key = Scenes.NewItem("Key");
+            m_scenes.Inventory.AddItem(key);
+            Target("Lock", Vector3.zero, Asset<LostItemReaction>("Lose", r => r.item = key));
+            Target("Door", new Vector3(2, 0, 0));
+            PlayerLoop.RunFrames(1);
+            var slot = GameObject.Find("Key").GetComponent<ItemUI>();
+            ParticleSystem sparks = m_scenes.Indication.ParticleSystems[0];
+            Vector2 door = m_scenes.CameraMain.WorldToScreenPoint(new Vector3(2, 0, 0));
+            Vector2 lockPoint = m_scenes.CameraMain.WorldToScreenPoint(Vector3.zero);
+            Gesture.Drag("Key", new Vector2(100, 540), door, 4);
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(new[] { key }, m_scenes.Inventory.Items);
+            Assert.Null(m_scenes.Drag.CurrentDragItem);
+
+            Gesture.Press("Key", new Vector2(100, 540));
+            PlayerLoop.RunFrames(1);
+            Gesture.Move(new Vector2(140, 545));
+            PlayerLoop.RunFrames(1);
+            Assert.Same(slot, m_scenes.Drag.CurrentDragItem);
+            Assert.Same(key, InventoryBase.Instance.activeItem);
+            Assert.Same(slot, ui.SelectedItem);
+            Assert.True(m_scenes.Drag.DragItem.ImageItem.enabled);
+            Gesture.Move(door);
+            PlayerLoop.RunFrames(1);
+            Assert.False(m_scenes.Indication.Emit);
+            Gesture.Move(lockPoint);
+            PlayerLoop.RunFrames(1);
+            Assert.True(m_scenes.Indication.Emit);
+            Assert.True(sparks.isPlaying);
+            Assert.Equal(lockPoint - Scenes.ScreenMiddle, m_scenes.Drag.DragItem.RTransform.anchoredPosition);
+
+            Gesture.Release();
+            PlayerLoop.RunFrames(2);
+            Assert.Empty(m_scenes.Inventory.Items);
+            Assert.Null(m_scenes.Drag.CurrentDragItem);
+            Assert.False(m_scenes.Drag.DragItem.ImageItem.enabled);
+            Assert.False(m_scenes.Indication.Emit);
+            Assert.False(sparks.isPlaying);
+            Assert.False(slot.BlockScrollRectDrag);
+            Assert.Null(ui.SelectedItem);
         }
     }
 }
