@@ -69,6 +69,7 @@ namespace Game.Tests.Inventory
             Assert.Equal(-20f, panel.anchoredPosition.x);
             Assert.Equal(1f, expander.CanvasGroup.alpha);
             Assert.True(expander.CanvasGroup.interactable);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
 }

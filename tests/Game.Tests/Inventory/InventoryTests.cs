@@ -61,6 +61,7 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunFrames(1);
             Assert.Empty(inventory.Items);
             Assert.Equal(new[] { "+Key", "-Key", "+Key", "-Key" }, m_events);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
         [Fact]
@@ -91,6 +92,7 @@ namespace Game.Tests.Inventory
             Inv.RemoveAllIdols();
             inventory.InitilizeItems(Quadanor.Riddlord.Managers.TransitionManager.Scenes.Location_01);
             Assert.Empty(inventory.Idols);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
 }

@@ -77,6 +77,7 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunSeconds(1f);
             Tap("Coin");
             Assert.Equal("Coin", ui.SelectedItem.name);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
         [Fact]
@@ -106,6 +107,7 @@ namespace Game.Tests.Inventory
             Assert.Equal(1f, slot.transform.localScale.x);
             Assert.Equal(1f, slot.CanvasGroup.alpha);
             Assert.False(ui.Snapping.Snap);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
         /// <summary>A box in the location that takes a dragged item when it has a condition collection (without requirements).</summary>
@@ -168,6 +170,7 @@ namespace Game.Tests.Inventory
             Assert.False(sparks.isPlaying);
             Assert.False(slot.BlockScrollRectDrag);
             Assert.Null(ui.SelectedItem);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
 }

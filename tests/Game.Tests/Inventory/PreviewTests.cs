@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using Quadanor.Core.ConditionReaction;
+using Quadanor.Riddlord.Camera;
 using Quadanor.Riddlord.Inventory;
+using Quadanor.Riddlord.Managers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -21,8 +24,8 @@ namespace Game.Tests.Inventory
             }
         }
 
-        [Fact]
-        public void PreviewedItemTurnsWithDragsZoomsWithinLimitsAndResets()
+        /// <summary>The key in the preview panel, and a coin whose preview is not shown.</summary>
+        PreviewItem OpenKeyPreview()
         {
             m_scenes.BuildLocation();
             m_scenes.BuildUI();
@@ -34,6 +37,13 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunFrames(1);
             m_scenes.UI.SetPreviewItem(m_scenes.Inventory.Items[0]);
             PlayerLoop.RunFrames(1);
+            return coin;
+        }
+
+        [Fact]
+        public void PreviewedItemTurnsWithDragsZoomsWithinLimitsAndResets()
+        {
+            PreviewItem coin = OpenKeyPreview();
             Transform key = m_scenes.KeyPreview.transform;
             Assert.True(key.gameObject.activeSelf);
             Assert.False(coin.gameObject.activeSelf);
@@ -54,9 +64,6 @@ namespace Game.Tests.Inventory
             Gesture.Release(0);
             Gesture.Release(1);
             PlayerLoop.RunFrames(1);
-            Gesture.Scroll("PreviewSurface", new Vector2(0, 1));
-            PlayerLoop.RunFrames(1);
-            Assert.Equal(1.53f, key.localScale.x, 0.0001f);
 
             m_scenes.Preview.SetDragState(false);
             Quaternion turned = key.localRotation;
@@ -68,6 +75,39 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunSeconds(0.55f);
             Assert.Equal(Quaternion.identity, key.localRotation);
             Assert.Equal(1.5f, key.localScale.x);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void WheelZoomsThePreviewGoesToTheSceneAndIsSwallowedOverUI()
+        {
+            OpenKeyPreview();
+            Transform key = m_scenes.KeyPreview.transform;
+            Build("SceneCanvas", go => go.AddComponent<CanvasInputController>().CameraOrbitController = m_scenes.Orbit);
+            Build("Menu", go =>
+            {
+                go.layer = LayerMask.NameToLayer("UI");
+                go.AddComponent<ScrollFocusEventReceiver>();
+            });
+            var sceneScrolls = new List<Vector2>();
+            m_scenes.Focus.OnSceneScrollDeltaChanged.AddListener(sceneScrolls.Add);
+            int rightClicks = 0;
+            m_scenes.Focus.OnScenePointerRightClick.AddListener(() => rightClicks++);
+
+            Gesture.Scroll("PreviewSurface", new Vector2(0, 1));
+            Gesture.Scroll("Menu", new Vector2(0, 1));
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(1.53f, key.localScale.x, 0.0001f);
+            Gesture.Scroll("SceneCanvas", new Vector2(0, -2));
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(1.53f, key.localScale.x, 0.0001f);
+            Assert.Equal(new[] { new Vector2(0, -2) }, sceneScrolls);
+
+            Gesture.Click("SceneCanvas", button: PointerEventData.InputButton.Right);
+            Gesture.Click("SceneCanvas");
+            Gesture.Click("Menu", button: PointerEventData.InputButton.Right);
+            Assert.Equal(1, rightClicks);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
 }

@@ -57,6 +57,7 @@ namespace Game.Tests.Start
             Assert.Equal(0.6f, audio.SoundVolume);
             Assert.False(manager.IsInTransition);
             Assert.Equal(TransitionManager.Scenes.Persistent | TransitionManager.Scenes.Plugins | TransitionManager.Scenes.MainMenu, manager.LoadedScenes);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
         [Fact]
@@ -96,6 +97,7 @@ namespace Game.Tests.Start
             Assert.Equal(new[] { idol }, scenes.Inventory.Idols);
             Assert.NotNull(GameObject.Find("RedIdol").GetComponent<ItemIdolUI>());
             Assert.Equal(2, cheats);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
 }

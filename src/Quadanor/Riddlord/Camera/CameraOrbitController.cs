@@ -37,6 +37,10 @@ namespace Quadanor.Riddlord.Camera
 		float m_x;
 		float m_y;
 		float m_radius;
+		/// <summary>
+		/// The center's radius when last seen, so a changed multiplier is noticed.
+		/// </summary>
+		float m_centerRadius;
 		bool m_useX = true;
 		bool m_useY = true;
 		bool m_dragging;
@@ -75,16 +79,16 @@ namespace Quadanor.Riddlord.Camera
 			if (CurrentOrbitCenter == null) return;
 			TakeAnglesFromCamera();
 			m_y = Mathf.Clamp(m_y, CurrentOrbitCenter.YMin, CurrentOrbitCenter.YMax);
-			m_radius = CurrentOrbitCenter.CurrentRadius;
+			m_radius = m_centerRadius = CurrentOrbitCenter.CurrentRadius;
 			PlaceCamera();
 		}
 
 		void LateUpdate()
 		{
 			// A changed radius multiplier takes effect at once.
-			if (!IsInTransition && CurrentOrbitCenter != null && m_radius != CurrentOrbitCenter.CurrentRadius)
+			if (!IsInTransition && CurrentOrbitCenter != null && m_centerRadius != CurrentOrbitCenter.CurrentRadius)
 			{
-				m_radius = CurrentOrbitCenter.CurrentRadius;
+				m_radius = m_centerRadius = CurrentOrbitCenter.CurrentRadius;
 				PlaceCamera();
 			}
 		}
@@ -154,7 +158,7 @@ namespace Quadanor.Riddlord.Camera
 			SetCurrentOrbitCenter(center);
 			m_useX = m_useY = true;
 			m_y = Mathf.Clamp(m_y, center.YMin, center.YMax);
-			m_radius = center.CurrentRadius;
+			m_radius = m_centerRadius = center.CurrentRadius;
 			Quaternion rotation = Quaternion.Euler(m_y, m_x, 0);
 			yield return MoveCamera(center.transform.position + rotation * new Vector3(0, 0, -m_radius), rotation);
 		}
@@ -167,8 +171,10 @@ namespace Quadanor.Riddlord.Camera
 			m_useX = snapshot.UseX;
 			m_useY = snapshot.UseY;
 			yield return MoveCamera(snapshot.Position, snapshot.Rotation);
+			// Drags go on around the center from the snapshot's place, at its distance.
 			TakeAnglesFromCamera();
-			m_radius = center.CurrentRadius;
+			m_radius = Vector3.Distance(center.transform.position, TargetCamera.position);
+			m_centerRadius = center.CurrentRadius;
 		}
 
 		void SetCurrentOrbitCenter(CameraOrbitCenter center)
