@@ -148,6 +148,16 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
+        /// <summary>A reaction collection, as an Interactable has; it sets its reactions up on its first frame.</summary>
+        public static ReactionCollection Reactions(params Reaction[] reactions)
+        {
+            GameObject go = Node("Reactions", null);
+            go.SetActive(false);
+            go.AddComponent<ReactionCollection>().reactions = reactions;
+            go.SetActive(true);
+            return go.GetComponent<ReactionCollection>();
+        }
+
         public static Item NewItem(string name, Item.ItemType type = Item.ItemType.Regular)
         {
             Item item = type == Item.ItemType.Idol ? ScriptableObject.CreateInstance<Idol>() : ScriptableObject.CreateInstance<Item>();

@@ -33,7 +33,7 @@ namespace Game.Tests.Hints
 
         void React(Reaction reaction)
         {
-            var reactions = Build("Reactions", go => go.AddComponent<ReactionCollection>().reactions = new[] { reaction }).GetComponent<ReactionCollection>();
+            ReactionCollection reactions = Scenes.Reactions(reaction);
             PlayerLoop.RunFrames(1);
             reactions.React();
             PlayerLoop.RunFrames(1);

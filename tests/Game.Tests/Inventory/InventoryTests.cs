@@ -19,11 +19,6 @@ namespace Game.Tests.Inventory
             inventory.OnItemRemoved.AddListener(item => m_events.Add("-" + item.name));
         }
 
-        ReactionCollection Reactions(params Reaction[] reactions)
-        {
-            return Build("Reactions", go => go.AddComponent<ReactionCollection>().reactions = reactions).GetComponent<ReactionCollection>();
-        }
-
         [Fact]
         public void ItemsArePickedUpPlayedReturnedWhenTheCameraLeavesAndLost()
         {
@@ -34,9 +29,9 @@ namespace Game.Tests.Inventory
             inventory.InitializeItemsInPlayEvent();
             Item key = Scenes.NewItem("Key");
             GameObject keyInLock = Build("KeyInLock", go => { });
-            ReactionCollection pickUp = Reactions(Asset<PickedUpItemReaction>("PickUp", r => r.item = key));
-            ReactionCollection play = Reactions(Asset<PlayItemReaction>("Play", r => { r.item = key; r.itemObject = keyInLock; }));
-            ReactionCollection lose = Reactions(Asset<LostItemReaction>("Lose", r => r.item = key));
+            ReactionCollection pickUp = Scenes.Reactions(Asset<PickedUpItemReaction>("PickUp", r => r.item = key));
+            ReactionCollection play = Scenes.Reactions(Asset<PlayItemReaction>("Play", r => { r.item = key; r.itemObject = keyInLock; }));
+            ReactionCollection lose = Scenes.Reactions(Asset<LostItemReaction>("Lose", r => r.item = key));
             PlayerLoop.RunFrames(1);
 
             pickUp.React();

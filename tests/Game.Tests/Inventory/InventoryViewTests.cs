@@ -66,12 +66,14 @@ namespace Game.Tests.Inventory
             Assert.False(ui.PreviewPanel.activeSelf);
             Assert.Equal(1, closed);
 
+            ReactionCollection block = Scenes.Reactions(Asset<BlockInputReaction>("Block", r => r.Duration = 1f));
             m_scenes.Inventory.RemoveItem(key);
             PlayerLoop.RunFrames(1);
             Assert.Null(GameObject.Find("Key"));
             Assert.Equal(1, ui.SlotsScroll.content.childCount);
 
-            ui.BlockInput(1f, true);
+            block.React();
+            PlayerLoop.RunFrames(1);
             Tap("Coin");
             Assert.Null(ui.SelectedItem);
             PlayerLoop.RunSeconds(1f);

@@ -33,10 +33,12 @@ namespace Game.Tests.Inventory
             m_scenes.Init.Initialize();
             PreviewItem coin = Build("CoinPreview", go => go.AddComponent<PreviewItem>().itemName = "CoinPreview").GetComponent<PreviewItem>();
             m_scenes.UI.PreviewItems.Add(coin);
-            m_scenes.Inventory.AddItem(Scenes.NewItem("Key"));
+            Item key = Scenes.NewItem("Key");
+            m_scenes.Inventory.AddItem(key);
+            ReactionCollection preview = Scenes.Reactions(Asset<PreviewReaction>("Preview", r => r.item = key));
             PlayerLoop.RunFrames(1);
-            m_scenes.UI.SetPreviewItem(m_scenes.Inventory.Items[0]);
-            PlayerLoop.RunFrames(1);
+            preview.React();
+            PlayerLoop.RunFrames(2);
             return coin;
         }
 
@@ -71,8 +73,10 @@ namespace Game.Tests.Inventory
             Assert.Equal(turned, key.localRotation);
             m_scenes.Preview.SetDragState(true);
 
-            m_scenes.Preview.ResetItemRotationAndScale(0.5f);
-            PlayerLoop.RunSeconds(0.55f);
+            ReactionCollection reset = Scenes.Reactions(Asset<ResetPreviewReaction>("Reset", r => r.Duration = 0.5f));
+            PlayerLoop.RunFrames(1);
+            reset.React();
+            PlayerLoop.RunSeconds(0.6f);
             Assert.Equal(Quaternion.identity, key.localRotation);
             Assert.Equal(1.5f, key.localScale.x);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));

@@ -34,11 +34,6 @@ namespace Game.Tests.Orbit
             PlayerLoop.RunFrames(1);
         }
 
-        ReactionCollection Reactions(Reaction reaction)
-        {
-            return Build("Reactions", go => go.AddComponent<ReactionCollection>().reactions = new[] { reaction }).GetComponent<ReactionCollection>();
-        }
-
         static void DragBy(Vector2 move) { Gesture.Drag("Background", Scenes.ScreenMiddle, Scenes.ScreenMiddle + move, 5); }
 
         static void AssertNear(Vector3 expected, Vector3 actual)
@@ -89,9 +84,9 @@ namespace Game.Tests.Orbit
             entered.OnEntered = new UnityEvent();
             entered.OnEntered.AddListener(() => shelfEntered++);
             Snapshot close = Snapshot.CreateSnapshot("DeskClose", "Location_01", m_scenes.Desk.Hash, new Vector3(0, 2, -3), Quaternion.Euler(30, 0, 0), true, false);
-            ReactionCollection toShelf = Reactions(Asset<CameraReaction>("ToShelf", r => r.CameraOrbit = m_scenes.Shelf));
-            ReactionCollection toClose = Reactions(Asset<CameraReaction>("Close", r => r.Snapshot = close));
-            ReactionCollection farther = Reactions(Asset<CameraReaction>("Far", r => { r.CameraOrbit = m_scenes.Desk; r.ActivateOrbitCenter = false; r.RadiusMultiplier = 2f; }));
+            ReactionCollection toShelf = Scenes.Reactions(Asset<CameraReaction>("ToShelf", r => r.CameraOrbit = m_scenes.Shelf));
+            ReactionCollection toClose = Scenes.Reactions(Asset<CameraReaction>("Close", r => r.Snapshot = close));
+            ReactionCollection farther = Scenes.Reactions(Asset<CameraReaction>("Far", r => { r.CameraOrbit = m_scenes.Desk; r.ActivateOrbitCenter = false; r.RadiusMultiplier = 2f; }));
             PlayerLoop.RunFrames(2);
             Assert.Equal(0, shelfEntered);
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Player;
+using Quadanor.Core.ConditionReaction;
 using Quadanor.Core.User;
 using Quadanor.Riddlord.Interactions;
 using Quadanor.Riddlord.Inventory;
@@ -81,7 +82,9 @@ namespace Game.Tests.Start
             SceneManager.LoadScene("Persistent");
             PlayerLoop.RunUntil(() => Loaded("MainMenu") && !Loaded("Transition"));
 
-            TransitionManager.Instance.Transition(Loads.Location_01 | Loads.UI);
+            ReactionCollection enter = Game.Tests.Scenes.Reactions(Asset<TransitionReaction>("Enter", r => r.Scene = Loads.Location_01 | Loads.UI));
+            PlayerLoop.RunFrames(1);
+            enter.React();
             Assert.True(PlayerLoop.RunUntil(() => Loaded("UI") && !Loaded("Transition"), 300));
             Assert.False(Loaded("MainMenu"));
             Assert.Equal("Location_01", SceneManager.GetActiveScene().name);
