@@ -42,17 +42,26 @@ namespace Game.Tests.Inventory
             Item key = Scenes.NewItem("Key"), coin = Scenes.NewItem("Coin");
             m_scenes.Inventory.AddItem(key);
             m_scenes.Inventory.AddItem(coin);
+            var idol = (Idol)Scenes.NewItem("RedIdol", Item.ItemType.Idol);
+            idol.OverlayColor = Color.red;
+            m_scenes.Inventory.AddItem(idol);
             PlayerLoop.RunFrames(1);
             var keySlot = GameObject.Find("Key").GetComponent<ItemUI>();
+            var idolSlot = GameObject.Find("RedIdol").GetComponent<ItemIdolUI>();
             Assert.Same(key, keySlot.AssignedItem);
-            Assert.Equal(2, ui.SlotsScroll.content.childCount);
+            Assert.Equal(3, ui.SlotsScroll.content.childCount);
 
             Tap("Key");
             Assert.Same(keySlot, ui.SelectedItem);
             Assert.Equal(ItemState.SELECTED, keySlot.State);
-            Tap("Key");
-            Assert.Null(ui.SelectedItem);
+            Tap("RedIdol");
             Assert.Equal(ItemState.IDLE, keySlot.State);
+            PlayerLoop.RunSeconds(0.5f);
+            Assert.Equal(1f, idolSlot.ImageFX.color.r, 0.001f);
+            Assert.Equal(0f, idolSlot.ImageFX.color.g, 0.001f);
+            Tap("RedIdol");
+            Assert.Null(ui.SelectedItem);
+            Assert.Equal(ItemState.IDLE, idolSlot.State);
 
             Tap("Key", twice: true);
             Assert.Same(keySlot, ui.PreviewItem);
@@ -70,7 +79,7 @@ namespace Game.Tests.Inventory
             m_scenes.Inventory.RemoveItem(key);
             PlayerLoop.RunFrames(1);
             Assert.Null(GameObject.Find("Key"));
-            Assert.Equal(1, ui.SlotsScroll.content.childCount);
+            Assert.Equal(2, ui.SlotsScroll.content.childCount);
 
             block.React();
             PlayerLoop.RunFrames(1);
