@@ -18,8 +18,12 @@ namespace Quadanor.Riddlord.Helpers{
 			public List<Interactable> Interactables;
 		}
 
+		void Start(){
+			Initialize();
+		}
+
 		/// <summary>
-		/// Must be called before Solve is useful; until then Area stays at its serialized value.
+		/// Follows the active object, so Solve picks the area the player is in.
 		/// </summary>
 		public void Initialize(){
 			Singleton<ActiveObjectResolver>.Instance.OnActiveObjectChanged.AddListener(OnActiveObjectChanged);
