@@ -26,7 +26,11 @@ namespace UnityEngine.Events
             if (index >= 0) m_listeners.RemoveAt(index);
         }
 
-        protected IEnumerable<T> Listeners<T>() where T : Delegate { return m_listeners.ToList().Cast<T>(); }
+        /// <summary>The listeners in order, without those whose target object has been destroyed.</summary>
+        protected IEnumerable<T> Listeners<T>() where T : Delegate
+        {
+            return m_listeners.Where(l => !(l.Target is Object o) || o).ToList().Cast<T>();
+        }
     }
 
     [Serializable]
