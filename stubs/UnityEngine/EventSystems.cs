@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour { }
+    public abstract partial class UIBehaviour : MonoBehaviour { }
 
     public partial class EventSystem : UIBehaviour
     {

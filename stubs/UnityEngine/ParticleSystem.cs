@@ -11,6 +11,7 @@ namespace UnityEngine
         public struct Particle
         {
             public Color color { get; set; }
+            public Color GetCurrentColor(ParticleSystem system) { return color; }
         }
 
         /// <summary>A view on the system's emission settings; writes go to the system.</summary>

@@ -7,7 +7,7 @@ namespace UnityEngine
     /// Changing anchors or pivot keeps anchoredPosition, so the rect moves. Layout is not rebuilt when a
     /// parent's size changes.
     /// </summary>
-    public class RectTransform : Transform
+    public partial class RectTransform : Transform
     {
         Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
@@ -17,7 +17,7 @@ namespace UnityEngine
         public Vector2 anchorMin { get { return m_anchorMin; } set { Keep(() => m_anchorMin = value); } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { Keep(() => m_anchorMax = value); } }
         public Vector2 pivot { get { return m_pivot; } set { Keep(() => m_pivot = value); } }
-        public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; hasChanged = true; } }
+        public Vector2 sizeDelta { get { return m_sizeDelta; } set { bool changed = m_sizeDelta != value; m_sizeDelta = value; hasChanged = true; if (changed) DimensionsChanged(); } }
 
         public Vector2 anchoredPosition
         {

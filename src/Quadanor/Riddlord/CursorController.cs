@@ -8,7 +8,7 @@ namespace Quadanor.Riddlord
 
         public RectTransform CursorContainerTransform;
         public RectTransform ParentTransform;
-        public Camera Camera;
+        public UnityEngine.Camera Camera;
 
         public Vector2 ScreenPoint;
         public Vector2 LocalPoint;

@@ -1,4 +1,3 @@
-using Quadanor.Core.ConditionReaction.Utilities;
 using Quadanor.Core.Localization;
 using Quadanor.Riddlord;
 using Quadanor.Riddlord.Managers;

@@ -1,4 +1,3 @@
-using Quadanor.Core.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Quadanor.Core.Localization;
