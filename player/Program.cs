@@ -1,5 +1,6 @@
 // The player's part of a start: a data folder, the scenes, the first scene, then frames until Quit or the
-// given seconds of game time (default 10). The engine log goes to standard output.
+// given seconds of game time (default 10). The engine log goes to standard output, then the scenes loaded and
+// the panel on screen.
 using System;
 using System.Globalization;
 using System.IO;
@@ -12,3 +13,9 @@ Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "player-
 StartScenes.Register();
 SceneManager.LoadScene("Persistent");
 PlayerLoop.RunSeconds(seconds);
+
+// Where the run ended: the scenes loaded and the panel on screen.
+var scenes = new System.Collections.Generic.List<string>();
+for (int i = 0; i < SceneManager.sceneCount; i++) scenes.Add(SceneManager.GetSceneAt(i).name);
+var panels = Quadanor.Riddlord.UI.Panels.PanelsController.Instance;
+Console.WriteLine("Scenes: " + string.Join(", ", scenes) + "; panel: " + (panels ? panels.CurrentPanel.ToString() : "none"));

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 namespace Player
 {
     /// <summary>
-    /// The scenes the start loads, as the player's scene files would hold them.
+    /// The scenes the start loads (and the pause menu), as the player's scene files would hold them.
     /// </summary>
     public static class StartScenes
     {
@@ -24,7 +24,8 @@ namespace Player
                     new GameObject(background).transform.SetParent(panel.transform, false);
             });
             SceneManager.RegisterSceneBuilder("Plugins", () => { });
-            SceneManager.RegisterSceneBuilder("MainMenu", () => { });
+            SceneManager.RegisterSceneBuilder("MainMenu", MenuScenes.BuildMainMenu);
+            SceneManager.RegisterSceneBuilder("Pause", MenuScenes.BuildPause);
         }
     }
 }

@@ -109,8 +109,8 @@ namespace Quadanor.Core.User
         }
 
         /// <summary>
-        /// Lazily restores the last active user from disk; the result is a separate deserialized
-        /// instance, not an element of GetUsersList().
+        /// Lazily restores the last active user from disk, as the element of GetUsersList() with the
+        /// saved UserID (the saved copy itself when the list has none), so comparisons by reference hold.
         /// </summary>
         public static Profile GetCurrentUser()
         {
@@ -120,7 +120,7 @@ namespace Quadanor.Core.User
 
                 if (user != null)
                 {
-                    currentUser = user;
+                    currentUser = m_usersContainer.Users.FirstOrDefault(x => x.UserID == user.UserID) ?? user;
                 }
             }
 

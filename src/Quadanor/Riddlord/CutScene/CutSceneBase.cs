@@ -23,7 +23,29 @@ namespace Quadanor.Riddlord.CutScene
 
         protected virtual void Start()
         {
+            LoadOnComplete = NextPart(CutSceneType);
             SetSkipButtonState(false);
+        }
+
+        /// <summary>
+        /// The part of the game that follows a cut-scene; locations come with UI so the inventory
+        /// gets set up. Credits, and any other scene, lead back to the main menu.
+        /// </summary>
+        static TransitionManager.Scenes NextPart(TransitionManager.Scenes cutScene)
+        {
+            switch (cutScene)
+            {
+                case TransitionManager.Scenes.IntroScene:
+                    return TransitionManager.Scenes.Location_01 | TransitionManager.Scenes.UI;
+                case TransitionManager.Scenes.CutScene_1_2:
+                    return TransitionManager.Scenes.Location_02 | TransitionManager.Scenes.UI;
+                case TransitionManager.Scenes.CutScene_2_3:
+                    return TransitionManager.Scenes.Location_03 | TransitionManager.Scenes.UI;
+                case TransitionManager.Scenes.OutroScene:
+                    return TransitionManager.Scenes.Credits;
+                default:
+                    return TransitionManager.Scenes.MainMenu;
+            }
         }
 
         void Update()
