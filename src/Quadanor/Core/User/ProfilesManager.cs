@@ -84,12 +84,12 @@ namespace Quadanor.Core.User
 
         public static void DeleteUser(Profile profile)
         {
-            // Clears the stored last active user before removing the profile, so a deleted profile
-            // is not restored as current on the next launch.
+            // Clears the stored last active user before the current one and the profile, so a deleted
+            // profile is restored as current neither by a listener of the change nor on the next launch.
             if(GetCurrentUser() == profile)
             {
-                currentUser = null;
                 MetaSerializer.SerializeToJson(null, m_savingPath, m_savingLastActiveUserName);
+                currentUser = null;
             }
 
             if (m_usersContainer.Users.Contains(profile))
