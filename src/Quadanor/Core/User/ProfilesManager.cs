@@ -84,12 +84,12 @@ namespace Quadanor.Core.User
 
         public static void DeleteUser(Profile profile)
         {
-            // Clears the stored last active user before removing the profile, so a deleted profile
-            // is not restored as current on the next launch.
+            // Clears the stored last active user before the current one and the profile, so a deleted
+            // profile is restored as current neither by a listener of the change nor on the next launch.
             if(GetCurrentUser() == profile)
             {
-                currentUser = null;
                 MetaSerializer.SerializeToJson(null, m_savingPath, m_savingLastActiveUserName);
+                currentUser = null;
             }
 
             if (m_usersContainer.Users.Contains(profile))
@@ -109,8 +109,8 @@ namespace Quadanor.Core.User
         }
 
         /// <summary>
-        /// Lazily restores the last active user from disk; the result is a separate deserialized
-        /// instance, not an element of GetUsersList().
+        /// Lazily restores the last active user from disk, as the element of GetUsersList() with the
+        /// saved UserID (the saved copy itself when the list has none), so comparisons by reference hold.
         /// </summary>
         public static Profile GetCurrentUser()
         {
@@ -120,7 +120,7 @@ namespace Quadanor.Core.User
 
                 if (user != null)
                 {
-                    currentUser = user;
+                    currentUser = m_usersContainer.Users.FirstOrDefault(x => x.UserID == user.UserID) ?? user;
                 }
             }
 
