@@ -59,7 +59,7 @@ namespace UnityEngine
         }
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
@@ -106,6 +106,8 @@ namespace UnityEngine
                         return b;
                     case SphereCollider sphere:
                         return new Bounds(transform.TransformPoint(sphere.center), Vector3.one * (2f * WorldRadius(sphere)));
+                    case MeshCollider mesh:
+                        return mesh.MeshBounds();
                     default:
                         return new Bounds(transform.position, Vector3.zero);
                 }
@@ -151,6 +153,8 @@ namespace UnityEngine
                     point = ray.GetPoint(t);
                     normal = (point - c).normalized;
                     break;
+                case MeshCollider mesh:
+                    return mesh.RaycastMesh(ray, maxDistance, out hit);
                 default:
                     return false;
             }

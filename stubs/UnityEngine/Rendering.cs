@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Material : Object
+    public partial class Material : Object
     {
         readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 
@@ -17,7 +17,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { m_textures[name] = value; }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         Material m_material;
 

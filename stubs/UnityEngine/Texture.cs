@@ -10,7 +10,7 @@ namespace UnityEngine
         public int height { get; internal set; }
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {

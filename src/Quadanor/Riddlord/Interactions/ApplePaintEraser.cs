@@ -5,6 +5,7 @@ using Quadanor.Core;
 using Quadanor.Core.ConditionReaction;
 
 namespace Quadanor.Riddlord.Interactions{
+    using Camera = UnityEngine.Camera;
     public class ApplePaintEraser : MonoBehaviour{
 
         public static ApplePaintEraser Instance;

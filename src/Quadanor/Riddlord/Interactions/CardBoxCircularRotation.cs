@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Rotates a transform by SnappingStep about one axis whenever the dragged angle around its
     /// screen pivot passes DragThreshold.

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Turns circular drags around this object into single step rotations of the zodiac base, one
     /// step per drag sample that sweeps past 20 degrees.

@@ -6,6 +6,7 @@ using Quadanor.Core;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Rotates by one SnappingStep once the accumulated drag passes DragThreshold, then turns the
     /// zodiac base and checks the puzzle.

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// One ring of the flask lock. Each drag past the threshold turns it by one step and snaps it
     /// there, and it counts as correct when its snap angle matches CorrectAngle modulo 360.

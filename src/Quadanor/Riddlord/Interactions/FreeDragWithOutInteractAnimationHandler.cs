@@ -18,7 +18,7 @@ namespace Quadanor.Riddlord.Interactions
                 Clip.SampleAnimation(gameObject, time);
 
                 if (OnAnimationProgress != null)
-                    OnAnimationProgress();
+                    OnAnimationProgress.Invoke();
 
                 // Only the exact end values 0 and 1 are flipped; anything in between is left as it
                 // is.

@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Turns book pages by dragging along the screen direction from DragFrom to DragTo;
     /// AnimationTime runs 0 to 3, one unit per page.

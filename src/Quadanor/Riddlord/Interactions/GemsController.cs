@@ -1,4 +1,3 @@
-using Quadanor.Riddlord.Logic;
 using UnityEngine;
 using UnityEngine.Events;
 using Quadanor.Riddlord.Camera;

@@ -7,6 +7,7 @@ using UnityEngine.Events;
 
 namespace Quadanor.Riddlord.Interactions
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Dragged along DislocationVector; once dragged far enough it flies off and is destroyed.
     /// </summary>
