@@ -43,9 +43,8 @@ namespace Quadanor.Riddlord.Interactions
             _puzzleMat.SetInt("_STEP", step + 1);
             _puzzleMat.SetFloat("_Emissive2amount", 0);
             ButtonMat.SetFloat("_Emissive2amount", 0);
-            // MainWord is upper case, but taps are lowered before they are compared, so MainWord
-            // letters have to be lower case for any match to happen.
-            letters = MainWord.ToCharArray();
+            // Taps are lowered before they are compared, so the word's letters are lowered too.
+            letters = MainWord.ToLower().ToCharArray();
             soundPitch = StartSoundPitch;
             // Always false, because GetComponentsInChildren returns an empty array rather than
             // null.
