@@ -11,9 +11,7 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void LetterLockOpensWhenTheRingsAreAtTheirEndsAndTheWordIsTapped()
         {
-            var scenes = new Scenes();
-            scenes.BuildUI();
-            scenes.UI.PreviewPanel.SetActive(true);
+            Scenes scenes = Preview();
             ABCPuzzleController abc = null;
             GameObject root = Build("ABC", go =>
             {

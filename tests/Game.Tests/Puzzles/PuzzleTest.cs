@@ -31,6 +31,15 @@ namespace Game.Tests.Puzzles
             }
         }
 
+        /// <summary>The UI scene with the preview panel open, where puzzles are shown.</summary>
+        protected static Scenes Preview()
+        {
+            var scenes = new Scenes();
+            scenes.BuildUI();
+            scenes.UI.PreviewPanel.SetActive(true);
+            return scenes;
+        }
+
         protected static Vector2 Px(Vector3 world) { return Cam.WorldToScreenPoint(world); }
 
         /// <summary>Adds a component with its UnityEvent fields made, as a scene object has them.</summary>

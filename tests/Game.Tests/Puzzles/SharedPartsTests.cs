@@ -157,9 +157,7 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void BlockerStopsPreviewDragsWhileEnabled()
         {
-            var scenes = new Scenes();
-            scenes.BuildUI();
-            scenes.UI.PreviewPanel.SetActive(true);
+            Scenes scenes = Preview();
             GameObject blocker = Build("Blocker", go => go.AddComponent<CrossUnsolvedItemBlocker>());
             Assert.False(scenes.Preview.AllowDrag);
             blocker.SetActive(false);

@@ -52,9 +52,9 @@ namespace Quadanor.Riddlord.Interactions
 
 			foreach (Transform detail in Details)
 			{
-				// Reads y, while the rings rotate and randomize on z. Euler angles are 0 to 360,
-				// so values above 180 are shifted into -180 to 180.
-				float angle = detail.localEulerAngles.y;
+				// The rings turn about z. Euler angles are 0 to 360, so values above 180 are
+				// shifted into -180 to 180.
+				float angle = detail.localEulerAngles.z;
 
 				if (angle < -180)
 				{
