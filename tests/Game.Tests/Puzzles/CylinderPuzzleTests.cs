@@ -39,8 +39,8 @@ namespace Game.Tests.Puzzles
         /// <summary>Drags a ring of the first stage up by the given degrees (a pixel a degree at RotationSpeed 60).</summary>
         static void Roll(string ring, float degrees)
         {
-            Swipe(ring, new Vector2(0, degrees - 200), 5);
-            Swipe(ring, new Vector2(0, 200), 5);
+            Swipe(ring, new Vector2(0, degrees - 300), 1);
+            Swipe(ring, new Vector2(0, 300), 1);
         }
 
         [Fact]

@@ -102,6 +102,7 @@ namespace Quadanor.Riddlord.Interactions{
                 if(hit.transform == m_transform)
                     DrawBrush(hit.textureCoord);
             }
+            FillPointsDistance(worldPosition, delta);
         }
 
         void MoveKnife(Vector3 worldPosition){

@@ -161,6 +161,7 @@ namespace Quadanor.Riddlord.Interactions
 			else if (ExpectedElementType == ColorFlowerElementType.Plane && PlacedExpectedElements == 8)
 			{
 				Debug.Log("Color flower solved");
+				IsSolved = true;
 
 				if (OnSolved != null)
 				{
