@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Game.Tests.Core;
 using Quadanor.Core.ConditionReaction;
-using Quadanor.Riddlord.Interactions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -66,11 +65,12 @@ namespace Game.Tests.Puzzles
 
         protected static AnimationClip Clip(string name, float length) { return new AnimationClip { name = name, length = length }; }
 
-        /// <summary>An interactable whose reaction notes its name in Fired.</summary>
-        protected Interactable Watch(string name)
+        /// <summary>An interactable whose reaction notes its name in Fired (and makes the given call, as a scene's event reaction).</summary>
+        protected Interactable Watch(string name, UnityAction then = null)
         {
             var fired = new UnityEvent();
             fired.AddListener(() => Fired.Add(name));
+            if (then != null) fired.AddListener(then);
             ReactionCollection reactions = ConditionReactionTests.Reactions(name + "Reactions", ConditionReactionTests.React<EventReaction>(r => r.eventToTrigger = fired));
             return Build(name, go => go.AddComponent<Interactable>().defaultReactionCollection = reactions).GetComponent<Interactable>();
         }

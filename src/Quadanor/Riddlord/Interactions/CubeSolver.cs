@@ -9,8 +9,8 @@ namespace Quadanor.Riddlord.Interactions
     using Camera = UnityEngine.Camera;
     /// <summary>
     /// The cube puzzle: a drag on a sub-cube turns one layer of the cube a quarter turn. Grid
-    /// positions and orientations are whole-numbered vectors in this object's space, with the
-    /// cube's centre at this object's origin (a 3x3x3 cube spans -1..1).
+    /// positions and orientations are vectors in this object's space in steps of a half, with the
+    /// cube's centre at this object's origin (a 3x3x3 cube spans -1..1, a 2x2x2 one -0.5..0.5).
     /// </summary>
     public class CubeSolver : Singleton<CubeSolver>
     {
@@ -54,8 +54,8 @@ namespace Quadanor.Riddlord.Interactions
             }
 
             Vector3 axisAbs = new Vector3(Mathf.Abs(axis.x), Mathf.Abs(axis.y), Mathf.Abs(axis.z));
-            float layer = Mathf.Round(Vector3.Dot(gridPosition, axisAbs));
-            List<CubeSubCube> turning = SubCubes.FindAll(c => Mathf.Round(Vector3.Dot(c.CurrentPosition, axisAbs)) == layer);
+            float layer = Vector3.Dot(gridPosition, axisAbs);
+            List<CubeSubCube> turning = SubCubes.FindAll(c => Mathf.Abs(Vector3.Dot(c.CurrentPosition, axisAbs) - layer) < 0.25f);
             StartCoroutine(TurnLayer(turning, axis));
         }
 
@@ -116,7 +116,7 @@ namespace Quadanor.Riddlord.Interactions
 
         static Vector3 Round(Vector3 v)
         {
-            return new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z));
+            return new Vector3(Mathf.Round(v.x * 2) / 2, Mathf.Round(v.y * 2) / 2, Mathf.Round(v.z * 2) / 2);
         }
     }
 }

@@ -110,6 +110,7 @@ namespace Quadanor.Riddlord.Interactions
         
             LastAngle = SnapAngle;
             SnapAngle = SnapAngle + direction * SnappingStep;
+            StartCoroutine(SnappingCoroutine(SnapAngle));
         }
     }
 }
