@@ -5,6 +5,7 @@ using Quadanor.Core;
 using Quadanor.Core.ConditionReaction;
 
 namespace Quadanor.Riddlord.Interactions{
+    using Camera = UnityEngine.Camera;
     public class ApplePaintEraser : MonoBehaviour{
 
         public static ApplePaintEraser Instance;
@@ -101,6 +102,7 @@ namespace Quadanor.Riddlord.Interactions{
                 if(hit.transform == m_transform)
                     DrawBrush(hit.textureCoord);
             }
+            FillPointsDistance(worldPosition, delta);
         }
 
         void MoveKnife(Vector3 worldPosition){
