@@ -56,10 +56,10 @@ namespace Quadanor.Riddlord.Interactions
         
         public void ChangeStateOfGems(GemsController tempgem) //смена сосотояние драгов
         {
-            // The first tap sets the chain's end, and the opposite end marker goes dark.
+            // On the first tap the opposite end marker goes dark; the link check below takes only
+            // an end gem then (its outward link is empty).
             if (lastGem == null)
             {
-                lastGem = tempgem;
                 if (tempgem.gameObject == startGems.gameObject)
                 {
                     endGems.material.DisableKeyword("_EMISSION");
