@@ -86,9 +86,12 @@ namespace Quadanor.Riddlord.Interactions
                 int sum = 0;
                 foreach (HemispherePoint point in line.Points)
                 {
-                    if (point.Snippet != null)
+                    // A line keeps its own copies of the points (they are serialized by value):
+                    // the tokens are on the solver's points of the same transforms.
+                    HemisphereSumSnippet snippet = Points.Find(p => p.Transform == point.Transform).Snippet;
+                    if (snippet != null)
                     {
-                        sum += point.Snippet.Value;
+                        sum += snippet.Value;
                     }
                 }
                 if (sum != Sum)
