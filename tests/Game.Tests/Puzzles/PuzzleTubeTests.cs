@@ -25,7 +25,6 @@ namespace Game.Tests.Puzzles
                 goal = Waypoint("Goal", new Vector3(0.2f, 0.1f, 0), root, PuzzleTubeWaypoint.PuzzleTubeWayPointType.Upper);
             start.AddConnection(entry);
             entry.AddConnection(goal);
-            PuzzleTubeSnippet snippet = null;
             var tube = Make<PuzzleTubeRotation>("Tube", default(Vector3), t =>
             {
                 t.RotationTransform = turning;
@@ -33,7 +32,7 @@ namespace Game.Tests.Puzzles
                 t.RotationSpeed = 4;
                 t.Enabled = true;
             });
-            snippet = Make<PuzzleTubeSnippet>("Snippet", default(Vector3), s =>
+            PuzzleTubeSnippet snippet = Make<PuzzleTubeSnippet>("Snippet", default(Vector3), s =>
             {
                 s.transform.localRotation = Quaternion.Euler(0, 0, 45);
                 s.PzRotation = tube;
