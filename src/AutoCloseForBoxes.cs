@@ -26,11 +26,11 @@ public class AutoCloseForBoxes : MonoBehaviour {
             // Clears the handler's completion flag so a drawer that already finished can animate
             // again.
             Drawer.AnimationHandler.m_isComplete = false;
-            Drawer.AutoCloseBox();
             if (Drawer.AnimationTime > 0.95)
             {
                 OnPlayIfClose.Invoke();
             }
+            Drawer.AutoCloseBox();
         }
     }
     #endregion

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using Quadanor.Riddlord.Interactions;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests.RootPuzzles
+{
+    public class ButtonPuzzleTests : RootPuzzleTest
+    {
+        [Fact]
+        public void AbcButtonsSpellTheWordAndTheReseterClearsTheLock()
+        {
+            Scenes scenes = OpenPreview();
+            Material buttonMat = NewMaterial("Buttons");
+            var lit = new List<float>();
+            int solved = 0;
+            GameObject lockGo = Build("ABCLock", go =>
+            {
+                go.AddComponent<MeshRenderer>();
+                foreach (string letter in new[] { "A", "B" })
+                    Build(letter, b =>
+                    {
+                        b.AddComponent<BoxCollider>();
+                        OnTap(b, b.AddComponent<ABCButtons>().GetNameOfButton);
+                    }, go.transform);
+                var abc = go.AddComponent<ABCPuzzleController>();
+                abc.MainWord = "ab";
+                abc.ButtonMat = buttonMat;
+                abc.onSolved = Event(() => solved++);
+                abc.OnLighting = new Quadanor.Core.Events.EventFloat();
+                abc.OnLighting.AddListener(lit.Add);
+            });
+            var controller = lockGo.GetComponent<ABCPuzzleController>();
+            PlayerLoop.RunFrames(1);
+            Assert.False(scenes.Preview.AllowDrag);
+
+            Gesture.Click("A");
+            Gesture.Click("A");
+            PlayerLoop.RunSeconds(1.5f);
+            Assert.Equal(0, controller.step);
+            Assert.Equal(1f, lockGo.GetComponent<MeshRenderer>().material.GetFloat("_STEP"));
+            Gesture.Click("A");
+            Gesture.Click("B");
+            Assert.Equal(1, solved);
+            Assert.Equal(new[] { 0.2f, 0.2f, 0.3f }, lit);
+            Assert.False(GameObject.Find("B").GetComponent<BoxCollider>().enabled);
+
+            // The lock in the room clears its own step and the shared buttons' glow when the scene starts.
+            buttonMat.SetFloat("_Emissive2amount", 2.7f);
+            GameObject room = Build("ABCLockInRoom", go => go.AddComponent<MeshRenderer>().material.SetInt("_STEP", 3));
+            room.AddComponent<ABCReseter>().buttons = buttonMat;
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(0, room.GetComponent<MeshRenderer>().material.GetInt("_STEP"));
+            Assert.Equal(0f, buttonMat.GetFloat("_Emissive2amount"));
+        }
+
+        /// <summary>A drawer opened by dragging up, with its animation, and the targets the drag hands on.</summary>
+        GameObject Drawer(string name, System.Action<GameObject> setup, UnityAction opened = null)
+        {
+            return Build(name, go =>
+            {
+                Build("From", _ => { }, go.transform);
+                Build("To", t => t.transform.localPosition = Vector3.up, go.transform);
+                setup(go);
+                AddHandler(go, name + "Open", opened == null ? null : Interaction(name + "Opened", opened));
+                var drag = go.AddComponent<LineDragForBoxes>();
+                drag.DragFrom = go.transform.Find("From");
+                drag.DragTo = go.transform.Find("To");
+                drag.AnimationSpeed = 5;
+                drag.OnPlaySound = Event();
+                drag.OnStopSound = Event();
+            });
+        }
+
+        [Fact]
+        public void ButtonsPressedInOrderOpenTheDrawerAndAWrongPressResets()
+        {
+            MainCamera();
+            int solved = 0;
+            var buttons = new ButtonController[3];
+            GameObject stalker = Build("Stalker", _ => { });
+            GameObject drawer = Drawer("Drawer", go =>
+            {
+                for (int i = 0; i < 3; i++)
+                    buttons[i] = Build("Button" + i, b =>
+                    {
+                        b.AddComponent<MeshRenderer>();
+                        AddAnimation(b, "Press", 0.2f);
+                        b.AddComponent<BoxCollider>();
+                        OnTap(b, b.AddComponent<ButtonController>().TapOnButton);
+                    }, go.transform).GetComponent<ButtonController>();
+                var c = go.AddComponent<DrawerWithButtonsController>();
+                c.buttons = buttons;
+                c.RightButtons = new[] { buttons[2], buttons[0], buttons[1] };
+                c.stalkerButton = stalker;
+                c.onSolved = Event(() => solved++);
+            });
+            var controller = drawer.GetComponent<DrawerWithButtonsController>();
+            PlayerLoop.RunFrames(1);
+            Assert.False(stalker.activeSelf);
+            Assert.False(buttons[0]._collider.enabled);
+            controller.InitButtons();
+            Assert.True(buttons[0]._collider.enabled);
+            System.Func<int, bool> glows = i => buttons[i].GetComponent<MeshRenderer>().material.IsKeywordEnabled("_EMISSION");
+
+            Gesture.Click("Button2");
+            Assert.True(buttons[2].GetComponent<Animation>().isPlaying);
+            PlayerLoop.RunSeconds(0.3f);
+            Assert.True(glows(2));
+            Gesture.Click("Button1");
+            Assert.False(glows(2));
+            Assert.False(buttons[2].rightButton);
+
+            foreach (int i in new[] { 2, 0, 1 })
+            {
+                Gesture.Click("Button" + i);
+                PlayerLoop.RunSeconds(0.3f);
+            }
+            Assert.Equal(1, solved);
+            Assert.True(glows(0) && glows(1) && glows(2));
+            Assert.Equal(1f, drawer.GetComponent<LineDragForBoxes>().AnimationTime);
+        }
+
+        [Fact]
+        public void OpenDrawerClosesByItselfWithItsSound()
+        {
+            MainCamera();
+            int opened = 0, closeSounds = 0;
+            GameObject drawer = Drawer("Box", go => go.AddComponent<AutoCloseForBoxes>().OnPlayIfClose = Event(() => closeSounds++), () => opened++);
+            var drag = drawer.GetComponent<LineDragForBoxes>();
+            PlayerLoop.RunFrames(1);
+
+            Gesture.Drag("Box", new Vector2(960, 400), new Vector2(960, 700), 10);
+            PlayerLoop.RunSeconds(1);
+            Assert.Equal(1f, drag.AnimationTime);
+            Assert.Equal(1, opened);
+
+            drawer.GetComponent<AutoCloseForBoxes>().AutoCloseDrawer();
+            PlayerLoop.RunSeconds(2);
+            Assert.Equal(0f, drag.AnimationTime);
+            Assert.Equal(0f, drawer.GetComponent<Animation>().clip.sampledTime);
+            Assert.Equal(1, closeSounds);
+
+            // A drawer left half open closes without the sound.
+            Gesture.Drag("Box", new Vector2(960, 400), new Vector2(960, 500), 5);
+            Assert.InRange(drag.AnimationTime, 0.2f, 0.7f);
+            drawer.GetComponent<AutoCloseForBoxes>().AutoCloseDrawer();
+            PlayerLoop.RunSeconds(5);
+            Assert.Equal(0f, drag.AnimationTime);
+            Assert.Equal(1, closeSounds);
+        }
+    }
+}
