@@ -50,4 +50,10 @@ public class CircularDragForBatRings : CircularDrag
 
     }
 
+    public override void OnEndDrag(PointerEventData eventData)
+    {
+        _pointerPositionPrevious = Vector2.zero;
+        base.OnEndDrag(eventData);
+    }
+
 }
