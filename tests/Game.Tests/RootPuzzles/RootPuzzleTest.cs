@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Quadanor.Core.ConditionReaction;
 using Quadanor.Riddlord.Interactions;
 using UnityEngine;
@@ -8,8 +9,16 @@ using UnityEngine.EventSystems;
 namespace Game.Tests.RootPuzzles
 {
     /// <summary>Small builders shared by the tests of the puzzles in src/'s root folder.</summary>
-    public abstract class RootPuzzleTest : GameTest
+    public abstract class RootPuzzleTest : GameTest, IDisposable
     {
+        /// <summary>An exception or error in the engine log fails the test (handlers' exceptions are only logged).</summary>
+        public new void Dispose()
+        {
+            string[] errors = Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")).ToArray();
+            base.Dispose();
+            Xunit.Assert.Empty(errors);
+        }
+
         /// <summary>The location's CameraMain, 5 units before the origin and looking at it.</summary>
         protected static Camera MainCamera()
         {
@@ -53,7 +62,7 @@ namespace Game.Tests.RootPuzzles
             return handler;
         }
 
-        /// <summary>An Interactable whose default reactions run the action (an event reaction, as the scenes wire them).</summary>
+        /// <summary>An Interactable whose default reactions run the action (an event reaction, as the scenes wire them); no profile is loaded, so it saves nothing.</summary>
         protected Interactable Interaction(string name, UnityAction action)
         {
             var reaction = Asset<EventReaction>(name + "Event", r => r.eventToTrigger = new UnityEvent());
@@ -61,7 +70,9 @@ namespace Game.Tests.RootPuzzles
             return Build(name, go =>
             {
                 go.AddComponent<ReactionCollection>().reactions = new Reaction[] { reaction };
-                go.AddComponent<Interactable>().defaultReactionCollection = go.GetComponent<ReactionCollection>();
+                var interactable = go.AddComponent<Interactable>();
+                interactable.defaultReactionCollection = go.GetComponent<ReactionCollection>();
+                interactable.Save = false;
             }).GetComponent<Interactable>();
         }
 
