@@ -56,21 +56,13 @@ namespace Game.Tests.RootPuzzles
             Assert.Equal(0f, buttonMat.GetFloat("_Emissive2amount"));
         }
 
-        /// <summary>A drawer opened by dragging up, with its animation, and the targets the drag hands on.</summary>
+        /// <summary>A drawer opened by dragging up, with the targets the drag hands on.</summary>
         GameObject Drawer(string name, System.Action<GameObject> setup, UnityAction opened = null)
         {
             return Build(name, go =>
             {
-                Build("From", _ => { }, go.transform);
-                Build("To", t => t.transform.localPosition = Vector3.up, go.transform);
                 setup(go);
-                AddHandler(go, name + "Open", opened == null ? null : Interaction(name + "Opened", opened));
-                var drag = go.AddComponent<LineDragForBoxes>();
-                drag.DragFrom = go.transform.Find("From");
-                drag.DragTo = go.transform.Find("To");
-                drag.AnimationSpeed = 5;
-                drag.OnPlaySound = Event();
-                drag.OnStopSound = Event();
+                AddUpDrag<LineDragForBoxes>(go, name + "Open", opened == null ? null : Interaction(name + "Opened", opened));
             });
         }
 
@@ -132,7 +124,7 @@ namespace Game.Tests.RootPuzzles
             var drag = drawer.GetComponent<LineDragForBoxes>();
             PlayerLoop.RunFrames(1);
 
-            Gesture.Drag("Box", new Vector2(960, 400), new Vector2(960, 700), 10);
+            DragUp("Box", 10);
             PlayerLoop.RunSeconds(1);
             Assert.Equal(1f, drag.AnimationTime);
             Assert.Equal(1, opened);
@@ -144,7 +136,7 @@ namespace Game.Tests.RootPuzzles
             Assert.Equal(1, closeSounds);
 
             // A drawer left half open closes without the sound.
-            Gesture.Drag("Box", new Vector2(960, 400), new Vector2(960, 500), 5);
+            DragUp("Box", 5);
             Assert.InRange(drag.AnimationTime, 0.2f, 0.7f);
             drawer.GetComponent<AutoCloseForBoxes>().AutoCloseDrawer();
             PlayerLoop.RunSeconds(5);

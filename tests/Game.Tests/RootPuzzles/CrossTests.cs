@@ -65,17 +65,7 @@ namespace Game.Tests.RootPuzzles
             for (int i = 0; i < 2; i++)
             {
                 AnimationHandler part = AddHandler(Build("Screw" + i, _ => { }), "ScrewOut" + i);
-                GameObject driver = Build("Screwdriver" + i, go =>
-                {
-                    Build("From", _ => { }, go.transform);
-                    Build("To", t => t.transform.localPosition = Vector3.up, go.transform);
-                    AddHandler(go, "Turn" + i);
-                    var drag = go.AddComponent<LinearDrag>();
-                    drag.DragFrom = go.transform.Find("From");
-                    drag.DragTo = go.transform.Find("To");
-                    drag.AnimationSpeed = 5;
-                    drag.OnStopSound = Event();
-                });
+                GameObject driver = Build("Screwdriver" + i, go => AddUpDrag<LinearDrag>(go, "Turn" + i));
                 var c = Build("CrossPart" + i, go => go.AddComponent<CrossPartController>()).GetComponent<CrossPartController>();
                 c.PartAnimHandler = part;
                 c.ScrewDriverAnimHandler = driver.GetComponent<AnimationHandler>();
@@ -90,10 +80,10 @@ namespace Game.Tests.RootPuzzles
                 // The screwdriver is used on the screw: it is put in play and the drag is handed to the screw.
                 inventory.PlayItem(screwdriverItem, GameObject.Find("Screwdriver" + i));
                 tabouret.CrossParts[i].SetData();
-                Gesture.Drag("Screwdriver" + i, new Vector2(960, 400), new Vector2(960, 500), 4);
+                DragUp("Screwdriver" + i, 4);
                 Assert.Equal(tabouret.CrossParts[i].ScrewDriverLinedrag.AnimationTime, tabouret.CrossParts[i].PartAnimHandler.Clip.sampledTime, 0.001f);
                 Assert.False(tabouret.CrossParts[i].solved);
-                Gesture.Drag("Screwdriver" + i, new Vector2(960, 400), new Vector2(960, 700), 8);
+                DragUp("Screwdriver" + i, 10);
                 PlayerLoop.RunSeconds(1);
                 Assert.True(tabouret.CrossParts[i].solved);
                 Assert.Equal(1f, tabouret.CrossParts[i].PartAnimHandler.Clip.sampledTime);

@@ -83,6 +83,27 @@ namespace Game.Tests.RootPuzzles
             return e;
         }
 
+        /// <summary>An object dragged upwards on the screen (From below To) by a LinearDrag over its own animation.</summary>
+        protected static T AddUpDrag<T>(GameObject go, string clip, Interactable target = null) where T : LinearDrag
+        {
+            Build("From", _ => { }, go.transform);
+            Build("To", t => t.transform.localPosition = Vector3.up, go.transform);
+            AddHandler(go, clip, target);
+            var drag = go.AddComponent<T>();
+            drag.DragFrom = go.transform.Find("From");
+            drag.DragTo = go.transform.Find("To");
+            drag.AnimationSpeed = 5;
+            drag.OnPlaySound = Event();
+            drag.OnStopSound = Event();
+            return drag;
+        }
+
+        /// <summary>Drags the target up by the given number of drag events (20 px each) and releases.</summary>
+        protected static void DragUp(string target, int moves)
+        {
+            Gesture.Drag(target, new Vector2(960, 300), new Vector2(960, 300 + 20 * moves), moves);
+        }
+
         /// <summary>A tap on the object runs the action (an EventTrigger entry for the click).</summary>
         protected static void OnTap(GameObject go, UnityAction action)
         {
