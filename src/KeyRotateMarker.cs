@@ -25,9 +25,9 @@ public class KeyRotateMarker : MonoBehaviour,
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // eventData.position is in screen space, while OnDownRotate compares it with the key's
-        // world position.
-        owner.OnDownRotate(eventData.position);
+        // OnDownRotate compares the point with the key's world position, so the press is turned
+        // into a world point first.
+        owner.OnDownRotate(uiCamera.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, transform.position.z)));
     }
 
     public void OnPointerUp(PointerEventData eventData)

@@ -1,0 +1,87 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests.RootPuzzles
+{
+    public class MechanismTests : RootPuzzleTest
+    {
+        /// <summary>Turns the piece with the right button, the pointer going round it in 8-degree steps, until it stands at the angle.</summary>
+        static void TurnTo(Transform piece, float angle)
+        {
+            Vector2 centre = Camera.main.WorldToScreenPoint(piece.position);
+            Gesture.Press(piece.name, centre + new Vector2(100, 0), -1, PointerEventData.InputButton.Right);
+            PlayerLoop.RunFrames(1);
+            for (int i = 1; i < 100 && Mathf.Abs(Mathf.DeltaAngle(piece.localEulerAngles.z, angle)) > 0.01f; i++)
+            {
+                double a = -i * 8 * System.Math.PI / 180;
+                Gesture.Move(centre + new Vector2((float)System.Math.Cos(a), (float)System.Math.Sin(a)) * 100);
+                PlayerLoop.RunFrames(1);
+            }
+            Gesture.Release();
+            PlayerLoop.RunFrames(1);
+        }
+
+        [Fact]
+        public void ShuffledPiecesTurnInStepsLinkWhenCloseAndSolveAtTheCentre()
+        {
+            Scenes scenes = OpenPreview();
+            scenes.CameraUI.tag = "MainCamera";
+            int solved = 0;
+            var spots = new Transform[2];
+            var pieces = new FreeDragOnPreview[2];
+            var mechanism = Build("Mechanism", go =>
+            {
+                go.transform.position = new Vector3(0, 0, 1);
+                var house = go.AddComponent<HouseKeyController>();
+                for (int i = 0; i < 2; i++)
+                {
+                    spots[i] = Build("Spot" + i, _ => { }, go.transform).transform;
+                    pieces[i] = Build("Piece" + i, p =>
+                    {
+                        p.AddComponent<BoxCollider>().enabled = false;
+                        p.AddComponent<PieceController>().centre = spots[i];
+                        var drag = p.AddComponent<FreeDragOnPreview>();
+                        drag._piece = p.GetComponent<PieceController>();
+                        drag.m_transform = p.transform;
+                        drag.RotationSpeed = 57.29578f;
+                        drag.MustBeZero = i == 0;
+                        drag.enabled = false;
+                    }, spots[i]).GetComponent<FreeDragOnPreview>();
+                }
+                pieces[0]._piece.OtherPivots = new[] { pieces[1]._piece };
+                pieces[1]._piece.OtherPivots = new[] { pieces[0]._piece };
+                house.Spots = spots;
+                house.Center = Build("Center", _ => { }, spots[0]).transform;
+                house.pivotsForPiece = new[] { Build("PivotA", p => p.transform.localPosition = new Vector3(-0.05f, 0, 0), go.transform).transform, Build("PivotB", p => p.transform.localPosition = new Vector3(0.05f, 0, 0), go.transform).transform };
+                house.OnSolved = Event(() => solved++);
+            }).GetComponent<HouseKeyController>();
+            PlayerLoop.RunFrames(1);
+
+            mechanism.Shuffle();
+            PlayerLoop.RunSeconds(0.6f);
+            Assert.Equal(new Vector3(-0.05f, 0, 0), spots[0].localPosition);
+            Assert.True(pieces[0].enabled && pieces[0].GetComponent<BoxCollider>().enabled);
+
+            TurnTo(pieces[0].transform, 0);
+            TurnTo(pieces[1].transform, Mathf.Repeat((float)System.Math.Floor(pieces[1].transform.localEulerAngles.z / 45) * 45 - 45, 360));
+            Assert.True(pieces[0].CanAttach && pieces[1].CanAttach);
+
+            // 200 px of drag move the piece 0.04: still too far from the other.
+            Gesture.Drag("Piece0", new Vector2(900, 540), new Vector2(1100, 540), 4);
+            PlayerLoop.RunFrames(5);
+            Assert.Equal(0, solved);
+            Assert.False(scenes.Preview.AllowDrag);
+            Gesture.Drag("Piece0", new Vector2(900, 540), new Vector2(1000, 540), 2);
+            PlayerLoop.RunFrames(5);
+            Assert.NotEqual(0, solved);
+            Assert.True(spots[1].position == spots[0].position);
+            Assert.True(pieces[0]._piece.CheckStateAttachPieces());
+
+            // Linked pieces move together.
+            Gesture.Drag("Piece1", new Vector2(900, 540), new Vector2(900, 640), 2);
+            Assert.Equal(0.02f, spots[0].localPosition.z, 0.0001f);
+            Assert.True(spots[1].position == spots[0].position);
+        }
+    }
+}
