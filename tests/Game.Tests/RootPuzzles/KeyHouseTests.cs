@@ -90,6 +90,18 @@ namespace Game.Tests.RootPuzzles
             }
             Assert.Equal(1, solved);
             Assert.Equal(7, keys[0].Chunk.List.Count);
+
+            // Walls along the screen's edges: the whole chain dragged into the left one stops there and is pushed back out.
+            BoxCollider[] walls = new[] { V(1, 0), V(0, -1), V(-1, 0), V(0, 1) }.Select((d, n) => Build("Wall" + n, w =>
+            {
+                w.AddComponent<BoxCollider>().isTrigger = true;
+                w.AddComponent<ColliderDirection>().Direction = d;
+            }).GetComponent<BoxCollider>()).ToArray();
+            Build("Viewport", v => { v.transform.position = new Vector3(0, 0, 1.4f); v.AddComponent<ViewportColliders>().Colliders = walls; }).GetComponent<ViewportColliders>().CreateColliders();
+            Vector3 grab = keys[0].transform.position + V(Size, Size) / 2;
+            Gesture.Drag("Key0", ScreenOf(grab), ScreenOf(grab + V(-0.6f, 0)), 12);
+            Assert.InRange(keys[0].transform.position.x, walls[0].bounds.max.x, -0.8f);
+            Assert.True(keys[6].transform.position - keys[0].transform.position == V(6 * Size, 0));
         }
     }
 }
