@@ -1,4 +1,5 @@
 using UnityEngine;
+using Quadanor.Riddlord.UI;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Quadanor.Core.Saver;
+using Quadanor.Riddlord;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
