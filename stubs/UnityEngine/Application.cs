@@ -56,7 +56,14 @@ namespace UnityEngine
             logMessageReceived?.Invoke(message, stackTrace, type);
         }
 
-        internal static void ClearLogHandlers() { logMessageReceived = null; }
+        internal static void Reset()
+        {
+            logMessageReceived = null;
+            quitRequested = false;
+            platform = RuntimePlatform.LinuxPlayer;
+            systemLanguage = SystemLanguage.English;
+            backgroundLoadingPriority = ThreadPriority.BelowNormal;
+        }
     }
 
     public static class Debug

@@ -152,8 +152,7 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
-            Application.quitRequested = false;
-            Application.ClearLogHandlers();
+            Application.Reset();
             Resetting?.Invoke();
             SceneManager.Reset();
         }
