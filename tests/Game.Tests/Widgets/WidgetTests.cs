@@ -121,20 +121,14 @@ namespace Game.Tests.Widgets
 
             GameObject light = Build("CameraLight", go => { });
             Application.platform = RuntimePlatform.Android;
-            try
-            {
-                Build("Lighting", go => go.AddComponent<AdvancedLightingMobile>().CameraLight = light);
-                PlayerLoop.RunFrames(1);
-                Assert.Equal(20, EventSystem.current.pixelDragThreshold);
-                Assert.False(light.activeSelf);
-                GraphicsSettings.GetInstance().WriteAdvancedLighting(true);
-                GraphicsSettings.GetInstance().Apply();
-                Assert.True(light.activeSelf);
-            }
-            finally
-            {
-                Application.platform = RuntimePlatform.LinuxPlayer;
-            }
+            Build("Lighting", go => go.AddComponent<AdvancedLightingMobile>().CameraLight = light);
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(20, EventSystem.current.pixelDragThreshold);
+            Assert.False(light.activeSelf);
+            GraphicsSettings.GetInstance().WriteAdvancedLighting(true);
+            GraphicsSettings.GetInstance().Apply();
+            Assert.True(light.activeSelf);
+            Application.platform = RuntimePlatform.LinuxPlayer;
 
             Profile ann = ProfilesManager.CreateUser("Ann");
             ProfilesManager.SetCurrentUser(ann);
