@@ -13,7 +13,7 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void AppleEraserClearsTheMaskUnderTheKnifeUntilItsPointsAreCovered()
         {
-            Camera cam = Cam;
+            MainCamera("CameraUI", 1);
             var mask = new Texture2D(32, 32);
             var brush = new Texture2D(4, 4);
             Transform knife = new GameObject("Knife").transform;
@@ -21,7 +21,7 @@ namespace Game.Tests.Puzzles
             foreach (float x in new[] { -0.1f, 0, 0.1f })
                 points.Add(Build("Point" + x, go => go.transform.position = new Vector3(x, 0, 0)).transform);
             // A square face of 0.4 before the camera, its texture running from the lower left corner.
-            ApplePaintEraser apple = Part<ApplePaintEraser>("Apple", a =>
+            ApplePaintEraser apple = Make<ApplePaintEraser>("Apple", a =>
             {
                 a.gameObject.AddComponent<MeshCollider>().sharedMesh = new Mesh
                 {
@@ -60,9 +60,9 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void CubeTurnsTheDraggedLayerAndIsSolvedWhenEveryPieceIsBack()
         {
-            Camera cam = Cam;
+            MainCamera("CameraUI", 1);
             Build("Coroutines", go => go.AddComponent<CoroutineHandler>());
-            CubeSolver solver = Part<CubeSolver>("Cube", cube =>
+            CubeSolver solver = Make<CubeSolver>("Cube", cube =>
             {
                 cube.transform.localScale = Vector3.one * 0.1f;
                 foreach (Vector3 at in from x in new[] { -0.5f, 0.5f } from y in new[] { -0.5f, 0.5f } from z in new[] { -0.5f, 0.5f } select new Vector3(x, y, z))
@@ -86,7 +86,7 @@ namespace Game.Tests.Puzzles
             System.Action<float> swipe = by =>
             {
                 CubeSubCube front = solver.SubCubes.First(c => c.CurrentPosition == corner);
-                Vector2 face = Px(front.transform.position + new Vector3(0, 0, -0.05f));
+                Vector2 face = OnScreen(front.transform.position + new Vector3(0, 0, -0.05f));
                 Gesture.Drag(front.name, face, face + new Vector2(by, 0), 5);
                 PlayerLoop.RunSeconds(0.5f);
             };
@@ -108,22 +108,22 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void ZodiacIsSolvedWhenTheRunesAreMovedOnTheBaseAndTurnedToTheirAngles()
         {
-            Camera cam = Cam;
-            var baseRotation = Part<ZodiacBaseRotation>("ZodiacBase", b => { b.transform.localEulerAngles = new Vector3(0, -30, -90); b.RotationSpeed = 5; });
-            Part<CircularRotationSnapping>("ZodiacRing", r => { r.Camera = cam; r.RotationAxis = Axis.Y; r.DragThreshold = 0.3f; r.RotationSpeed = 5; });
+            Camera cam = MainCamera("CameraUI", 1);
+            var baseRotation = Make<ZodiacBaseRotation>("ZodiacBase", b => { b.transform.localEulerAngles = new Vector3(0, -30, -90); b.RotationSpeed = 5; });
+            Make<CircularRotationSnapping>("ZodiacRing", r => { r.Camera = cam; r.RotationAxis = Axis.Y; r.DragThreshold = 0.3f; r.RotationSpeed = 5; });
             var runes = new List<RuneController>();
             // Rune A sits in slot 0 and is right at 30 degrees; rune B, in slot 1, is right in slot 3 at 30 degrees.
             foreach (var (name, slot, right) in new[] { ("A", 0, 30f), ("B", 1, 300f) })
-                runes.Add(Part<RuneController>("Rune" + name, rune =>
+                runes.Add(Make<RuneController>("Rune" + name, rune =>
                 {
                     rune.transform.localEulerAngles = new Vector3(0, slot * 30, 0);
                     rune.positionOnBase = slot;
                     rune.RightSnapAngle = right;
                     rune.rune = rune.gameObject.AddComponent<MeshRenderer>();
-                    rune.gameObject.AddComponent<Animation>().clip = Clip("Lift", 1);
+                    AddAnimation(rune.gameObject, "Lift", 1);
                     var handler = Add<FreeDragAnimatorHandler>(rune.gameObject);
-                    handler.TargetInteraction = Watch("Lift" + name, rune.AddRune);
-                    handler.BackDragInteraction = Watch("Drop" + name, rune.RemoveRune);
+                    handler.TargetInteraction = Interaction("Lift" + name, rune.AddRune);
+                    handler.BackDragInteraction = Interaction("Drop" + name, rune.RemoveRune);
                     Transform from = new GameObject().transform, to = new GameObject().transform;
                     to.position = Vector3.right;
                     Build("Handle" + name, go =>
@@ -138,10 +138,10 @@ namespace Game.Tests.Puzzles
                         drag.AutoCompleteBackwards = true;
                     }, rune.transform);
                 }));
-            var zodiac = Part<ZodiacPuzzleController>("Zodiac", z => { z.Runes = runes; z.angles = Enumerable.Range(0, 12).Select(i => i * 30f).ToList(); });
+            var zodiac = Make<ZodiacPuzzleController>("Zodiac", z => { z.Runes = runes; z.angles = Enumerable.Range(0, 12).Select(i => i * 30f).ToList(); });
             System.Func<int> solved = Count(zodiac.OnSolved), powered = Count(zodiac.OnPowerOn);
             PlayerLoop.RunFrames(3);
-            System.Action<float> turn = degrees => { Circle("ZodiacRing", Px(Vector3.zero), degrees, 2); PlayerLoop.RunSeconds(0.6f); };
+            System.Action<float> turn = degrees => { DragAround("ZodiacRing", OnScreen(Vector3.zero), 150, 0, degrees, 2, startOutward: true); PlayerLoop.RunSeconds(0.6f); };
 
             // B is lifted off, the base turns two slots on under it, B is put back (in slot 3) and the base turns one back.
             Swipe("HandleB", new Vector2(400, 0), 20);
@@ -155,7 +155,7 @@ namespace Game.Tests.Puzzles
             Assert.Equal(3, runes[1].positionOnBase);
             turn(-25);
             Assert.Equal(1, solved());
-            Assert.Equal(new[] { "LiftB", "DropB" }, Fired);
+            Assert.Equal(new[] { "LiftB", "DropB" }, Raised);
             Assert.True(Quaternion.Angle(Quaternion.Euler(30, -30, -90), baseRotation.transform.localRotation) < 0.1f);
             Assert.All(runes, r => Assert.True(r.rune.material.IsKeywordEnabled("_EMISSION")));
         }

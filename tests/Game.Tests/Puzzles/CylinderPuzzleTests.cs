@@ -19,7 +19,7 @@ namespace Game.Tests.Puzzles
                 int index = i;
                 buttons[i] = Build("CylinderButton" + i, go => On(go, EventTriggerType.PointerClick, e => solver.OnButtonClick(index))).transform;
             }
-            solver = Part<CylinderButtonsSolver>("CylinderButtons", s => s.Buttons = buttons);
+            solver = Make<CylinderButtonsSolver>("CylinderButtons", s => s.Buttons = buttons);
             System.Func<int> solved = Count(solver.OnSolved);
             PlayerLoop.RunFrames(1);
             Assert.Equal(new[] { 3, 5 }, Enumerable.Range(0, 7).Where(i => solver.States[i]));
@@ -46,11 +46,11 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void CylinderFocusIsSolvedWhenTheRingsAreLinedUp()
         {
-            Scenes scenes = Preview();
+            Scenes scenes = OpenPreview();
             var rings = new Transform[3];
             for (int i = 0; i < 3; i++)
-                rings[i] = Part<CylinderFocusDetail>("FocusRing" + i, r => r.RotationSpeed = 60).transform;
-            CylinderFocusSolver solver = Part<CylinderFocusSolver>("CylinderFocus", s => { s.Details = rings; s.DetailsMaterial = Mat(); });
+                rings[i] = Make<CylinderFocusDetail>("FocusRing" + i, r => r.RotationSpeed = 60).transform;
+            CylinderFocusSolver solver = Make<CylinderFocusSolver>("CylinderFocus", s => { s.Details = rings; s.DetailsMaterial = NewMaterial("Details"); });
             System.Func<int> solved = Count(solver.OnSolved);
             PlayerLoop.RunFrames(1);
             float Off(int i) => Mathf.DeltaAngle(0, rings[i].localEulerAngles.z);
@@ -68,18 +68,18 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void CylinderFocusStageTwoIsSolvedWhenTheTurnsAreUndone()
         {
-            Scenes scenes = Preview();
+            Scenes scenes = OpenPreview();
             var rows = new List<Transform>[3];
             var triangles = new List<Transform>();
             for (int r = 0; r < 3; r++)
             {
                 rows[r] = new List<Transform>();
                 for (int c = 1; c <= 4; c++)
-                    rows[r].Add(Part<CylinderFocusStageTwoDetail>("c" + c + "_p" + (r + 1), d => d.transform.localEulerAngles = new Vector3(-90, 0, new[] { 0, 60, -60 }[r])).transform);
+                    rows[r].Add(Make<CylinderFocusStageTwoDetail>("c" + c + "_p" + (r + 1), d => d.transform.localEulerAngles = new Vector3(-90, 0, new[] { 0, 60, -60 }[r])).transform);
             }
             foreach (string name in new[] { "c1_triangle_1", "c2_triangle_2", "c3_triangle_3", "c4_triangle" })
                 triangles.Add(Build(name, go => go.transform.localEulerAngles = new Vector3(-90, 0, 0)).transform);
-            var solver = Part<CylinderFocusStageTwoSolver>("StageTwo", s =>
+            var solver = Make<CylinderFocusStageTwoSolver>("StageTwo", s =>
             {
                 s.Row1 = rows[0]; s.Row2 = rows[1]; s.Row3 = rows[2];
                 s.Triangles = triangles;

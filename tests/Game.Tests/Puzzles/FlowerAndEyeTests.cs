@@ -14,7 +14,7 @@ namespace Game.Tests.Puzzles
         {
             var elements = new List<ColorFlowerBodyElement>();
             foreach (string name in new[] { "Base" }.Concat(Enumerable.Range(1, 7).SelectMany(i => new[] { "Sphere" + i, "Plane" + i })))
-                elements.Add(Part<ColorFlowerBodyElement>(name, e =>
+                elements.Add(Make<ColorFlowerBodyElement>(name, e =>
                 {
                     e.gameObject.AddComponent<BoxCollider>();
                     e.Base = name == "Base";
@@ -22,7 +22,7 @@ namespace Game.Tests.Puzzles
                     e.Order = name.Last() - '0';
                     e.PlacementAnimation = Clip(name + "Placing", 0.5f);
                 }));
-            var solver = Part<ColorFlowerBodySolver>("FlowerBody", s => { s.Elements = elements; s.SelectedElements = new List<ColorFlowerBodyElement>(); s.Animation = s.gameObject.AddComponent<Animation>(); });
+            var solver = Make<ColorFlowerBodySolver>("FlowerBody", s => { s.Elements = elements; s.SelectedElements = new List<ColorFlowerBodyElement>(); s.Animation = s.gameObject.AddComponent<Animation>(); });
             System.Func<int> solved = Count(solver.OnSolved);
             System.Action<string> pair = part => { Gesture.Click("Base"); Gesture.Click(part); PlayerLoop.RunSeconds(1.2f); };
 
@@ -53,9 +53,9 @@ namespace Game.Tests.Puzzles
                     go.transform.position = new Vector3(i, 1, 0);
                     On(go, EventTriggerType.PointerClick, e => solver.OnPlacedElementClick(go));
                 });
-                elements.Add(Part<ColorFlowerTopElement>("TopPiece" + i, e => { e.PlacedCollider = slot.GetComponent<Collider>(); e.PlacedMeshRenderer = slot.GetComponent<MeshRenderer>(); }));
+                elements.Add(Make<ColorFlowerTopElement>("TopPiece" + i, e => { e.PlacedCollider = slot.GetComponent<Collider>(); e.PlacedMeshRenderer = slot.GetComponent<MeshRenderer>(); }));
             }
-            solver = Part<ColorFlowerTopSolver>("FlowerTop", s => s.Elements = elements);
+            solver = Make<ColorFlowerTopSolver>("FlowerTop", s => s.Elements = elements);
             System.Func<int> solved = Count(solver.OnSolved);
 
             Gesture.Click("TopSlot0");
@@ -79,19 +79,19 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void EyeColoursAreSolvedWhenEachRayIsInTheSocketOfItsColour()
         {
-            var solver = Part<EyeColorPuzzleSolver>("EyeColors", s => { s.RaycastCamera = Cam; s.SocketLayerMask = 1 << 8; s.Rays = new List<EyeColorRay>(); });
+            var solver = Make<EyeColorPuzzleSolver>("EyeColors", s => { s.RaycastCamera = MainCamera("CameraUI", 1); s.SocketLayerMask = 1 << 8; s.Rays = new List<EyeColorRay>(); });
             System.Func<int> solved = Count(solver.OnSolved);
             foreach (PuzzleColor color in new[] { PuzzleColor.Red, PuzzleColor.Blue })
             {
                 float x = color == PuzzleColor.Red ? -0.2f : 0.2f;
-                solver.Rays.Add(Part<EyeColorRay>("Ray" + color, r =>
+                solver.Rays.Add(Make<EyeColorRay>("Ray" + color, r =>
                 {
                     r.transform.position = new Vector3(x, -0.2f, 0);
                     r.Color = color;
                     r.MeshRenderer = r.gameObject.AddComponent<SkinnedMeshRenderer>();
                     r.MeshRenderer.material.color = color == PuzzleColor.Red ? Color.red : Color.blue;
                 }));
-                Part<EyeColorSocket>("Socket" + color, s =>
+                Make<EyeColorSocket>("Socket" + color, s =>
                 {
                     s.transform.position = new Vector3(x, 0.2f, 0);
                     s.gameObject.layer = 8;
@@ -103,7 +103,7 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunFrames(1);
             System.Action<string, string> drop = (ray, socket) =>
             {
-                Gesture.Drag(ray, Px(GameObject.Find(ray).transform.position), Px(GameObject.Find(socket).transform.position), 5);
+                Gesture.Drag(ray, OnScreen(GameObject.Find(ray).transform.position), OnScreen(GameObject.Find(socket).transform.position), 5);
                 PlayerLoop.RunSeconds(1.1f);
             };
 

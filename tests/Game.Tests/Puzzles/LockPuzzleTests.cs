@@ -11,25 +11,25 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void LetterLockOpensWhenTheRingsAreAtTheirEndsAndTheWordIsTapped()
         {
-            Scenes scenes = Preview();
+            Scenes scenes = OpenPreview();
             ABCPuzzleController abc = null;
             GameObject root = Build("ABC", go =>
             {
                 go.AddComponent<MeshRenderer>();
                 abc = Add<ABCPuzzleController>(go);
-                abc.ButtonMat = Mat();
+                abc.ButtonMat = NewMaterial("Buttons");
                 for (int i = 0; i < 2; i++)
                     Build("Ring" + i, ring =>
                     {
                         ring.transform.position = new Vector3(i * 0.4f - 0.2f, 0, 0);
                         ring.AddComponent<BoxCollider>();
-                        ring.AddComponent<Animation>().clip = Clip("Ring", 1);
+                        AddAnimation(ring, "Ring", 1);
                         var drag = Add<CircularDrag>(ring);
                         var handler = Add<FreeDragWithOutInteractAnimationHandler>(ring);
                         handler._drag = drag;
                         handler.OnAnimationProgress.AddListener(abc.CheckTimesOfAnimations);
                         drag.AnimationHandler = handler;
-                        drag.MainCamera = Cam;
+                        drag.MainCamera = MainCamera("CameraUI", 1);
                     }, go.transform);
                 foreach (char letter in "ALPHBETKIRZ")
                     Build(letter.ToString(), button =>
@@ -47,7 +47,7 @@ namespace Game.Tests.Puzzles
             foreach (CircularDrag ring in abc.Circles)
             {
                 Assert.InRange(ring.AnimationTime, 0.1f, 0.9f);
-                Circle(ring.name, Px(ring.transform.position), (1 - ring.AnimationTime) * 60 + 1, 10);
+                DragAround(ring.name, OnScreen(ring.transform.position), 150, 0, (1 - ring.AnimationTime) * 60 + 1, 10, startOutward: true);
             }
             Assert.True(abc.solved);
             Assert.True(abc.buttons.All(b => b.GetComponent<BoxCollider>().enabled));
@@ -65,22 +65,22 @@ namespace Game.Tests.Puzzles
         /// <summary>One clockwise (or counter-clockwise) flick on a paper lock circle, and its snap.</summary>
         void Flick(PaperLockCircle circle, float sign)
         {
-            Circle(circle.name, Px(circle.transform.position), 12 * sign, 2);
+            DragAround(circle.name, OnScreen(circle.transform.position), 150, 0, 12 * sign, 2, startOutward: true);
             PlayerLoop.RunSeconds(0.3f);
         }
 
         [Fact]
         public void PaperLockCirclesOpenWhenEveryCircleIsTurnedBackToItsPlace()
         {
-            PaperLockPuzzleController controller = Part<PaperLockPuzzleController>("PaperLock");
+            PaperLockPuzzleController controller = Make<PaperLockPuzzleController>("PaperLock");
             controller.Circles = new PaperLockCircle[2];
             for (int i = 0; i < 2; i++)
-                controller.Circles[i] = Part<PaperLockCircle>("Circle" + i, c =>
+                controller.Circles[i] = Make<PaperLockCircle>("Circle" + i, c =>
                 {
                     c.transform.localRotation = Quaternion.Euler(-90, 0, 0);
                     c.transform.position = new Vector3(i * 0.4f - 0.2f, 0, 0);
                     var rotation = Add<CardBoxCircularRotation>(c.gameObject);
-                    rotation.Camera = Cam;
+                    rotation.Camera = MainCamera("CameraUI", 1);
                     rotation.RotationAxis = Axis.Z;
                     rotation.SnappingStep = 10;
                     rotation.DragThreshold = 0.15f;
@@ -110,17 +110,17 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void FlaskLockOpensWhenEveryRingIsTurnedToItsMark()
         {
-            Camera cam = Cam;
+            MainCamera("CameraUI", 1);
             Transform body = new GameObject("FlaskBody").transform;
             var rings = new FlaskLockBehaviour[2];
             for (int i = 0; i < 2; i++)
-                rings[i] = Part<FlaskLockBehaviour>("FlaskRing" + i, r =>
+                rings[i] = Make<FlaskLockBehaviour>("FlaskRing" + i, r =>
                 {
                     r.ParallelCheck = body;
                     r.SnappingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     r.RotationSpeed = 5;
                 });
-            FlaskBehaviour flask = Part<FlaskBehaviour>("Flask", f => f.Locks = rings.ToList());
+            FlaskBehaviour flask = Make<FlaskBehaviour>("Flask", f => f.Locks = rings.ToList());
             System.Func<int> opened = Count(flask.OnSolved);
             PlayerLoop.RunFrames(1);
 
@@ -146,7 +146,7 @@ namespace Game.Tests.Puzzles
         {
             CacheDoorBehaviour left = null, right = null;
             foreach (string name in new[] { "DoorLeft", "DoorRight" })
-                Part<CacheDoorBehaviour>(name, d =>
+                Make<CacheDoorBehaviour>(name, d =>
                 {
                     d.transform.localEulerAngles = new Vector3(0, name == "DoorLeft" ? 120 : 90, 0);
                     d.MinRotation = 30;

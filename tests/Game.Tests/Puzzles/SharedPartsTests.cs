@@ -10,12 +10,12 @@ namespace Game.Tests.Puzzles
         /// <summary>A slider as the scenes have it: its Animation's clip played by an AnimationHandler (or a subclass) and a LinearDrag along x.</summary>
         LinearDrag Slider<THandler>(string name = "Slider", System.Action<THandler> setup = null) where THandler : AnimationHandler
         {
-            Camera cam = Cam;
+            Camera cam = MainCamera("CameraUI", 1);
             Transform from = Build(name + "From", go => go.transform.position = new Vector3(-0.3f, 0, 0)).transform;
             Transform to = Build(name + "To", go => go.transform.position = new Vector3(0.3f, 0, 0)).transform;
-            LinearDrag drag = Part<LinearDrag>(name, d =>
+            LinearDrag drag = Make<LinearDrag>(name, d =>
             {
-                d.gameObject.AddComponent<Animation>().clip = Clip(name + "Clip", 2);
+                AddAnimation(d.gameObject, name + "Clip", 2);
                 setup?.Invoke(Add<THandler>(d.gameObject));
                 d.MainCamera = cam;
                 d.DragFrom = from;
@@ -29,7 +29,7 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void LinearDragMovesTheAnimationByItsModesAndCompletesOnRelease()
         {
-            Interactable done = Watch("Done");
+            Interactable done = Interaction("Done");
             LinearDrag drag = Slider<AnimationHandler>(setup: h => h.TargetInteraction = done);
             AnimationClip clip = drag.GetComponent<Animation>().clip;
 
@@ -50,10 +50,10 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(3);
             Assert.Equal(1f, drag.AnimationTime);
             Assert.Equal(2f, clip.sampledTime, 3);
-            Assert.Equal(new[] { "Done" }, Fired);
+            Assert.Equal(new[] { "Done" }, Raised);
             Swipe("Slider", new Vector2(-200, 0));
             PlayerLoop.RunSeconds(3);
-            Assert.Equal(new[] { "Done" }, Fired);
+            Assert.Equal(new[] { "Done" }, Raised);
             Assert.Equal(2f, clip.sampledTime, 3);
 
             drag.Reset();
@@ -68,50 +68,49 @@ namespace Game.Tests.Puzzles
             Swipe("Slider", new Vector2(400, 0), 16);
             PlayerLoop.RunSeconds(3);
             Assert.Equal(0f, drag.AnimationTime);
-            Assert.Equal(new[] { "Done" }, Fired);
+            Assert.Equal(new[] { "Done" }, Raised);
         }
     
         [Fact]
         public void FreeDragAnimatorHandlerInteractsAtEachEndInTurn()
         {
-            Interactable forward = Watch("Forward"), back = Watch("Back");
+            Interactable forward = Interaction("Forward"), back = Interaction("Back");
             LinearDrag drag = Slider<FreeDragAnimatorHandler>(setup: h => { h.TargetInteraction = forward; h.BackDragInteraction = back; });
 
             Swipe("Slider", new Vector2(400, 0), 20);
             Swipe("Slider", new Vector2(-100, 0), 2);
             Swipe("Slider", new Vector2(400, 0), 4);
             PlayerLoop.RunFrames(2);
-            Assert.Equal(new[] { "Forward" }, Fired);
+            Assert.Equal(new[] { "Forward" }, Raised);
             Swipe("Slider", new Vector2(-400, 0), 20);
             Swipe("Slider", new Vector2(400, 0), 20);
             PlayerLoop.RunFrames(2);
-            Assert.Equal(new[] { "Forward", "Back", "Forward" }, Fired);
+            Assert.Equal(new[] { "Forward", "Back", "Forward" }, Raised);
         }
 
         [Fact]
         public void CircularDragFollowsThePointerAroundTheObjectAndKeepsItsInertia()
         {
-            CircularDrag wheel = Part<CircularDrag>("Wheel", w =>
+            CircularDrag wheel = Make<CircularDrag>("Wheel", w =>
             {
-                w.gameObject.AddComponent<Animation>().clip = Clip("Turn", 1);
-                Add<AnimationHandler>(w.gameObject);
-                w.MainCamera = Cam;
+                AddHandler(w.gameObject, "Turn");
+                w.MainCamera = MainCamera("CameraUI", 1);
             });
-            Vector2 pivot = Px(Vector3.zero);
+            Vector2 pivot = OnScreen(Vector3.zero);
 
             // Degrees turned times delta time: 15 degrees counter-clockwise are a quarter.
-            Circle("Wheel", pivot, 15, 15);
+            DragAround("Wheel", pivot, 150, 0, 15, 15, startOutward: true);
             Assert.Equal(0.25f, wheel.AnimationTime, 2);
-            Circle("Wheel", pivot, -60, 15);
+            DragAround("Wheel", pivot, 150, 0, -60, 15, startOutward: true);
             Assert.Equal(0f, wheel.AnimationTime);
             wheel.Direction = -1;
-            Circle("Wheel", pivot, -30, 15);
+            DragAround("Wheel", pivot, 150, 0, -30, 15, startOutward: true);
             Assert.Equal(0.5f, wheel.AnimationTime, 2);
 
             // Released while turning, it runs on towards the end.
             wheel.EnableInertia = true;
             wheel.VelocityScale = 60;
-            Circle("Wheel", pivot, -6, 6);
+            DragAround("Wheel", pivot, 150, 0, -6, 6, startOutward: true);
             PlayerLoop.RunSeconds(3);
             Assert.InRange(wheel.AnimationTime, 0.99f, 1f);
         }
@@ -119,18 +118,18 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void ChangerCounterAndKnifeActOnTheHandlersProgress()
         {
-            Interactable first = Watch("First"), second = Watch("Second");
+            Interactable first = Interaction("First"), second = Interaction("Second");
             LinearDrag drag = Slider<AnimationHandler>(setup: h => h.TargetInteraction = first);
             AnimationClip other = Clip("Other", 2);
-            var changer = Part<ChangerForAnimationHandler>("Changer", c =>
+            var changer = Make<ChangerForAnimationHandler>("Changer", c =>
             {
                 c._animhandler = drag.AnimationHandler;
                 c._newInteracable = second;
                 c._newClip = other;
             });
             var rope = Build("Rope", go => go.AddComponent<Animator>()).GetComponent<Animator>();
-            var knife = Part<KnifeCardboardCut>("Knife", k => { k.RopeAnimator = rope; k.CutSpeed = 60; });
-            var counter = Part<InteractionsCounter>("Counter", c => c.TargetInteractionsCount = 2);
+            var knife = Make<KnifeCardboardCut>("Knife", k => { k.RopeAnimator = rope; k.CutSpeed = 60; });
+            var counter = Make<InteractionsCounter>("Counter", c => c.TargetInteractionsCount = 2);
             System.Func<int> cut = Count(knife.OnComplete), counted = Count(counter.OnComplete);
             drag.AnimationHandler.OnAnimationProgress.AddListener(knife.OnAnimationProgress);
             knife.OnComplete.AddListener(counter.Interact);
@@ -144,7 +143,7 @@ namespace Game.Tests.Puzzles
             Assert.Equal(1f, rope.GetFloat("Cut"));
             Assert.Equal(1, cut());
             Assert.Equal(2f, other.sampledTime, 3);
-            Assert.Equal(new[] { "Second" }, Fired);
+            Assert.Equal(new[] { "Second" }, Raised);
             Assert.True(changer == null);
 
             Assert.Equal(0, counted());
@@ -157,7 +156,7 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void BlockerStopsPreviewDragsWhileEnabled()
         {
-            Scenes scenes = Preview();
+            Scenes scenes = OpenPreview();
             GameObject blocker = Build("Blocker", go => go.AddComponent<CrossUnsolvedItemBlocker>());
             Assert.False(scenes.Preview.AllowDrag);
             blocker.SetActive(false);
@@ -167,13 +166,13 @@ namespace Game.Tests.Puzzles
         [Fact]
         public void PerlinNoiseShakesAroundTheStartAndFadesOut()
         {
-            var position = Part<PerlinNoisePosition>("Shaking", p =>
+            var position = Make<PerlinNoisePosition>("Shaking", p =>
             {
                 p.transform.localPosition = new Vector3(1, 2, 3);
                 p.ScaleByAxis = Vector3.one * 0.1f;
                 p.SpeedByAxis = new Vector3(1, 2, 3);
             });
-            var rotation = Part<PerlinNoiseRotation>("Swaying", r => { r.ScaleByAxis = Vector3.one * 5; r.SpeedByAxis = new Vector3(1, 2, 3); });
+            var rotation = Make<PerlinNoiseRotation>("Swaying", r => { r.ScaleByAxis = Vector3.one * 5; r.SpeedByAxis = new Vector3(1, 2, 3); });
 
             position.SetActive(true);
             PlayerLoop.RunSeconds(1.1f);
@@ -203,7 +202,7 @@ namespace Game.Tests.Puzzles
         public void HintPaperShowsItsPartsAndLightsThePattern()
         {
             GameObject paper = null, pattern = null;
-            var hint = Part<HintPaperBehaviour>("Hint", h =>
+            var hint = Make<HintPaperBehaviour>("Hint", h =>
             {
                 paper = h.PaperGameObject = new GameObject("Paper");
                 pattern = h.PatternGameObject = new GameObject("Pattern");
@@ -211,7 +210,7 @@ namespace Game.Tests.Puzzles
                 paper.transform.SetParent(h.transform);
                 pattern.transform.SetParent(h.transform);
                 h.PaperRenderer = paper.AddComponent<MeshRenderer>();
-                h.PaperRenderer.materials = new[] { Mat(), Mat() };
+                h.PaperRenderer.materials = new[] { NewMaterial("Paper"), NewMaterial("Glow") };
                 h.IlluminationCurve = AnimationCurve.Linear(0, 0, 1, 1);
             });
             Material glow = hint.PaperRenderer.materials[1];
@@ -255,11 +254,13 @@ namespace Game.Tests.Puzzles
             Assert.False(location());
 
             Build("Saver", go => { go.AddComponent<Quadanor.Core.Saver.GameBot>(); go.AddComponent<Quadanor.Core.Saver.Saver>(); });
-            Watch("CubeSolvedInteraction").Interact();
+            Interaction("CubeSolvedInteraction", save: true).Interact();
             PlayerLoop.RunFrames(1);
             Quadanor.Core.Saver.Saver.GetInstance().Save();
             Restart();
             Assert.True(location());
+            // Where no reaction log was made yet the game logs it as missing (an error); no other error may show.
+            Log.RemoveAll(l => l == "Error: Save missing!");
         }
     }
 }
