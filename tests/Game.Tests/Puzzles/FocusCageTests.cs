@@ -6,18 +6,18 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class FocusCageTests : PuzzleRigTest
+    public class FocusCageTests : PuzzleTest
     {
         [Fact]
         public void PlatesGoThroughFreeSlotsOnlyAndSolveInTheirOwn()
         {
             var cage = Make<FocusCageSolver>("Cage");
-            FocusCageSlot entry = Make<FocusCageSlot>("Entry"), mid = Make<FocusCageSlot>("Mid", Vector3.right), end = Make<FocusCageSlot>("End", Vector3.right * 2);
+            FocusCageSlot entry = Make<FocusCageSlot>("Entry"), mid = Make<FocusCageSlot>("Mid", position: Vector3.right), end = Make<FocusCageSlot>("End", position: Vector3.right * 2);
             entry.Connections = new List<FocusCageSlot> { mid };
             mid.Connections = new List<FocusCageSlot> { entry, end };
             end.Connections = new List<FocusCageSlot> { mid };
-            Transform unused = Make<Transform>("Unused", Vector3.down);
-            FocusCageTrygramm Plate(string name, FocusCageSlot correct) => Make<FocusCageTrygramm>(name, default(Vector3), p =>
+            Transform unused = Make<Transform>("Unused", position: Vector3.down);
+            FocusCageTrygramm Plate(string name, FocusCageSlot correct) => Make<FocusCageTrygramm>(name, p =>
             {
                 p.CorrectSlot = correct;
                 p.UnusedSlot = unused;
@@ -54,7 +54,6 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(0.6f);
             Assert.Equal(new[] { "solved" }, Raised);
             Assert.Same(end.transform, far.transform.parent);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

@@ -5,15 +5,15 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class GemsLabTests : PuzzleRigTest
+    public class GemsLabTests : PuzzleTest
     {
         [Fact]
         public void GemsLitInLinkedOrderSolveAndAWrongGemResets()
         {
-            GemsController Gem(string name, bool inChain = true) => Make<GemsController>(name, default(Vector3), g => { g.gameObject.AddComponent<MeshRenderer>(); g.Istrue = inChain; });
+            GemsController Gem(string name, bool inChain = true) => Make<GemsController>(name, g => { g.gameObject.AddComponent<MeshRenderer>(); g.Istrue = inChain; });
             GemsController a = Gem("A"), b = Gem("B"), c = Gem("C"), decoy = Gem("Decoy", false);
             a.next = b; b.backward = a; b.next = c; c.backward = b;
-            var lab = Make<GemsLabController>("Lab", default(Vector3), l =>
+            var lab = Make<GemsLabController>("Lab", l =>
             {
                 l.gems = new List<GemsController> { a, b, c };
                 l.startGems = a.GetComponent<MeshRenderer>();
@@ -41,7 +41,6 @@ namespace Game.Tests.Puzzles
             b.TapOnGem();
             c.TapOnGem();
             Assert.Equal(new[] { "solved" }, Raised);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

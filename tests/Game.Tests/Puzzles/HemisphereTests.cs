@@ -7,18 +7,16 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class HemisphereTests : PuzzleRigTest
+    public class HemisphereTests : PuzzleTest
     {
-        static readonly Vector2 Middle = new Vector2(960, 540);
-
         [Fact]
         public void LabyrinthRollsTheBallWhileTiltedTowardItsWayUntilTheEnd()
         {
             var clip = new AnimationClip { length = 2f };
-            var labyrinth = Make<HemisphereLabyrinthSolver>("Labyrinth", default(Vector3), s =>
+            var labyrinth = Make<HemisphereLabyrinthSolver>("Labyrinth", s =>
             {
-                s.HemisphereTransform = Make<Transform>("Hemisphere", default(Vector3), null, s.transform);
-                s.BallObject = Make<Transform>("Ball", default(Vector3), null, s.HemisphereTransform).gameObject;
+                s.HemisphereTransform = Make<Transform>("Hemisphere", parent: s.transform);
+                s.BallObject = Make<Transform>("Ball", parent: s.HemisphereTransform).gameObject;
                 s.BallTransform = s.BallObject.transform;
                 s.BallClip = clip;
                 s.RotationSpeed = 30;
@@ -28,12 +26,12 @@ namespace Game.Tests.Puzzles
             Hook(labyrinth.OnSolved, "solved");
 
             // Tilted away from the ball's way, the ball stays at the start.
-            Gesture.Drag("Labyrinth", Middle, Middle - new Vector2(200, 0), 5);
+            Swipe("Labyrinth", new Vector2(-200, 0), 5);
             Assert.Equal(20f, labyrinth.HemisphereTransform.localEulerAngles.y, 3);
             PlayerLoop.RunSeconds(1);
             Assert.Equal(0f, clip.sampledTime);
 
-            Gesture.Drag("Labyrinth", Middle, Middle + new Vector2(400, 0), 10);
+            Swipe("Labyrinth", new Vector2(400, 0));
             Assert.Equal(340f, labyrinth.HemisphereTransform.localEulerAngles.y, 3);
             PlayerLoop.RunSeconds(0.5f);
             Assert.InRange(clip.sampledTime, 0.5f, 1.5f);
@@ -41,7 +39,6 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(2);
             Assert.Equal(2f, clip.sampledTime);
             Assert.Equal(new[] { "solved" }, Raised);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -51,17 +48,17 @@ namespace Game.Tests.Puzzles
             int layer = LayerMask.NameToLayer("UI");
             // Five points in a row on the sphere's face, each linked to its neighbours; a scene file
             // gives the lines their own copies of the points.
-            var transforms = Enumerable.Range(0, 5).Select(i => Make<Transform>("P" + i, new Vector3(i * 0.2f - 0.4f, 0, -0.05f))).ToList();
+            var transforms = Enumerable.Range(0, 5).Select(i => Make<Transform>("P" + i, position: new Vector3(i * 0.2f - 0.4f, 0, -0.05f))).ToList();
             HemispherePoint Point(int i) => new HemispherePoint { Name = "P" + i, Transform = transforms[i], Links = transforms.Where((t, j) => j == i - 1 || j == i + 1).ToList() };
-            var solver = Make<HemisphereSumSolver>("Sum", default(Vector3), s =>
+            var solver = Make<HemisphereSumSolver>("Sum", s =>
             {
                 s.Camera = Camera.main;
                 s.Sum = 3;
                 s.Points = Enumerable.Range(0, 5).Select(Point).ToList();
                 s.Lines = new List<HemisphereSumLine> { new HemisphereSumLine { Points = new List<HemispherePoint> { Point(0), Point(1) } }, new HemisphereSumLine { Points = new List<HemispherePoint> { Point(3), Point(4) } } };
             });
-            Make<BoxCollider>("Sphere", new Vector3(0, 0, 0), c => c.size = new Vector3(4, 4, 0.1f));
-            HemisphereSumSnippet Token(string name, int value, int at) => Make<HemisphereSumSnippet>(name, transforms[at].position, t =>
+            Make<BoxCollider>("Sphere", c => c.size = new Vector3(4, 4, 0.1f));
+            HemisphereSumSnippet Token(string name, int value, int at) => Make<HemisphereSumSnippet>(name, position: transforms[at].position, setup: t =>
             {
                 t.gameObject.layer = layer;
                 t.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
@@ -97,7 +94,6 @@ namespace Game.Tests.Puzzles
             Assert.Equal(new[] { "solved" }, Raised);
             PlayerLoop.RunFrames(1);
             Assert.Null(fourth.GetComponent<BoxCollider>());
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

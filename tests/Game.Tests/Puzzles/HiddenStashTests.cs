@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class HiddenStashTests : PuzzleRigTest
+    public class HiddenStashTests : PuzzleTest
     {
         [Fact]
         public void TheCodeOpensTheStashAndAWrongButtonStartsItOver()
         {
-            var buttons = Enumerable.Range(1, 8).Select(i => Make<HiddenStashPuzzleButton>("Button" + i, new Vector3(i, -0.4013091f, 0))).ToList();
-            var stash = Make<HiddenStashPuzzleSolver>("Stash", default(Vector3), s =>
+            var buttons = Enumerable.Range(1, 8).Select(i => Make<HiddenStashPuzzleButton>("Button" + i, position: new Vector3(i, -0.4013091f, 0))).ToList();
+            var stash = Make<HiddenStashPuzzleSolver>("Stash", s =>
             {
                 s.Buttons = buttons;
                 s.Bottom = Make<Transform>("Bottom");
@@ -39,7 +39,6 @@ namespace Game.Tests.Puzzles
             Gesture.Click("Button3");
             Assert.True(buttons[2].Pressed);
             Assert.Equal(new[] { "solved" }, Raised);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

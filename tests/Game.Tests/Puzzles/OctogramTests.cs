@@ -7,14 +7,12 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class OctogramTests : PuzzleRigTest
+    public class OctogramTests : PuzzleTest
     {
-        static readonly Vector2 Middle = new Vector2(960, 540);
-
         /// <summary>One sideways drag frame of dx pixels on the named object, then the time for its turn.</summary>
         static void Nudge(string target, float dx)
         {
-            Gesture.Drag(target, Middle, Middle + new Vector2(dx, 0), 1);
+            Swipe(target, new Vector2(dx, 0), 1);
             PlayerLoop.RunSeconds(0.4f);
         }
 
@@ -23,7 +21,7 @@ namespace Game.Tests.Puzzles
         {
             var legs = Enumerable.Range(0, 3).Select(i => Make<OctogramLegElement>("Leg" + i)).ToList();
             var plates = Make<BoxCollider>("Plates");
-            var solver = Make<OctogramLegSolver>("Legs", default(Vector3), s => { s.Elements = legs; s.PlatesCollider = plates; });
+            var solver = Make<OctogramLegSolver>("Legs", s => { s.Elements = legs; s.PlatesCollider = plates; });
             Hook(solver.OnSolved, "solved");
             PlayerLoop.RunFrames(1);
             Assert.False(plates.enabled);
@@ -40,7 +38,6 @@ namespace Game.Tests.Puzzles
             Assert.All(legs, l => Assert.Equal(0f, Mathf.DeltaAngle(0, l.transform.localEulerAngles.y), 2));
             PlayerLoop.RunFrames(1);
             Assert.Null(legs[0].GetComponent<OctogramLegElement>());
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -48,14 +45,14 @@ namespace Game.Tests.Puzzles
         {
             MainCamera();
             var grid = new List<Vector3> { new Vector3(-1, 0, 0), new Vector3(1, 0, 0) };
-            OctogramPlate Plate(string name, int correct, int current) => Make<OctogramPlate>(name, grid[current] + Vector3.up * OctogramPlate.IdleY, p =>
+            OctogramPlate Plate(string name, int correct, int current) => Make<OctogramPlate>(name, position: grid[current] + Vector3.up * OctogramPlate.IdleY, setup: p =>
             {
                 p.gameObject.AddComponent<MeshRenderer>();
                 p.PositionCorrect = correct;
                 p.PositionCurrent = current;
             });
             OctogramPlate a = Plate("PlateA", 0, 1), b = Plate("PlateB", 1, 0);
-            var solver = Make<OctogramPlateSolver>("Octogram", default(Vector3), s => { s.Plates = new List<OctogramPlate> { a, b }; s.GridPositions = grid; });
+            var solver = Make<OctogramPlateSolver>("Octogram", s => { s.Plates = new List<OctogramPlate> { a, b }; s.GridPositions = grid; });
             Hook(solver.OnSolved, "solved");
 
             Gesture.Click("PlateA");
@@ -82,7 +79,6 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(2.6f);
             Assert.Equal(new[] { "solved" }, Raised);
             Assert.Equal(OctogramPlate.IdleY, b.transform.position.y, 3);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

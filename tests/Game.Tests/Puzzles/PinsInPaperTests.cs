@@ -6,23 +6,20 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class PinsInPaperTests : PuzzleRigTest
+    public class PinsInPaperTests : PuzzleTest
     {
         [Fact]
         public void AllPinsPutSolveAndClosingThePreviewTakesThemOut()
         {
-            var scenes = new Scenes();
-            scenes.BuildUI();
-            PinPlacer Pin(string name) => Make<PinPlacer>(name, default(Vector3), p =>
+            Scenes scenes = OpenPreview();
+            PinPlacer Pin(string name) => Make<PinPlacer>(name, p =>
             {
                 p.Renderer = p.gameObject.AddComponent<MeshRenderer>();
                 p.PlaceCollider = p.gameObject.AddComponent<BoxCollider>();
-                var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
-                click.callback.AddListener(d => p.PlacePin());
-                p.gameObject.AddComponent<EventTrigger>().triggers.Add(click);
+                On(p.gameObject, EventTriggerType.PointerClick, d => p.PlacePin());
             });
             PinPlacer first = Pin("Pin1"), second = Pin("Pin2");
-            var paper = Make<PutPinsInPaper>("Paper", default(Vector3), s => s.Pins = new List<PinPlacer> { first, second });
+            var paper = Make<PutPinsInPaper>("Paper", s => s.Pins = new List<PinPlacer> { first, second });
             Hook(paper.OnSolved, "solved");
             PlayerLoop.RunFrames(1);
             Assert.False(first.Renderer.enabled);
@@ -37,7 +34,6 @@ namespace Game.Tests.Puzzles
             Assert.Empty(Raised);
             Gesture.Click("Pin1");
             Assert.Equal(new[] { "solved" }, Raised);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

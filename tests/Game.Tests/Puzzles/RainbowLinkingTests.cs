@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class RainbowLinkingTests : PuzzleRigTest
+    public class RainbowLinkingTests : PuzzleTest
     {
         [Fact]
         public void EachRaySentToItsSocketSolvesAndAnotherRayTakenSendsTheFirstHome()
         {
-            RainbowSocket Socket(string name, float x) => Make<RainbowSocket>(name, new Vector3(x, 2, 0), s => s.gameObject.AddComponent<BoxCollider>().enabled = false);
-            RainbowRay Ray(string name, float x, RainbowSocket socket) => Make<RainbowRay>(name, new Vector3(x, 0, 0), r =>
+            RainbowSocket Socket(string name, float x) => Make<RainbowSocket>(name, s => s.gameObject.AddComponent<BoxCollider>().enabled = false, new Vector3(x, 2, 0));
+            RainbowRay Ray(string name, float x, RainbowSocket socket) => Make<RainbowRay>(name, position: new Vector3(x, 0, 0), setup: r =>
             {
                 r.gameObject.AddComponent<SphereCollider>();
                 r.CorrectLinkPosition = socket.transform;
@@ -20,10 +20,10 @@ namespace Game.Tests.Puzzles
             });
             RainbowSocket redSocket = Socket("RedSocket", 0), blueSocket = Socket("BlueSocket", 1);
             RainbowRay red = Ray("Red", 0, redSocket), blue = Ray("Blue", 1, blueSocket);
-            var solver = Make<RainbowLinkingSolver>("Rainbow", default(Vector3), s =>
+            var solver = Make<RainbowLinkingSolver>("Rainbow", s =>
             {
                 s.Rays = new List<RainbowRay> { red, blue };
-                s.RayReanimatorPosition = Make<Transform>("Reanimator", new Vector3(0, -2, 0));
+                s.RayReanimatorPosition = Make<Transform>("Reanimator", position: new Vector3(0, -2, 0));
             });
             Hook(solver.OnSolved, "solved");
             PlayerLoop.RunFrames(1);
@@ -46,7 +46,6 @@ namespace Game.Tests.Puzzles
             Gesture.Click("Red");
             Gesture.Click("RedSocket");
             Assert.Equal(new[] { "solved" }, Raised);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

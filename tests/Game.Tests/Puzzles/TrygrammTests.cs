@@ -6,21 +6,21 @@ using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class TrygrammTests : PuzzleRigTest
+    public class TrygrammTests : PuzzleTest
     {
         [Fact]
         public void PlatesSeatedInTheirSlotsSolveAndASeatedPlateTappedFloatsAgain()
         {
-            TrygrammSlot Slot(string name, float x) => Make<TrygrammSlot>(name, new Vector3(x, 0, 1), s => s.Collider = s.gameObject.AddComponent<BoxCollider>());
+            TrygrammSlot Slot(string name, float x) => Make<TrygrammSlot>(name, s => s.Collider = s.gameObject.AddComponent<BoxCollider>(), new Vector3(x, 0, 1));
             TrygrammSlot left = Slot("LeftSlot", -1), right = Slot("RightSlot", 1);
-            TrygrammPlate Plate(string name, float x, TrygrammSlot correct) => Make<TrygrammPlate>(name, new Vector3(x, -1, 0), p => { p.Transform = p.transform; p.CorrectSlot = correct; });
+            TrygrammPlate Plate(string name, float x, TrygrammSlot correct) => Make<TrygrammPlate>(name, p => { p.Transform = p.transform; p.CorrectSlot = correct; }, new Vector3(x, -1, 0));
             TrygrammPlate fire = Plate("Fire", -1, left), water = Plate("Water", 1, right);
-            var solver = Make<TrygrammPuzzleSolver>("Trygramm", default(Vector3), s =>
+            var solver = Make<TrygrammPuzzleSolver>("Trygramm", s =>
             {
                 s.Plates = new List<TrygrammPlate> { fire, water };
                 s.Slots = new List<TrygrammSlot> { left, right };
-                s.PlatesStart = new List<Transform> { Make<Transform>("Start1", new Vector3(-1, -1, 0)), Make<Transform>("Start2", new Vector3(1, -1, 0)) };
-                s.PlatesFloating = new List<Transform> { Make<Transform>("Float1", new Vector3(-1, 1, 0)), Make<Transform>("Float2", new Vector3(1, 1, 0)) };
+                s.PlatesStart = new List<Transform> { Make<Transform>("Start1", position: new Vector3(-1, -1, 0)), Make<Transform>("Start2", position: new Vector3(1, -1, 0)) };
+                s.PlatesFloating = new List<Transform> { Make<Transform>("Float1", position: new Vector3(-1, 1, 0)), Make<Transform>("Float2", position: new Vector3(1, 1, 0)) };
                 s.ActivationObject = Make<Transform>("Activator").gameObject;
             });
             Hook(solver.OnSolved, "solved");
@@ -50,7 +50,6 @@ namespace Game.Tests.Puzzles
             Seat("Water", "RightSlot");
             Assert.Equal(new[] { "solved" }, Raised);
             Assert.Same(left.transform, fire.transform.parent);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }

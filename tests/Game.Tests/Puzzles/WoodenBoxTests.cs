@@ -1,19 +1,18 @@
 using System.Collections.Generic;
 using Quadanor.Riddlord.Interactions;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.Puzzles
 {
-    public class WoodenBoxTests : PuzzleRigTest
+    public class WoodenBoxTests : PuzzleTest
     {
         [Fact]
         public void PiecesComeOffInOrderTheButtonFreesTheLastAndTheBoxIsSolved()
         {
             MainCamera();
-            Transform dragLeft = Make<Transform>("DragLeft", Vector3.left), dragRight = Make<Transform>("DragRight", Vector3.right);
-            WoodenBoxPiece Piece(string name, params WoodenBoxPiece[] parents) => Make<WoodenBoxPiece>(name, default(Vector3), p =>
+            Transform dragLeft = Make<Transform>("DragLeft", position: Vector3.left), dragRight = Make<Transform>("DragRight", position: Vector3.right);
+            WoodenBoxPiece Piece(string name, params WoodenBoxPiece[] parents) => Make<WoodenBoxPiece>(name, p =>
             {
                 p.MainCamera = Camera.main;
                 p.DragPointLeft = dragLeft;
@@ -24,15 +23,14 @@ namespace Game.Tests.Puzzles
             });
             WoodenBoxPiece lid = Piece("Lid"), side = Piece("Side", lid), bottom = Piece("Bottom");
             bottom.RequiresButtonPress = true;
-            var box = Make<WoodenBoxSolver>("Box", default(Vector3), s =>
+            var box = Make<WoodenBoxSolver>("Box", s =>
             {
                 s.Pieces = new List<WoodenBoxPiece> { lid, side, bottom };
                 s.ButtonActivationPieces = new List<WoodenBoxPiece> { side };
                 s.ButtonTransform = Make<Transform>("VioletButton");
             });
             Hook(box.OnSolved, "solved");
-            var middle = new Vector2(960, 540);
-            void Pull(string piece) => Gesture.Drag(piece, middle, middle + new Vector2(300, 0), 10);
+            void Pull(string piece) => Swipe(piece, new Vector2(300, 0));
 
             // The side is held by the lid, the bottom by the button, the button by the side.
             Pull("Side");
@@ -50,7 +48,6 @@ namespace Game.Tests.Puzzles
             Assert.Equal(new[] { "solved" }, Raised);
             PlayerLoop.RunSeconds(10);
             Assert.True(lid == null && box.ButtonTransform == null);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
     }
 }
