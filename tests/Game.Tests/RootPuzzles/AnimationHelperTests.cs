@@ -1,12 +1,11 @@
 using Quadanor.Core.ConditionReaction;
 using Quadanor.Riddlord.Interactions;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class AnimationHelperTests : RootPuzzleTest
+    public class AnimationHelperTests : PuzzleTest
     {
         [Fact]
         public void FlasksPouredInTheirWindowsFillTheFluidAndBothEmptiedFinishIt()
@@ -26,15 +25,15 @@ namespace Game.Tests.RootPuzzles
             chem.HCNlineDrag.GetComponent<AnimationHandler>().OnAnimationProgress.AddListener(chem.SetAnimationTime);
             PlayerLoop.RunFrames(1);
 
-            DragUp("KOH", 6);
+            Swipe("KOH", new Vector2(0, 120), 6);
             Assert.Equal((0.5f - 0.4f) * 1.82f, fluid.Clip.sampledTime, 0.001f);
             Assert.False(chem.chemicalReact1.isPlaying);
-            DragUp("HCN", 7);
+            Swipe("HCN", new Vector2(0, 140), 7);
             Assert.Equal(0.182f + (7 / 12f - 0.49f) * 1.65f, fluid.Clip.sampledTime, 0.001f);
             Assert.True(chem.chemicalReact1.isPlaying);
 
-            DragUp("KOH", 4);
-            DragUp("HCN", 4);
+            Swipe("KOH", new Vector2(0, 80), 4);
+            Swipe("HCN", new Vector2(0, 80), 4);
             PlayerLoop.RunSeconds(1);
             Assert.Equal(1f, fluid.Clip.sampledTime);
             Assert.Equal(1, reacted);
@@ -52,12 +51,12 @@ namespace Game.Tests.RootPuzzles
             two._lineDrag = lid;
             lid.GetComponent<AnimationHandler>().OnAnimationProgress.AddListener(two.SetTimeForSecondAnimation);
             PlayerLoop.RunFrames(1);
-            DragUp("Lid", 6);
+            Swipe("Lid", new Vector2(0, 120), 6);
             Assert.Equal(0.5f, two.GetComponent<Animation>().clip.sampledTime, 0.001f);
 
             // A dial whose each finish runs the next clip and interaction.
             int[] done = new int[3];
-            var clips = new[] { new AnimationClip { name = "Open0", length = 1 }, new AnimationClip { name = "Open1", length = 1 } };
+            var clips = new[] { Clip("Open0", 1), Clip("Open1", 1) };
             GameObject dial = Build("Dial", go =>
             {
                 AddHandler(go, "Open0");
@@ -78,12 +77,12 @@ namespace Game.Tests.RootPuzzles
             changer.anim.Clip = clips[0];
             PlayerLoop.RunFrames(1);
 
-            DragAround("Dial", new Vector2(960, 540), 100, 0, 90);
+            DragAround("Dial", Scenes.ScreenMiddle, 100, 0, 90);
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { 1, 0, 0 }, done);
             Assert.Same(clips[1], changer.anim.Clip);
             Assert.Equal(0f, dial.GetComponent<CircularDrag>().AnimationTime);
-            DragAround("Dial", new Vector2(960, 540), 100, 0, 90);
+            DragAround("Dial", Scenes.ScreenMiddle, 100, 0, 90);
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { 1, 1, 0 }, done);
             Assert.Equal(1f, clips[1].sampledTime);

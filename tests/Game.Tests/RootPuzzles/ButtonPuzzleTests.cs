@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class ButtonPuzzleTests : RootPuzzleTest
+    public class ButtonPuzzleTests : PuzzleTest
     {
         [Fact]
         public void AbcButtonsSpellTheWordAndTheReseterClearsTheLock()
@@ -23,7 +23,8 @@ namespace Game.Tests.RootPuzzles
                     Build(letter, b =>
                     {
                         b.AddComponent<BoxCollider>();
-                        OnTap(b, b.AddComponent<ABCButtons>().GetNameOfButton);
+                        ABCButtons button = b.AddComponent<ABCButtons>();
+                        On(b, EventTriggerType.PointerClick, _ => button.GetNameOfButton());
                     }, go.transform);
                 var abc = go.AddComponent<ABCPuzzleController>();
                 abc.MainWord = "ab";
@@ -81,7 +82,8 @@ namespace Game.Tests.RootPuzzles
                         b.AddComponent<MeshRenderer>();
                         AddAnimation(b, "Press", 0.2f);
                         b.AddComponent<BoxCollider>();
-                        OnTap(b, b.AddComponent<ButtonController>().TapOnButton);
+                        ButtonController button = b.AddComponent<ButtonController>();
+                        On(b, EventTriggerType.PointerClick, _ => button.TapOnButton());
                     }, go.transform).GetComponent<ButtonController>();
                 var c = go.AddComponent<DrawerWithButtonsController>();
                 c.buttons = buttons;
@@ -124,7 +126,7 @@ namespace Game.Tests.RootPuzzles
             var drag = drawer.GetComponent<LineDragForBoxes>();
             PlayerLoop.RunFrames(1);
 
-            DragUp("Box", 10);
+            Swipe("Box", new Vector2(0, 200), 10);
             PlayerLoop.RunSeconds(1);
             Assert.Equal(1f, drag.AnimationTime);
             Assert.Equal(1, opened);
@@ -136,7 +138,7 @@ namespace Game.Tests.RootPuzzles
             Assert.Equal(1, closeSounds);
 
             // A drawer left half open closes without the sound.
-            DragUp("Box", 5);
+            Swipe("Box", new Vector2(0, 100), 5);
             Assert.InRange(drag.AnimationTime, 0.2f, 0.7f);
             drawer.GetComponent<AutoCloseForBoxes>().AutoCloseDrawer();
             PlayerLoop.RunSeconds(5);

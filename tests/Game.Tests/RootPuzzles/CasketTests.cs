@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class CasketTests : RootPuzzleTest
+    public class CasketTests : PuzzleTest
     {
         [Fact]
         public void GemChainOfAlternatingNeighboursJoinsTheStartGemsAndAWrongTapClears()
@@ -24,7 +24,7 @@ namespace Game.Tests.RootPuzzles
                     var gem = g.AddComponent<GemOnCasketNew>();
                     gem.Index = i;
                     gem.color = colours[i];
-                    OnTap(g, gem.OnTapOnGem);
+                    On(g, EventTriggerType.PointerClick, _ => gem.OnTapOnGem());
                 }, go.transform).GetComponent<GemOnCasketNew>()).ToArray();
                 gems[0].Neighbours = new[] { gems[1] };
                 gems[1].Neighbours = new[] { gems[0], gems[2], gems[5] };

@@ -1,18 +1,16 @@
 using Quadanor.Riddlord.Interactions;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using Inv = Quadanor.Riddlord.Inventory.Inventory;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class CrossTests : RootPuzzleTest
+    public class CrossTests : PuzzleTest
     {
         [Fact]
         public void CrossPartsTurnedIntoTheirWindowsSnapAndGatherAtTheCentre()
         {
-            Camera cam = Build("CameraUI", go => go.AddComponent<Camera>()).GetComponent<Camera>();
-            cam.transform.position = new Vector3(0, 0, -5);
+            MainCamera("CameraUI");
             int solved = 0;
             var pivots = new Transform[4];
             var parts = new Transform[4];
@@ -40,10 +38,10 @@ namespace Game.Tests.RootPuzzles
 
             float[] turns = { 180, 150, 165, 105 };
             for (int i = 0; i < 4; i++)
-                DragAround("Part" + i, cam.WorldToScreenPoint(parts[i].position), 60, 0, turns[i] + 15);
+                DragAround("Part" + i, OnScreen(parts[i].position), 60, 0, turns[i] + 15);
             Assert.Equal(105f, parts[3].eulerAngles.z, 0.01f);
             Assert.Equal(0, solved);
-            DragAround("Part3", cam.WorldToScreenPoint(parts[3].position), 60, 90, 75);
+            DragAround("Part3", OnScreen(parts[3].position), 60, 90, 75);
             Assert.Equal(1, solved);
             Assert.Equal(180f, parts[0].eulerAngles.z, 0.01f);
             Assert.Equal(155f, parts[1].eulerAngles.z, 0.01f);
@@ -80,10 +78,10 @@ namespace Game.Tests.RootPuzzles
                 // The screwdriver is used on the screw: it is put in play and the drag is handed to the screw.
                 inventory.PlayItem(screwdriverItem, GameObject.Find("Screwdriver" + i));
                 tabouret.CrossParts[i].SetData();
-                DragUp("Screwdriver" + i, 4);
+                Swipe("Screwdriver" + i, new Vector2(0, 80), 4);
                 Assert.Equal(tabouret.CrossParts[i].ScrewDriverLinedrag.AnimationTime, tabouret.CrossParts[i].PartAnimHandler.Clip.sampledTime, 0.001f);
                 Assert.False(tabouret.CrossParts[i].solved);
-                DragUp("Screwdriver" + i, 10);
+                Swipe("Screwdriver" + i, new Vector2(0, 200), 10);
                 PlayerLoop.RunSeconds(1);
                 Assert.True(tabouret.CrossParts[i].solved);
                 Assert.Equal(1f, tabouret.CrossParts[i].PartAnimHandler.Clip.sampledTime);

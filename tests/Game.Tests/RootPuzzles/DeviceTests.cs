@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class DeviceTests : RootPuzzleTest
+    public class DeviceTests : PuzzleTest
     {
         ReactionCollection Reactions(string name, UnityAction action)
         {

@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
-using Quadanor.Riddlord.Interactions;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class DialTests : RootPuzzleTest
+    public class DialTests : PuzzleTest
     {
-        static readonly Vector2 Middle = new Vector2(960, 540);
         /// <summary>A drag speed that turns the hands and rings as far as the pointer turns about them.</summary>
         const float OneToOne = 57.29578f;
 
@@ -27,15 +24,13 @@ namespace Game.Tests.RootPuzzles
                 Animation mechanism = AddAnimation(go, "Tick", 1f);
                 mechanism.wrapMode = WrapMode.Loop;
                 mechanism.Play();
-                var hands = go.AddComponent<CircularDragForHands>();
+                var hands = Add<CircularDragForHands>(go);
                 hands.mHand = m;
                 hands.hHands = h;
                 hands.MainCamera = cam;
                 hands.AnimationSpeed = OneToOne;
                 hands.mechanizmAnimation = mechanism;
                 hands.onSolved = Event(() => solved++);
-                hands.OnPlaySound = Event();
-                hands.OnStopSound = Event();
             });
             var c = clock.GetComponent<CircularDragForHands>();
             PlayerLoop.RunSeconds(2.1f);
@@ -45,7 +40,7 @@ namespace Game.Tests.RootPuzzles
             Assert.Contains((Math.Round(m0), Math.Round(h0)), new[] { (180.0, 45.0), (270.0, 145.0), (60.0, 95.0) });
 
             // 90 degrees on: the hour hand goes a twelfth as far, and nothing is solved.
-            DragAround("Clock", Middle, 100, 0, 105);
+            DragAround("Clock", Scenes.ScreenMiddle, 100, 0, 105);
             Assert.Equal(Mathf.Repeat(m0 + 90, 360), Z(c.mHand), 0.01f);
             Assert.Equal(Mathf.Repeat(h0 + 7.5f, 360), Z(c.hHands), 0.01f);
             Assert.Equal(0, solved);
@@ -55,7 +50,7 @@ namespace Game.Tests.RootPuzzles
             h0 = Z(c.hHands);
             float turn = Enumerable.Range(-300, 600).Select(i => i * 10f)
                 .Where(d => Within(m0 + d, 55, 70) && Within(h0 + d / 12, 320, 340)).OrderBy(Math.Abs).First();
-            DragAround("Clock", Middle, 100, 0, turn + Math.Sign(turn) * 15);
+            DragAround("Clock", Scenes.ScreenMiddle, 100, 0, turn + Math.Sign(turn) * 15);
             Assert.Equal(1, solved);
             Assert.Equal(65f, Z(c.mHand), 0.01f);
             Assert.Equal(335f, Z(c.hHands), 0.01f);
@@ -77,7 +72,7 @@ namespace Game.Tests.RootPuzzles
                 k.PlaceWrongPosition = Event(() => wrong++);
             }).GetComponent<CircularDragForMainKey>();
             PlayerLoop.RunFrames(1);
-            Action<Vector2> drag = by => Gesture.Drag("MainKey", Middle, Middle + by, (int)Math.Round(by.magnitude / 10));
+            Action<Vector2> drag = by => Swipe("MainKey", by, (int)Math.Round(by.magnitude / 10));
 
             drag(new Vector2(40, 0));
             Assert.Equal(45f, Z(key.objOfRotation), 0.001f);
@@ -112,10 +107,10 @@ namespace Game.Tests.RootPuzzles
                 go.AddComponent<CircularDragForMainLoсk>().DragCollider = go.GetComponent<BoxCollider>();
             }).GetComponent<CircularDragForMainLoсk>();
             PlayerLoop.RunFrames(1);
-            DragAround("MainLock", Middle, 100, 0, 60);
+            DragAround("MainLock", Scenes.ScreenMiddle, 100, 0, 60);
             Assert.Equal(0f, ring.AnimationTime);
             ring.DragCollider.enabled = true;
-            DragAround("MainLock", Middle, 100, 0, 60);
+            DragAround("MainLock", Scenes.ScreenMiddle, 100, 0, 60);
             Assert.Equal(0.75f, ring.AnimationTime, 0.001f);
             Assert.Equal(0.75f, ring.GetComponent<Animation>().clip.sampledTime, 0.001f);
         }
@@ -123,13 +118,13 @@ namespace Game.Tests.RootPuzzles
         [Fact]
         public void BatRingTurnsWithThePointerFromWhereEachDragStarts()
         {
-            Build("CameraUI", go => go.AddComponent<Camera>()).transform.position = new Vector3(0, 0, -5);
+            MainCamera("CameraUI");
             var ring = Build("BatRing", go => go.AddComponent<CircularDragForBatRings>().AnimationSpeed = OneToOne).GetComponent<CircularDragForBatRings>();
             PlayerLoop.RunFrames(1);
 
-            DragAround("BatRing", Middle, 100, 0, 90);
+            DragAround("BatRing", Scenes.ScreenMiddle, 100, 0, 90);
             Assert.Equal(75f, Z(ring.transform), 0.01f);
-            DragAround("BatRing", Middle, 100, 180, -45);
+            DragAround("BatRing", Scenes.ScreenMiddle, 100, 180, -45);
             Assert.Equal(45f, Z(ring.transform), 0.01f);
         }
     }

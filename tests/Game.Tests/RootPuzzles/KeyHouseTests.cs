@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class KeyHouseTests : RootPuzzleTest
+    public class KeyHouseTests : PuzzleTest
     {
         const float Size = 0.1f;
         Camera m_cam;
@@ -22,12 +22,11 @@ namespace Game.Tests.RootPuzzles
                 Vector3[] corners = { V(0, 0), V(Size, 0), V(Size, Size), V(0, Size) };
                 go.AddComponent<MeshCollider>().sharedMesh = new Mesh { vertices = corners };
                 go.GetComponent<MeshCollider>().enabled = false;
-                var key = go.AddComponent<KeyHouse>();
+                var key = Add<KeyHouse>(go);
                 key.OverallPoints = corners.Select((c, n) => Build("P" + n, p => p.transform.localPosition = c, go.transform).transform).ToArray();
                 key.Faces = new[] { 5, 1, 5, 2 }.Select(w => new FaceKeyHouse { Weight = w }).ToArray();
                 key.CheckWeights = new[] { 3 };
                 key.Marker = marker;
-                key.OnClickPlaySound = Event();
                 key.ShufflePoint = Build("Shuffle" + i, p => p.transform.localPosition = i == 0 ? V(-0.6f, -0.25f) : i == 6 ? V(0.6f, -0.25f) : V(0.3f * i - 0.9f, 0.15f), parent).transform;
             }, parent).GetComponent<KeyHouse>();
         }

@@ -4,12 +4,12 @@ using Xunit;
 
 namespace Game.Tests.RootPuzzles
 {
-    public class MechanismTests : RootPuzzleTest
+    public class MechanismTests : PuzzleTest
     {
         /// <summary>Turns the piece with the right button, the pointer going round it in 8-degree steps, until it stands at the angle.</summary>
         static void TurnTo(Transform piece, float angle)
         {
-            Vector2 centre = Camera.main.WorldToScreenPoint(piece.position);
+            Vector2 centre = OnScreen(piece.position);
             Gesture.Press(piece.name, centre + new Vector2(100, 0), -1, PointerEventData.InputButton.Right);
             PlayerLoop.RunFrames(1);
             for (int i = 1; i < 100 && Mathf.Abs(Mathf.DeltaAngle(piece.localEulerAngles.z, angle)) > 0.01f; i++)
@@ -26,7 +26,7 @@ namespace Game.Tests.RootPuzzles
         public void ShuffledPiecesTurnInStepsLinkWhenCloseAndSolveAtTheCentre()
         {
             Scenes scenes = OpenPreview();
-            scenes.CameraUI.tag = "MainCamera";
+            MainCamera("CameraUI");
             int solved = 0;
             var spots = new Transform[2];
             var pieces = new FreeDragOnPreview[2];
