@@ -12,9 +12,9 @@ namespace UnityEngine.PostProcessing
     [Serializable]
     public class AntialiasingModel : PostProcessingModel
     {
-        public enum Method { Fxaa, Taa }
+        public enum Method { Fxaa }
 
-        public enum FxaaPreset { ExtremePerformance, Performance, Default, Quality, ExtremeQuality }
+        public enum FxaaPreset { ExtremePerformance, Default = 2, ExtremeQuality = 4 }
 
         [Serializable]
         public struct FxaaSettings

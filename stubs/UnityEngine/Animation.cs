@@ -4,14 +4,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
         /// <summary>The clip's length in seconds (stand-in-only setter: Unity derives it from the clip's curves).</summary>
         public float length { get; set; }
-        public bool legacy { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
 
         /// <summary>Stand-in only: the object and time of the last SampleAnimation call.</summary>
@@ -34,14 +32,8 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public float weight { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip.length; } }
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
     }
 
     public class Animation : Behaviour
@@ -72,9 +64,6 @@ namespace UnityEngine
             m_states.Add(new AnimationState(newName, clip) { wrapMode = clip.wrapMode });
         }
 
-        public AnimationClip GetClip(string name) { return GetState(name)?.clip; }
-        public int GetClipCount() { return m_states.Count; }
-
         public bool Play() { return m_clip != null && Play(m_clip.name); }
 
         public bool Play(string animation)
@@ -92,17 +81,6 @@ namespace UnityEngine
         public void Stop()
         {
             foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = GetState(name);
-            if (s != null) { s.enabled = false; s.time = 0f; }
-        }
-
-        public void Sample()
-        {
-            foreach (AnimationState s in m_states.Where(s => s.enabled)) s.clip.SampleAnimation(gameObject, s.time);
         }
 
         void Update()
@@ -126,8 +104,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
 
-        public float speed { get; set; } = 1f;
-
         /// <summary>Stand-in only: the state last asked for with Play.</summary>
         public string currentState { get; private set; }
 
@@ -143,15 +119,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_parameters[id] = true; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_parameters[id] = false; }
-        public void SetBool(string name, bool value) { m_parameters[StringToHash(name)] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return m_parameters.TryGetValue(id, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
         public float GetFloat(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { m_parameters[StringToHash(name)] = value; }
-        public int GetInteger(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is int i ? i : 0; }
         public void Play(string stateName) { currentState = stateName; }
     }
 }

@@ -7,11 +7,11 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Russian = 30, Spanish = 34, Chinese = 6, Unknown = 42 }
+    public enum SystemLanguage { English = 10 }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
@@ -69,16 +69,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Application.Log(LogType.Log, Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Application.Log(LogType.Warning, Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Application.Log(LogType.Error, Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Application.Log(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
@@ -111,13 +105,7 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Values[key] = (long)value; }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue; }
-        public static void SetFloat(string key, float value) { Values[key] = (double)value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -143,13 +131,6 @@ namespace UnityEngine
         {
             path = (path ?? string.Empty).Trim('/');
             return s_assets.Where(a => a.path == path && a.asset && systemTypeInstance.IsInstanceOfType(a.asset)).Select(a => a.asset).FirstOrDefault();
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string prefix = (path ?? string.Empty).Trim('/');
-            return s_assets.Where(a => (prefix.Length == 0 || a.path == prefix || a.path.StartsWith(prefix + "/")) && a.asset is T && a.asset)
-                .Select(a => (T)a.asset).ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets()

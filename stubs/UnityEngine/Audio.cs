@@ -24,7 +24,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         /// <summary>Seconds of the clip played so far.</summary>
         public float time
@@ -50,19 +49,9 @@ namespace UnityEngine
             m_startedAt = Time.unscaledTime + delay;
         }
 
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
         public void Pause()
         {
             if (isPlaying) m_pausedAt = Time.unscaledTime;
-        }
-
-        public void UnPause()
-        {
-            if (m_pausedAt < 0f) return;
-            m_startedAt += Time.unscaledTime - m_pausedAt;
-            m_pausedAt = -1f;
         }
 
         public void Stop()

@@ -1,5 +1,4 @@
 // Stand-in for Unity's EventSystems: event data types, the handler interfaces and the EventSystem that holds the current one.
-using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
@@ -23,9 +22,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public GameObject selectedObject { get; set; }
     }
 
     public partial class PointerEventData : BaseEventData
@@ -41,15 +37,11 @@ namespace UnityEngine.EventSystems
         public Vector2 scrollDelta { get; set; }
         public InputButton button { get; set; }
         public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
         public bool useDragThreshold { get; set; } = true;
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public List<GameObject> hovered { get; } = new List<GameObject>();
     }
 
     public interface IEventSystemHandler { }

@@ -20,14 +20,11 @@ namespace UnityEngine.EventSystems
         public Vector2 screenPosition { get; set; }
         public Vector3 worldPosition { get; set; }
         public Vector3 worldNormal { get; set; }
-        public float distance { get; set; }
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public partial class PointerEventData
     {
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
 
         /// <summary>The camera the pointer's target is seen through (null for a screen-space overlay).</summary>
         internal Camera eventCamera;

@@ -75,7 +75,6 @@ namespace UnityEngine.EventSystems
             GameObject go = Find(target);
             Camera cam = camera != null ? camera : go.GetComponent<RectTransform>() != null ? null : Camera.main;
             Input.SetMousePosition(position);
-            Input.SetScroll(delta);
             s_next.Add(() => DoScroll(go, cam, position, delta));
         }
 
@@ -117,8 +116,7 @@ namespace UnityEngine.EventSystems
                 Input.SetKey(KeyCode.Mouse0 + (s_buttons.TryGetValue(pointerId, out var button) ? (int)button : 0), held);
                 return;
             }
-            Vector2 previous = s_touches.TryGetValue(pointerId, out Touch old) ? old.position : position;
-            s_touches[pointerId] = new Touch { fingerId = pointerId, position = position, deltaPosition = position - previous, phase = phase };
+            s_touches[pointerId] = new Touch { position = position, phase = phase };
             Input.SetTouches(s_touches.Values.ToArray());
         }
 
@@ -136,7 +134,7 @@ namespace UnityEngine.EventSystems
             {
                 Touch t = s_touches[id];
                 if (t.phase == TouchPhase.Ended) s_touches.Remove(id);
-                else s_touches[id] = new Touch { fingerId = id, position = t.position, deltaPosition = Vector2.zero, phase = TouchPhase.Stationary };
+                else s_touches[id] = new Touch { position = t.position, phase = TouchPhase.Stationary };
             }
             Input.SetTouches(s_touches.Values.ToArray());
         }
@@ -153,15 +151,12 @@ namespace UnityEngine.EventSystems
             s_pointers[id] = new Pointer { data = data, target = over };
             if (over == null) return;
 
-            data.pointerCurrentRaycast = data.pointerPressRaycast = Cast(over, position, cam);
-            data.pointerEnter = over;
+            data.pointerCurrentRaycast = Cast(over, position, cam);
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(over, data, (h, d) => h.OnPointerDown(d)) ?? GetEventHandler<IPointerClickHandler>(over);
             float now = Time.unscaledTime;
             data.clickCount = s_lastClicks.TryGetValue(id, out var last) && last.press == pressed && now - last.time < DoubleClickTime ? last.count + 1 : 1;
-            data.clickTime = now;
             s_lastClicks[id] = (pressed, now, data.clickCount);
             data.pointerPress = pressed;
-            data.rawPointerPress = over;
             data.pointerDrag = GetEventHandler<IDragHandler>(over);
             if (data.pointerDrag != null) Execute<IInitializePotentialDragHandler>(data.pointerDrag, data, (h, d) => h.OnInitializePotentialDrag(d));
         }
@@ -189,7 +184,6 @@ namespace UnityEngine.EventSystems
                 if (data.pointerPress != null) Execute<IPointerUpHandler>(data.pointerPress, data, (h, d) => h.OnPointerUp(d));
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
             }
             Execute<IDragHandler>(data.pointerDrag, data, (h, d) => h.OnDrag(d));
         }
@@ -207,7 +201,6 @@ namespace UnityEngine.EventSystems
             if (data.pointerDrag != null && data.dragging) Execute<IEndDragHandler>(data.pointerDrag, data, (h, d) => h.OnEndDrag(d));
             data.eligibleForClick = false;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             data.pointerDrag = null;
             data.dragging = false;
         }
@@ -242,7 +235,6 @@ namespace UnityEngine.EventSystems
                 if (!c.enabled || !c.Raycast(ray, float.PositiveInfinity, out RaycastHit hit)) continue;
                 result.worldPosition = hit.point;
                 result.worldNormal = hit.normal;
-                result.distance = hit.distance;
                 break;
             }
             return result;

@@ -5,21 +5,17 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        Escape = 27, Space = 32,
+        C = 99,
+        F1 = 282, F2, F5 = 286, F9 = 290, F10,
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -29,23 +25,18 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_previous = new HashSet<KeyCode>();
         static Vector3 s_pendingMouse;
-        static Vector2 s_pendingScroll;
         static Touch[] s_pendingTouches = new Touch[0];
 
         static Input() { PlayerLoop.Resetting += Clear; }
 
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta { get; private set; }
         public static Touch[] touches { get; private set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_held.Contains(key) && !s_previous.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !s_held.Contains(key) && s_previous.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         /// <summary>Stand-in only: holds (true) or releases (false) a key or mouse button from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool held)
@@ -66,9 +57,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: the mouse position for the next frame.</summary>
         public static void SetMousePosition(Vector3 position) { s_pendingMouse = position; }
 
-        /// <summary>Stand-in only: the scroll wheel's movement in the next frame.</summary>
-        public static void SetScroll(Vector2 delta) { s_pendingScroll = delta; }
-
         /// <summary>Stand-in only: the touches of the next frame.</summary>
         public static void SetTouches(params Touch[] current) { s_pendingTouches = current; }
 
@@ -79,13 +67,11 @@ namespace UnityEngine
             s_held.Clear();
             s_held.UnionWith(s_pending);
             mousePosition = s_pendingMouse;
-            mouseScrollDelta = s_pendingScroll;
             touches = s_pendingTouches;
         }
 
         internal static void EndFrame()
         {
-            s_pendingScroll = Vector2.zero;
             foreach (KeyCode key in s_release) s_pending.Remove(key);
             s_release.Clear();
         }
@@ -97,7 +83,6 @@ namespace UnityEngine
             s_previous.Clear();
             s_release.Clear();
             s_pendingMouse = Vector3.zero;
-            s_pendingScroll = Vector2.zero;
             s_pendingTouches = new Touch[0];
             mousePosition = Vector3.zero;
             touches = new Touch[0];
