@@ -36,7 +36,6 @@ namespace UnityEngine
         internal static GameObject CreateBare(string name) { return new GameObject(name, false); }
 
         public Transform transform { get { return m_transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy
         {
@@ -64,8 +63,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             if (typeof(Transform).IsAssignableFrom(type))
             {
@@ -223,16 +221,12 @@ namespace UnityEngine
         internal override void SetName(string value) { if (m_gameObject != null) m_gameObject.name = value; else base.SetName(value); }
 
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
 
         internal void DestroyNow()
         {
@@ -302,17 +296,11 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(this, c => c == routine); }
-        public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutine(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutine(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { PlayerLoop.StopCoroutine(this, c => true); }
 
-        public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
+        public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>Sends the engine's messages and keeps Awake/OnEnable in step with activation.</summary>
@@ -381,8 +369,6 @@ namespace UnityEngine
                 if (c is Behaviour b && !b.m_awoken && !b.m_destroyed && go.activeInHierarchy) Activate(b);
             foreach (Transform child in go.transform.m_children.ToList()) AwakeTree(child.gameObject);
         }
-
-        internal static bool Suspended { get { return s_suspended > 0; } }
 
         internal static void Activate(Component c)
         {

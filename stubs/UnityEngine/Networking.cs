@@ -17,7 +17,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -51,10 +50,8 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         /// <summary>-1 until the answer has come; 0 when no answer came (a network error).</summary>
         public long responseCode { get { Poll(); return m_responseCode; } }
-        public bool isDone { get { Poll(); return m_done; } }
         public string error { get; internal set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return m_responseCode >= 400; } }
         public float downloadProgress { get; private set; }
         public ulong downloadedBytes { get; private set; }
 
@@ -72,7 +69,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again.");
-            m_operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_operation = new UnityWebRequestAsyncOperation();
             byte[] cached = (downloadHandler as DownloadHandlerAssetBundle)?.FromCache(url);
             m_task = cached != null ? Task.FromResult((200L, cached, (string)null)) : Task.Run(() => Fetch(url, m_cancel.Token));
             s_running.Add(this);

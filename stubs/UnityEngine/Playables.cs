@@ -39,7 +39,6 @@ namespace UnityEngine.Playables
     internal sealed class PlayableNode
     {
         public int inputCount;
-        public PlayableBehaviour behaviour;
     }
 
     public struct Playable
@@ -54,12 +53,10 @@ namespace UnityEngine.Playables
 
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
         {
-            return new ScriptPlayable<T> { m_node = new PlayableNode { inputCount = inputCount, behaviour = new T() } };
+            return new ScriptPlayable<T> { m_node = new PlayableNode { inputCount = inputCount } };
         }
 
-        public T GetBehaviour() { return (T)m_node.behaviour; }
         public void SetInputCount(int value) { m_node.inputCount = value; }
-        public int GetInputCount() { return m_node.inputCount; }
         public static implicit operator Playable(ScriptPlayable<T> playable) { return new Playable { m_node = playable.m_node }; }
     }
 
@@ -71,12 +68,10 @@ namespace UnityEngine.Playables
     {
         readonly Dictionary<string, Object> m_references = new Dictionary<string, Object>();
 
-        public PlayableAsset playableAsset { get; set; }
         public PlayState state { get; private set; }
 
         public void Play() { state = PlayState.Playing; }
         public void Pause() { state = PlayState.Paused; }
-        public void Stop() { state = PlayState.Paused; }
 
         public void SetReferenceValue(string id, Object value) { m_references[id] = value; }
 
@@ -94,7 +89,7 @@ namespace UnityEngine.Timeline
 
     public class TimelineAsset : PlayableAsset
     {
-        public enum MediaType { Animation, Audio, Texture, Video, Script, Hybrid, Group }
+        public enum MediaType { Script = 4 }
     }
 
     public class TimelineClip

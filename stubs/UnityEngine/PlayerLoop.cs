@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get; set; } = PlayerLoop.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -28,50 +27,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_seconds;
-        float m_until = -1f;
-        public WaitForSecondsRealtime(float time) { m_seconds = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0f) m_until = Time.realtimeSinceStartup + m_seconds;
-                if (Time.realtimeSinceStartup < m_until) return true;
-                m_until = -1f;
-                return false;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
-    }
-
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, Normal = 2 }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -88,7 +44,6 @@ namespace UnityEngine
             }
         }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
     }
@@ -96,7 +51,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
@@ -114,7 +68,7 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float rate)> s_invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> s_invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float at)> s_destroys = new List<(Object, float)>();
 
         /// <summary>Raised each frame before the behaviours' Update (input modules hook in here).</summary>
@@ -169,7 +123,6 @@ namespace UnityEngine
             Input.BeginFrame();
             List<Behaviour> behaviours = ActiveBehaviours();
             Send(behaviours, "FixedUpdate");
-            ResumeCoroutines(c => c.wait is WaitForFixedUpdate);
             foreach (Behaviour b in ActiveBehaviours())
             {
                 if (b.m_started || !b.isActiveAndEnabled) continue;
@@ -180,11 +133,10 @@ namespace UnityEngine
             behaviours = ActiveBehaviours();
             Send(behaviours, "Update");
             RunInvokes();
-            ResumeCoroutines(c => !(c.wait is WaitForEndOfFrame) && !(c.wait is WaitForFixedUpdate));
+            ResumeCoroutines();
             Send(ActiveBehaviours(), "LateUpdate");
             GUI.BeginFrame();
             Send(ActiveBehaviours(), "OnGUI");
-            ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
             RunDestroys();
             Input.EndFrame();
         }
@@ -205,7 +157,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             s_coroutines.Add(co);
             Step(co);
@@ -248,7 +200,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                if (current is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
@@ -271,18 +223,15 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.frameCount > co.waitFrame && Time.time >= co.resumeAt;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine other: return other.done;
-                case WaitForEndOfFrame _: return true;
-                case WaitForFixedUpdate _: return Time.frameCount > co.waitFrame;
                 default: return Time.frameCount > co.waitFrame;
             }
         }
 
-        static void ResumeCoroutines(Func<Coroutine, bool> phase)
+        static void ResumeCoroutines()
         {
-            foreach (Coroutine co in s_coroutines.Where(phase).ToList())
+            foreach (Coroutine co in s_coroutines.ToList())
             {
                 if (co.done) continue;
                 if (!co.owner || !co.owner.gameObject.activeInHierarchy)
@@ -296,19 +245,14 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            s_invokes.Add((owner, method, Time.time + delay, rate));
+            s_invokes.Add((owner, method, Time.time + delay));
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(i => i.owner == (object)owner && i.method == method);
+            s_invokes.RemoveAll(i => i.owner == (object)owner && i.method == method);
         }
 
         static void RunInvokes()
@@ -318,7 +262,6 @@ namespace UnityEngine
                 if (!s_invokes.Contains(invoke) || Time.time < invoke.at) continue;
                 s_invokes.Remove(invoke);
                 if (!invoke.owner) continue;
-                if (invoke.rate >= 0f) s_invokes.Add((invoke.owner, invoke.method, invoke.at + invoke.rate, invoke.rate));
                 MethodInfo m = Lifecycle.FindMethod(invoke.owner.GetType(), invoke.method);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + invoke.owner.GetType().Name + "." + invoke.method + " couldn't be called.");
                 else Lifecycle.Send(invoke.owner, invoke.method);

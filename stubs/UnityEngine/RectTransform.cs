@@ -17,7 +17,7 @@ namespace UnityEngine
         public Vector2 anchorMin { get { return m_anchorMin; } set { Keep(() => m_anchorMin = value); } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { Keep(() => m_anchorMax = value); } }
         public Vector2 pivot { get { return m_pivot; } set { Keep(() => m_pivot = value); } }
-        public Vector2 sizeDelta { get { return m_sizeDelta; } set { bool changed = m_sizeDelta != value; m_sizeDelta = value; hasChanged = true; if (changed) DimensionsChanged(); } }
+        public Vector2 sizeDelta { get { return m_sizeDelta; } set { bool changed = m_sizeDelta != value; m_sizeDelta = value; if (changed) DimensionsChanged(); } }
 
         public Vector2 anchoredPosition
         {

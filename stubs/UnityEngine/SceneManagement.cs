@@ -23,18 +23,12 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_data = data; }
 
         public string name { get { return m_data?.name; } }
-        public string path { get { return m_data == null ? null : "Assets/Scenes/" + m_data.name + ".unity"; } }
         public bool isLoaded { get { return m_data != null && m_data.isLoaded; } }
         public int handle { get { return m_data?.handle ?? 0; } }
-        public int rootCount { get { return m_data?.roots.Count ?? 0; } }
-        public bool IsValid() { return m_data != null; }
-        public GameObject[] GetRootGameObjects() { return m_data?.roots.ToArray() ?? new GameObject[0]; }
 
         public bool Equals(Scene other) { return m_data == other.m_data; }
         public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
         public override int GetHashCode() { return handle; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_data == b.m_data; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_data != b.m_data; }
     }
 
     public static class SceneManager
@@ -91,8 +85,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
