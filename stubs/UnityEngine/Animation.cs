@@ -12,13 +12,11 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
 
-        /// <summary>Stand-in only: the object and time of the last SampleAnimation call.</summary>
-        public GameObject sampledObject { get; private set; }
+        /// <summary>Stand-in only: the time of the last SampleAnimation call.</summary>
         public float sampledTime { get; private set; }
 
         public void SampleAnimation(GameObject go, float time)
         {
-            sampledObject = go;
             sampledTime = Mathf.Clamp(time, 0f, length);
         }
     }
@@ -104,9 +102,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
 
-        /// <summary>Stand-in only: the state last asked for with Play.</summary>
-        public string currentState { get; private set; }
-
         public static int StringToHash(string name)
         {
             unchecked
@@ -123,6 +118,5 @@ namespace UnityEngine
         public bool GetBool(int id) { return m_parameters.TryGetValue(id, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
         public float GetFloat(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f; }
-        public void Play(string stateName) { currentState = stateName; }
     }
 }

@@ -5,18 +5,17 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler { void OnScroll(PointerEventData eventData); }
 
-    /// <summary>What the pointer is over: the object, the screen point and, for a collider seen by a camera, the world hit.</summary>
+    /// <summary>What the pointer is over: the screen point and, for a collider seen by a camera, the world hit.</summary>
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
         public Vector2 screenPosition { get; set; }
         public Vector3 worldPosition { get; set; }
         public Vector3 worldNormal { get; set; }

@@ -227,7 +227,7 @@ namespace UnityEngine.EventSystems
 
         static RaycastResult Cast(GameObject go, Vector2 position, Camera cam)
         {
-            var result = new RaycastResult { gameObject = go, screenPosition = position };
+            var result = new RaycastResult { screenPosition = position };
             if (cam == null) return result;
             Ray ray = cam.ScreenPointToRay(position);
             foreach (Collider c in go.GetComponents<Collider>())

@@ -71,7 +71,6 @@ namespace UnityEngine.Playables
         public PlayState state { get; private set; }
 
         public void Play() { state = PlayState.Playing; }
-        public void Pause() { state = PlayState.Paused; }
 
         public void SetReferenceValue(string id, Object value) { m_references[id] = value; }
 

@@ -19,9 +19,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
@@ -29,7 +27,7 @@ namespace UnityEngine
 
     public enum ThreadPriority { BelowNormal = 1, Normal = 2 }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         bool m_isDone;
         public bool isDone
@@ -48,7 +46,7 @@ namespace UnityEngine
         public event Action<AsyncOperation> completed;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string methodName;

@@ -15,9 +15,7 @@ namespace UnityEngine.UI
         public Color color { get; set; } = Color.white;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;
     }

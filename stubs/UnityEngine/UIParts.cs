@@ -15,7 +15,7 @@ namespace UnityEngine
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         float m_fillAmount = 1f;
 
