@@ -27,7 +27,10 @@ public class KeyRotateMarker : MonoBehaviour,
     {
         // OnDownRotate compares the point with the key's world position, so the press is turned
         // into a world point first.
-        owner.OnDownRotate(uiCamera.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, transform.position.z)));
+        owner.OnDownRotate(uiCamera.ScreenToWorldPoint(
+            new Vector3(eventData.position.x,
+                        eventData.position.y,
+                        transform.position.z)));
     }
 
     public void OnPointerUp(PointerEventData eventData)

@@ -56,9 +56,6 @@ namespace UnityEngine
     {
         Color[] m_pixels;
 
-        /// <summary>Stand-in only: how many times the pixels were uploaded.</summary>
-        public int appliedCount { get; private set; }
-
         Color[] Pixels
         {
             get
@@ -82,6 +79,6 @@ namespace UnityEngine
             Pixels[y * width + x] = color;
         }
 
-        public void Apply() { appliedCount++; }
+        public void Apply() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's textures: a Texture2D keeps its size, read from the PNG or JPEG data given to LoadImage (decoded with StbImageSharp); no pixels are kept or drawn.
+// Stand-in for Unity's textures: a Texture2D keeps its size, read from the PNG or JPEG data given to LoadImage (decoded with StbImageSharp), and its pixels (MaterialProperties.cs); nothing is drawn.
 using System;
 using StbImageSharp;
 

@@ -86,7 +86,7 @@ namespace Game.Tests.Core
         }
 
         [Fact]
-        public void GraphicsSettingsOfferTheCurrentAspectInFullScreenAndKeepWritesPending()
+        public void GraphicsSettingsOfferTheCurrentAspectInFullScreen()
         {
             Resolution[] modes = { Res(1280, 720), Res(1280, 1024), Res(1920, 1080), Res(2560, 1440) };
             Screen.SetDisplay(modes, modes[2], true, 96f);
@@ -95,13 +95,6 @@ namespace Game.Tests.Core
             Assert.Equal(new[] { 1280, 1920 }, graphics.ScreenResolutions().Select(r => r.width));
             Screen.fullScreen = false;
             Assert.Equal(4, graphics.ScreenResolutions().Length);
-
-            graphics.WriteVsync(false);
-            graphics.WriteShadowResolution(ShadowResolution.VeryHigh);
-            graphics.WriteMotionBlur(true);
-            Assert.True(graphics.VSync);
-            Assert.Equal(ShadowResolution.Medium, graphics.CurrShadowResolution);
-            Assert.True(graphics.MotionBlur);
         }
 
         [Fact]

@@ -65,11 +65,13 @@ namespace Game.Tests.Puzzles
             CubeSolver solver = Make<CubeSolver>("Cube", cube =>
             {
                 cube.transform.localScale = Vector3.one * 0.1f;
+                cube.SubCubes = new List<CubeSubCube>();
                 foreach (Vector3 at in from x in new[] { -0.5f, 0.5f } from y in new[] { -0.5f, 0.5f } from z in new[] { -0.5f, 0.5f } select new Vector3(x, y, z))
                     Build("Piece" + at, go =>
                     {
                         go.transform.localPosition = at;
                         CubeSubCube piece = Add<CubeSubCube>(go);
+                        cube.SubCubes.Add(piece);
                         piece.Collider = go.AddComponent<BoxCollider>();
                         piece.Interactable = true;
                         piece.CorrectPosition = piece.CurrentPosition = at;

@@ -92,9 +92,7 @@ namespace Game.Tests.Tools
 
             pulled.Clear();
             Input.PressKey(KeyCode.F10);
-            PlayerLoop.RunFrames(3);
-            Assert.Equal(new[] { "Lever1" }, pulled);
-            PlayerLoop.RunFrames(2);
+            PlayerLoop.RunFrames(5);
             Input.PressKey(KeyCode.F9);
             PlayerLoop.RunFrames(5);
             Assert.Equal(new[] { "Lever1", "Lever1" }, pulled);

@@ -1,13 +1,11 @@
 namespace Quadanor.Core.WebServices
 {
     /// <summary>
-    /// What a request fetches: None keeps the raw bytes, the others are read into their asset.
+    /// What a request fetches: None keeps the raw bytes, AssetBundle is read into its bundle.
     /// </summary>
     public enum AssetRequestType
     {
         None,
-        Texture,
-        AudioClip,
         AssetBundle
     }
 }

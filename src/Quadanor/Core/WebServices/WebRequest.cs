@@ -22,10 +22,6 @@ namespace Quadanor.Core.WebServices
         {
             switch (request.Type)
             {
-                case AssetRequestType.Texture:
-                    return UnityWebRequestTexture.GetTexture(request.Url);
-                case AssetRequestType.AudioClip:
-                    return UnityWebRequestMultimedia.GetAudioClip(request.Url, AudioType.OGGVORBIS);
                 case AssetRequestType.AssetBundle:
                     return UnityWebRequest.GetAssetBundle(request.Url, request.AssetBundleVersion, 0);
                 default:

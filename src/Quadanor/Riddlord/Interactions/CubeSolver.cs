@@ -19,18 +19,11 @@ namespace Quadanor.Riddlord.Interactions
         public UnityEvent OnSolved;
 
         public List<CubeSubCube> SubCubes;
-        /// <summary>The camera the drags are seen through; Camera.main when unset.</summary>
+        /// <summary>
+        /// The camera the drags are seen through; Camera.main when unset.
+        /// </summary>
         public Camera Camera;
         public float RotationDuration = 0.25f;
-
-        protected override void Awake()
-        {
-            base.Awake();
-            if (SubCubes == null || SubCubes.Count == 0)
-            {
-                SubCubes = new List<CubeSubCube>(GetComponentsInChildren<CubeSubCube>());
-            }
-        }
 
         /// <summary>
         /// The dragged face's normal and the drag's direction on screen give the axis (the face
@@ -104,7 +97,9 @@ namespace Quadanor.Riddlord.Interactions
             }
         }
 
-        /// <summary>The unit axis nearest to v, with its sign; zero for a zero vector.</summary>
+        /// <summary>
+        /// The unit axis nearest to v, with its sign; zero for a zero vector.
+        /// </summary>
         static Vector3 Snap(Vector3 v)
         {
             float x = Mathf.Abs(v.x), y = Mathf.Abs(v.y), z = Mathf.Abs(v.z);

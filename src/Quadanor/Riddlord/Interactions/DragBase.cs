@@ -4,7 +4,7 @@ using Quadanor.Core;
 using Quadanor.Core.ConditionReaction;
 using UnityEngine.Events;
 namespace Quadanor.Riddlord.Interactions{
-    using Camera = UnityEngine.Camera;
+	using Camera = UnityEngine.Camera;
 	/// <summary>
 	/// Shared state for drag interactions: animation time 0..1, release inertia, and drag-driven
 	/// sound.

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 namespace Quadanor.Riddlord.Interactions
 {
-    using Camera = UnityEngine.Camera;
+	using Camera = UnityEngine.Camera;
 	public class EyeColorPuzzleSolver : Singleton<EyeColorPuzzleSolver>
 	{
 		public bool IsSolved;

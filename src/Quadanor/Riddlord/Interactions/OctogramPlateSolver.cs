@@ -13,7 +13,9 @@ namespace Quadanor.Riddlord.Interactions
     public class OctogramPlateSolver : Singleton<OctogramPlateSolver>
     {
         public List<OctogramPlate> Plates;
-        /// <summary>The plates' places, indexed by PositionCurrent.</summary>
+        /// <summary>
+        /// The plates' places, indexed by PositionCurrent.
+        /// </summary>
         public List<Vector3> GridPositions;
         public bool IsPuzzleSolved;
         public UnityEvent OnSolved;

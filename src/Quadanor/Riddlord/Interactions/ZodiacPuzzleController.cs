@@ -19,21 +19,16 @@ namespace Quadanor.Riddlord.Interactions
         public UnityEvent OnPowerOff;
 
         public List<RuneController> Runes = new List<RuneController>();
-        /// <summary>The lifted runes.</summary>
+        /// <summary>
+        /// The lifted runes.
+        /// </summary>
         public List<RuneController> LiftedRunes = new List<RuneController>();
-        /// <summary>The base's slot angles, as a rune's local y angle on the base.</summary>
+        /// <summary>
+        /// The base's slot angles, as a rune's local y angle on the base.
+        /// </summary>
         public List<float> angles = new List<float>();
 
         float m_startAngle;
-
-        protected override void Awake()
-        {
-            base.Awake();
-            if (Runes.Count == 0)
-            {
-                Runes.AddRange(GetComponentsInChildren<RuneController>(true));
-            }
-        }
 
         void Start()
         {
