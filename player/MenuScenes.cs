@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Quadanor.Core.Localization;
 using Quadanor.Core.Settings;
 using Quadanor.Riddlord.MainMenu;
@@ -18,8 +19,17 @@ namespace Player
     /// </summary>
     public static class MenuScenes
     {
-        /// <summary>Where a host places the menus' text table, an asset the repository does not hold.</summary>
+        /// <summary>Where a host places the menus' text table, built by Localization.</summary>
         public const string LocalizationPath = "LocalizationUI";
+
+        /// <summary>The menus' text table, from the file src/ ships beside the build (one language per line).</summary>
+        public static ScriptableLocalization Localization()
+        {
+            var table = ScriptableObject.CreateInstance<ScriptableLocalization>();
+            table.name = LocalizationPath;
+            table.AddLanguages(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, LocalizationPath + ".json")));
+            return table;
+        }
 
         static GameObject Node(string name, Transform parent, params Type[] components)
         {

@@ -1,4 +1,4 @@
-// The player's part of a start: a data folder, the scenes, the first scene, then frames until Quit or the
+// The player's part of a start: a data folder, the menus' text table, the scenes, the first scene, then frames until Quit or the
 // given seconds of game time (default 10). The engine log goes to standard output, then the scenes loaded and
 // the panel on screen.
 using System;
@@ -10,6 +10,7 @@ using UnityEngine.SceneManagement;
 
 float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 10f;
 Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "player-data");
+Resources.Add(MenuScenes.LocalizationPath, MenuScenes.Localization());
 StartScenes.Register();
 SceneManager.LoadScene("Persistent");
 PlayerLoop.RunSeconds(seconds);

@@ -64,7 +64,7 @@ namespace Game.Tests.Menus
 
             Tap("ButtonNewGame");
             Assert.Equal(PanelType.Dialogue, Panels.CurrentPanel);
-            Assert.Equal("0:51", TextOf("DialogueTitle"));
+            Assert.Equal("Start a new game? Your saved progress will be lost.", TextOf("DialogueTitle"));
             Tap("ButtonNo");
             Assert.Equal(PanelType.MainMenu, Panels.CurrentPanel);
             Assert.True(Saver.ifSaved("Location_02"));
@@ -74,6 +74,20 @@ namespace Game.Tests.Menus
             Assert.False(Saver.ifSaved("Location_02"));
             Assert.Empty(MetaSerializer.GetJson(ann.UserID, "savedIdols"));
             Assert.True(PlayerLoop.RunUntil(() => Loaded("IntroScene") && !Loaded("MainMenu"), 600));
+        }
+
+        [Fact]
+        public void NewGameOverASaveAsksInTheLanguageChosenInTheMenu()
+        {
+            Profile ann = ProfilesManager.CreateUser("Ann");
+            ProfilesManager.SetCurrentUser(ann);
+            SaveAt(ann, "Location_01");
+            StartMenu();
+            Tap("ButtonLanguage");
+            Tap("German");
+            Tap("ButtonLanguageOk");
+            Tap("ButtonNewGame");
+            Assert.Equal("Ein neues Spiel beginnen? Der gespeicherte Fortschritt geht verloren.", TextOf("DialogueTitle"));
         }
     }
 }

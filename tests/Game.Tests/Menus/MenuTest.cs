@@ -1,4 +1,3 @@
-using Game.Tests.Core;
 using Player;
 using Quadanor.Riddlord.UI.Panels;
 using UnityEngine;
@@ -16,10 +15,10 @@ namespace Game.Tests.Menus
 
         protected static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
 
-        /// <summary>The menus' text table reads "&lt;language index&gt;:&lt;line&gt;".</summary>
+        /// <summary>The menus' text table is the one the game ships, placed as the player places it.</summary>
         protected static void RegisterScenes()
         {
-            Resources.Add(MenuScenes.LocalizationPath, SettingsTests.Table(53));
+            Resources.Add(MenuScenes.LocalizationPath, MenuScenes.Localization());
             StartScenes.Register();
         }
 

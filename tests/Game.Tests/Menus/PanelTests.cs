@@ -109,7 +109,7 @@ namespace Game.Tests.Menus
             Assert.Equal(PanelType.OptionsShort, Panels.CurrentPanel);
             Tap("ButtonBack");
             Tap("ButtonExitToMenu");
-            Assert.Equal("0:52", TextOf("DialogueTitle"));
+            Assert.Equal("Exit to the main menu?", TextOf("DialogueTitle"));
             Tap("ButtonNo");
             Assert.Equal(PanelType.Pause, Panels.CurrentPanel);
             Tap("ButtonUnpause");
