@@ -8,6 +8,7 @@ using Quadanor.Riddlord.UI.Panels;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 
 namespace Player
@@ -61,7 +62,7 @@ namespace Player
         }
 
         /// <summary>A left/right switch: its label, a SwichSlider over ButtonLeft and ButtonRight, and the setting's switch.</summary>
-        static void Swich<T>(string name, Transform parent, Func<T, UnityAction> left, Func<T, UnityAction> right) where T : Component
+        static T Swich<T>(string name, Transform parent, Func<T, UnityAction> left, Func<T, UnityAction> right) where T : Component
         {
             GameObject go = Node(name, parent, typeof(RectTransform), typeof(Text), typeof(SwichSlider), typeof(T));
             Button("ButtonLeft", go.transform);
@@ -72,6 +73,7 @@ namespace Player
             swich.OnSwichLeft.AddListener(left(go.GetComponent<T>()));
             swich.OnSwichRight = new UnityEvent();
             swich.OnSwichRight.AddListener(right(go.GetComponent<T>()));
+            return go.GetComponent<T>();
         }
 
         static void Toggled<T>(string name, Transform parent, Func<T, UnityAction<bool>> changed) where T : Component
@@ -108,6 +110,11 @@ namespace Player
             Toggled<SwitchVSync>("VSync", c, s => s.OnToggleValueChanged);
             Toggled<SwitchReverseCameraX>("ReverseCameraX", c, s => s.OnToggleValueChanged);
             Toggled<SwitchReverseCameraY>("ReverseCameraY", c, s => s.OnToggleValueChanged);
+            Swich<SwitchShadowsResolution>("SwitchShadowsResolution", c, s => s.Left, s => s.Right);
+            Swich<SwitchAntialiasing>("SwitchAntialiasing", c, s => s.Left, s => s.Right).PostProcessProfiles = new[] { ScriptableObject.CreateInstance<PostProcessingProfile>() };
+            Toggled<SwitchAdvancedLighting>("AdvancedLighting", c, s => s.OnToggleValueChanged);
+            Toggled<SwitchMotionBlur>("MotionBlur", c, s => s.OnToggleValueChanged);
+            Swich<SwitchDifficulty>("SwitchDifficulty", c, s => s.Left, s => s.Right).Localization = Resources.Load<ScriptableLocalization>(LocalizationPath);
             return options;
         }
 

@@ -7,6 +7,7 @@ using Quadanor.Core.Settings;
 using Quadanor.Core.User;
 using Quadanor.Riddlord.UI.Panels;
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 using AudioSettings = Quadanor.Core.Settings.AudioSettings;
@@ -86,6 +87,25 @@ namespace Game.Tests.Menus
             ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Bob"));
             AudioSettings.GetInstance().Reset();
             Assert.Equal(1f, AudioSettings.GetInstance().SoundVolume);
+        }
+
+        [Fact]
+        public void DetailedOptionsReachShadowsAntialiasingLightingBlurAndDifficulty()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            PostProcessingProfile profile = UnityEngine.Object.FindObjectOfType<SwitchAntialiasing>().PostProcessProfiles[0];
+            Tap("SwitchShadowsResolution/ButtonRight");
+            Tap("SwitchAntialiasing/ButtonRight");
+            Tap("AdvancedLighting");
+            Tap("MotionBlur");
+            Tap("SwitchDifficulty/ButtonRight");
+            Assert.Equal("Hard", TextOf("SwitchDifficulty"));
+            Tap("ButtonApply");
+            Assert.Equal(ShadowResolution.High, QualitySettings.shadowResolution);
+            Assert.True(profile.antialiasing.enabled && profile.motionBlur.enabled && GraphicsSettings.GetInstance().AdvancedLighting);
+            Assert.Equal(ApplicationSettings.DifficultyOption.Hardcore, ApplicationSettings.GetInstance().GetDifficulty());
         }
     }
 }
