@@ -1,4 +1,4 @@
-// Stand-in for Unity's animation: Animator keeps its parameters; Animation plays named clips for their length of game time; AnimationClip has a length and records what it sampled.
+// Stand-in for Unity's animation: Animator keeps its parameters; Animation plays named clips for their length of game time (its clip on start when it plays automatically); AnimationClip has a length and records what it sampled.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -79,6 +79,11 @@ namespace UnityEngine
         public void Stop()
         {
             foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; }
+        }
+
+        void Start()
+        {
+            if (playAutomatically) Play();
         }
 
         void Update()

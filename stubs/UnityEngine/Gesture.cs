@@ -219,6 +219,9 @@ namespace UnityEngine.EventSystems
         static bool Hittable(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;
+            // The physics raycaster hits enabled colliders only: an object with colliders, none enabled, is not hit.
+            Collider[] colliders = go.GetComponents<Collider>();
+            if (colliders.Length > 0 && !colliders.Any(c => c.enabled)) return false;
             for (Transform t = go.transform; t != null; t = t.parent)
                 foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
                     if (group.enabled && !group.blocksRaycasts) return false;

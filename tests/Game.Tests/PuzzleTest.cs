@@ -91,10 +91,10 @@ namespace Game.Tests
             return animation;
         }
 
-        /// <summary>An AnimationHandler over its own object's clip.</summary>
+        /// <summary>An AnimationHandler over its own object's clip (which does not play by itself).</summary>
         protected static AnimationHandler AddHandler(GameObject go, string clip, Interactable target = null)
         {
-            AddAnimation(go, clip, 1f);
+            AddAnimation(go, clip, 1f).playAutomatically = false;
             var handler = Add<AnimationHandler>(go);
             handler.TargetInteraction = target;
             return handler;

@@ -15,7 +15,7 @@ namespace Game.Tests.Puzzles
             Transform to = Build(name + "To", go => go.transform.position = new Vector3(0.3f, 0, 0)).transform;
             LinearDrag drag = Make<LinearDrag>(name, d =>
             {
-                AddAnimation(d.gameObject, name + "Clip", 2);
+                AddAnimation(d.gameObject, name + "Clip", 2).playAutomatically = false;
                 setup?.Invoke(Add<THandler>(d.gameObject));
                 d.MainCamera = cam;
                 d.DragFrom = from;
