@@ -214,9 +214,6 @@ public class SROptions
                     break;
             }
 
-            // The shader level mapping above is overwritten, so this value is always returned.
-            result = "OpenGL ES 3.1 capabilities";
-
             return result;
         }
     }

@@ -143,5 +143,12 @@ namespace Game.Tests.Tools
             SROptions.Current.QuitGame();
             Assert.True(Application.quitRequested);
         }
+
+        [Fact]
+        public void ShaderModelNamesTheDevicesShaderLevel()
+        {
+            SystemInfo.graphicsShaderLevel = 30;
+            Assert.Equal("Shader Model 3.0", SROptions.Current.GraphicsDeviceShaderLavel.Trim());
+        }
     }
 }
