@@ -76,6 +76,7 @@ public class DrawerWithButtonsController : Singleton<DrawerWithButtonsController
     private void ResetStep()
     {
         step = 0;
+        StopAllCoroutines();
         if (RightButtons.Length != 0)
         {
             foreach (var RightBut in RightButtons)

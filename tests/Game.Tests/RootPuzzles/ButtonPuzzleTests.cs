@@ -67,14 +67,10 @@ namespace Game.Tests.RootPuzzles
             });
         }
 
-        [Fact]
-        public void ButtonsPressedInOrderOpenTheDrawerAndAWrongPressResets()
+        /// <summary>A drawer that opens when its three buttons are pressed in the order 2, 0, 1.</summary>
+        GameObject ButtonDrawer(ButtonController[] buttons, GameObject stalker, UnityAction solved)
         {
-            MainCamera();
-            int solved = 0;
-            var buttons = new ButtonController[3];
-            GameObject stalker = Build("Stalker", _ => { });
-            GameObject drawer = Drawer("Drawer", go =>
+            return Drawer("Drawer", go =>
             {
                 for (int i = 0; i < 3; i++)
                     buttons[i] = Build("Button" + i, b =>
@@ -89,8 +85,18 @@ namespace Game.Tests.RootPuzzles
                 c.buttons = buttons;
                 c.RightButtons = new[] { buttons[2], buttons[0], buttons[1] };
                 c.stalkerButton = stalker;
-                c.onSolved = Event(() => solved++);
+                c.onSolved = Event(solved);
             });
+        }
+
+        [Fact]
+        public void ButtonsPressedInOrderOpenTheDrawerAndAWrongPressResets()
+        {
+            MainCamera();
+            int solved = 0;
+            var buttons = new ButtonController[3];
+            GameObject stalker = Build("Stalker", _ => { });
+            GameObject drawer = ButtonDrawer(buttons, stalker, () => solved++);
             var controller = drawer.GetComponent<DrawerWithButtonsController>();
             PlayerLoop.RunFrames(1);
             Assert.False(stalker.activeSelf);
@@ -115,6 +121,21 @@ namespace Game.Tests.RootPuzzles
             Assert.Equal(1, solved);
             Assert.True(glows(0) && glows(1) && glows(2));
             Assert.Equal(1f, drawer.GetComponent<LineDragForBoxes>().AnimationTime);
+        }
+
+        [Fact]
+        public void AWrongPressRightAfterARightOneLeavesTheButtonUnlit()
+        {
+            MainCamera();
+            var buttons = new ButtonController[3];
+            GameObject drawer = ButtonDrawer(buttons, Build("Stalker", _ => { }), () => { });
+            PlayerLoop.RunFrames(1);
+            drawer.GetComponent<DrawerWithButtonsController>().InitButtons();
+
+            Gesture.Click("Button2");
+            Gesture.Click("Button1");
+            PlayerLoop.RunSeconds(0.3f);
+            Assert.False(buttons[2].GetComponent<MeshRenderer>().material.IsKeywordEnabled("_EMISSION"));
         }
 
         [Fact]
