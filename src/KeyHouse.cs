@@ -188,7 +188,9 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
         //нажата правая клавиша мыши
         if (eventData.button == PointerEventData.InputButton.Right)
         {
-            OnDownRotate(currMousePosition);
+            OnDownRotate(uiCamera.ScreenToWorldPoint(new Vector3(eventData.position.x,
+                                                                 eventData.position.y,
+                                                                 thisTransform.position.z)));
         }
     }
 
@@ -292,7 +294,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
         Vector3 angleDir = (position - currMousePosition).normalized;
         //вычисляем угол в градусах
         float currAngle = Mathf.Atan2(angleDir.y, angleDir.x) * Mathf.Rad2Deg;
-        float delta = currAngle - prevAngle;
+        float delta = Mathf.DeltaAngle(prevAngle, currAngle);
         float clampAngle = 0;
         // Deltas of 0.1 degrees or less are ignored and not added to the accumulator.
         if (Mathf.Abs(delta) > 0.1)

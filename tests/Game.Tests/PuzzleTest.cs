@@ -168,12 +168,13 @@ namespace Game.Tests
         /// Drags on the target around the centre by sweep degrees (counter-clockwise positive) from fromDegrees, one
         /// step a frame: the given number of steps, else steps of at most 15 degrees. The first step starts the drag;
         /// with startOutward the press lands 12 px inside the radius and an outward move past the drag threshold
-        /// starts it without turning.
+        /// starts it without turning. The mouse button pressed is the left one unless given.
         /// </summary>
-        protected static void DragAround(string target, Vector2 centre, float radius, float fromDegrees, float sweep, int steps = 0, bool startOutward = false)
+        protected static void DragAround(string target, Vector2 centre, float radius, float fromDegrees, float sweep, int steps = 0, bool startOutward = false,
+            PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             Func<float, float, Vector2> at = (d, r) => centre + new Vector2((float)Math.Cos(d * Math.PI / 180), (float)Math.Sin(d * Math.PI / 180)) * r;
-            Gesture.Press(target, at(fromDegrees, startOutward ? radius - 12 : radius));
+            Gesture.Press(target, at(fromDegrees, startOutward ? radius - 12 : radius), -1, button);
             PlayerLoop.RunFrames(1);
             if (startOutward)
             {

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -42,13 +43,11 @@ namespace Game.Tests.RootPuzzles
             }
         }
 
-        [Fact]
-        public void ShuffledKeysTurnSnapByMatchingFacesAndSevenSolve()
+        /// <summary>The key house with its seven keys and their marker, seen by the UI camera, shuffled onto the shuffle points.</summary>
+        KeyHouse[] ShuffledKeys(UnityAction snapped = null, UnityAction solved = null, UnityAction shuffled = null)
         {
-            Scenes scenes = OpenPreview();
-            m_cam = scenes.CameraUI;
+            m_cam = OpenPreview().CameraUI;
             m_cam.transform.position = Vector3.zero;
-            int snaps = 0, solved = 0, shuffled = 0;
             GameObject house = Build("KeyHouse", go =>
             {
                 go.AddComponent<RectTransform>();
@@ -59,14 +58,21 @@ namespace Game.Tests.RootPuzzles
                 var c = go.AddComponent<KeyHouseController>();
                 c.LeaverCollider = go.AddComponent<BoxCollider>();
                 c.AnimObjectPivot = new Transform[0];
-                c.OnKeySnap = Event(() => snaps++);
-                c.OnSolved = Event(() => solved++);
-                c.OnEndShuffle = Event(() => shuffled++);
+                c.OnKeySnap = Event(snapped);
+                c.OnSolved = Event(solved);
+                c.OnEndShuffle = Event(shuffled);
             });
-            KeyHouse[] keys = house.GetComponentsInChildren<KeyHouse>();
             PlayerLoop.RunFrames(1);
             house.GetComponent<KeyHouseController>().Shuffle();
             PlayerLoop.RunSeconds(1.1f);
+            return house.GetComponentsInChildren<KeyHouse>();
+        }
+
+        [Fact]
+        public void ShuffledKeysTurnSnapByMatchingFacesAndSevenSolve()
+        {
+            int snaps = 0, solved = 0, shuffled = 0;
+            KeyHouse[] keys = ShuffledKeys(() => snaps++, () => solved++, () => shuffled++);
             Assert.Equal(1, shuffled);
             Assert.True(keys.All(k => k.GetComponent<MeshCollider>().enabled && k.transform.position == k.ShufflePoint.position && k.transform.eulerAngles.z >= 44));
 
@@ -101,6 +107,19 @@ namespace Game.Tests.RootPuzzles
             Gesture.Drag("Key0", ScreenOf(grab), ScreenOf(grab + V(-0.6f, 0)), 12);
             Assert.InRange(keys[0].transform.position.x, walls[0].bounds.max.x, -0.8f);
             Assert.True(keys[6].transform.position - keys[0].transform.position == V(6 * Size, 0));
+        }
+
+        [Fact]
+        public void RightButtonTurnPastTheKeysRightSideStepsTheWayTurnedFromThePress()
+        {
+            KeyHouse key = ShuffledKeys()[3];
+            TurnUpright(key);
+            // Moved by a grip near its right side, then turned clockwise by 60 degrees from its middle past that side.
+            Vector3 grip = key.transform.position + V(0.09f, 0.01f);
+            Gesture.Drag(key.name, ScreenOf(grip), ScreenOf(grip + V(0, -0.05f)), 5);
+            Vector2 pivot = ScreenOf(key.transform.position);
+            DragAround(key.name, pivot, (ScreenOf(key.transform.position + V(Size, Size) / 2) - pivot).magnitude, 45, -60, button: PointerEventData.InputButton.Right);
+            Assert.Equal(-45f, Mathf.DeltaAngle(0, key.transform.eulerAngles.z), 0.01f);
         }
     }
 }
