@@ -122,5 +122,21 @@ namespace Game.Tests.Orbit
             Assert.Equal(new[] { "Shelf", "Desk" }, changes);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
+
+        [Fact]
+        public void CameraReactionMovesTheCameraAfterItsDelayOnce()
+        {
+            Open();
+            ReactionCollection toShelf = Scenes.Reactions(Asset<CameraReaction>("ToShelf", r => { r.CameraOrbit = m_scenes.Shelf; r.delay = 0.5f; }));
+            PlayerLoop.RunFrames(2);
+
+            toShelf.React();
+            PlayerLoop.RunSeconds(0.45f);
+            Assert.False(m_scenes.Orbit.IsInTransition);
+            AssertNear(new Vector3(0, 0, -5), Eye.position);
+            PlayerLoop.RunSeconds(0.1f);
+            Assert.True(m_scenes.Orbit.IsInTransition);
+            Assert.Same(m_scenes.Shelf, m_scenes.Orbit.CurrentOrbitCenter);
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace Quadanor.Core.ConditionReaction
 
             if (ActivateOrbitCenter)
             {
-                CameraOrbit.ActivateThisOrbitCenter(delay);
+                CameraOrbit.ActivateThisOrbitCenter(0f);
             }
             else if (RadiusMultiplier != 1f)
             {
