@@ -125,13 +125,11 @@ namespace Game.Tests.Core
                 React<ColliderReaction>(r => r.collider = box),
                 React<ColliderReaction>(r => { r.collider = sphere; r.destroy = true; }),
                 React<EventReaction>(r => r.eventToTrigger = fired),
-                React<TextReaction>(r => { r.message = "Hello"; r.textColor = Color.red; r.delay = 0.2f; }),
-                React<SceneReaction>(r => r.sceneName = "Next"));
+                React<TextReaction>(r => { r.message = "Hello"; r.textColor = Color.red; r.delay = 0.2f; }));
             PlayerLoop.RunFrames(1);
 
             reactions.React();
             Assert.True(condition.satisfied);
-            Assert.Contains("Error: Please, connect your game Scene Contoller to this reaction!", Log);
             PlayerLoop.RunFrames(2);
 
             Assert.Equal(parent, child.parent);

@@ -102,5 +102,24 @@ namespace Game.Tests.Start
             Assert.Equal(2, cheats);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
+
+        [Fact]
+        public void SceneReactionMovesToTheScenesItNames()
+        {
+            RegisterStart();
+            var scenes = new Game.Tests.Scenes();
+            SceneManager.RegisterSceneBuilder("Location_02", scenes.BuildLocation);
+            SceneManager.RegisterSceneBuilder("UI", scenes.BuildUI);
+            SceneManager.LoadScene("Persistent");
+            PlayerLoop.RunUntil(() => Loaded("MainMenu") && !Loaded("Transition"));
+
+            ReactionCollection enter = Game.Tests.Scenes.Reactions(Asset<SceneReaction>("Enter", r => r.sceneName = "Location_02, UI"));
+            PlayerLoop.RunFrames(1);
+            enter.React();
+            Assert.True(PlayerLoop.RunUntil(() => Loaded("UI") && !Loaded("Transition"), 300));
+            Assert.False(Loaded("MainMenu"));
+            Assert.Equal("Location_02", SceneManager.GetActiveScene().name);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
     }
 }

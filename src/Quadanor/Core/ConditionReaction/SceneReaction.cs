@@ -1,4 +1,5 @@
 using UnityEngine;
+using Quadanor.Riddlord.Managers;
 
 namespace Quadanor.Core.ConditionReaction
 {
@@ -13,8 +14,7 @@ namespace Quadanor.Core.ConditionReaction
 
         protected override void ImmediateReaction()
         {
-            // This reaction only writes to the error log when it fires.
-            Debug.LogError("Please, connect your game Scene Contoller to this reaction!");
+            Singleton<TransitionManager>.Instance.Transition((TransitionManager.Scenes)System.Enum.Parse(typeof(TransitionManager.Scenes), sceneName));
         }
     }
 }
