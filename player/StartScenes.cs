@@ -1,7 +1,9 @@
 using Quadanor.Core.ConditionReaction;
 using Quadanor.Riddlord;
 using Quadanor.Riddlord.Managers;
+using Quadanor.Riddlord.UI;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace Player
@@ -16,7 +18,19 @@ namespace Player
         public static void Register()
         {
             SceneManager.RegisterSceneBuilder("Persistent", () =>
-                new GameObject("Persistent", typeof(AppManager), typeof(TransitionManager), typeof(CoroutineHandler)));
+            {
+                var manager = new GameObject("Persistent", typeof(AppManager), typeof(TransitionManager), typeof(CoroutineHandler)).GetComponent<TransitionManager>();
+                var loading = new GameObject("LoadingFX", typeof(LoadingFX)).GetComponent<LoadingFX>();
+                loading.FXGO = new GameObject("FX", typeof(CanvasGroup));
+                loading.FXGO.transform.SetParent(loading.transform, false);
+                loading.FXGO.SetActive(false);
+                loading.FXCG = loading.FXGO.GetComponent<CanvasGroup>();
+                loading.FXCG.alpha = 0f;
+                manager.OnTransitionPanelEnabled = new UnityEvent();
+                manager.OnTransitionPanelEnabled.AddListener(() => loading.Show());
+                manager.OnTransitionPanelDisabled = new UnityEvent();
+                manager.OnTransitionPanelDisabled.AddListener(() => loading.Hide());
+            });
             SceneManager.RegisterSceneBuilder("Transition", () =>
             {
                 var panel = new GameObject("TransitionPanel", typeof(CanvasGroup)) { tag = "TransitionPanel" };

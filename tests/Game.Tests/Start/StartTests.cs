@@ -5,6 +5,7 @@ using Quadanor.Core.User;
 using Quadanor.Riddlord.Interactions;
 using Quadanor.Riddlord.Inventory;
 using Quadanor.Riddlord.Managers;
+using Quadanor.Riddlord.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -59,6 +60,20 @@ namespace Game.Tests.Start
             Assert.False(manager.IsInTransition);
             Assert.Equal(TransitionManager.Scenes.Persistent | TransitionManager.Scenes.Plugins | TransitionManager.Scenes.MainMenu, manager.LoadedScenes);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TransitionShowsTheLoadingOverlayAndHidesIt()
+        {
+            RegisterStart();
+            SceneManager.LoadScene("Persistent");
+
+            Assert.True(PlayerLoop.RunUntil(() => LoadingFX.Instance != null && LoadingFX.Instance.FXCG.alpha == 1f, 120));
+            Assert.True(LoadingFX.Instance.FXGO.activeSelf);
+            Assert.True(Loaded("Transition"));
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Transition"), 300));
+            Assert.True(PlayerLoop.RunUntil(() => !LoadingFX.Instance.FXGO.activeSelf, 120));
+            Assert.Equal(0f, LoadingFX.Instance.FXCG.alpha);
         }
 
         [Fact]
