@@ -52,6 +52,7 @@ namespace Game.Tests.Core
         {
             Condition open = Cond(7, false);
             Conditions(new[] { open }, new Condition[0]);
+            new GameObject("Inventory").AddComponent<Quadanor.Core.InventorySystem.InventoryBase>();
             var door = new GameObject("Door");
             var lamp = new GameObject("Lamp");
             ReactionCollection opens = Reactions("Opens", React<GameObjectReaction>(r => r.gameObject = door));

@@ -121,8 +121,8 @@ namespace Game.Tests.Inventory
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 
-        /// <summary>A box in the location that takes a dragged item when it has a condition collection (without requirements).</summary>
-        Interactable Target(string name, Vector3 position, params Reaction[] reactions)
+        /// <summary>A box in the location that takes the item dragged onto it when it has reactions (without other requirements).</summary>
+        Interactable Target(string name, Vector3 position, Item item, params Reaction[] reactions)
         {
             return Build(name, go =>
             {
@@ -133,7 +133,7 @@ namespace Game.Tests.Inventory
                 if (reactions.Length == 0) return;
                 var collection = go.AddComponent<ReactionCollection>();
                 collection.reactions = reactions;
-                interactable.conditionCollections = new[] { new ConditionCollection { reactionCollection = collection } };
+                interactable.conditionCollections = new[] { new ConditionCollection { reactionCollection = collection, requiredItem = item } };
             }).GetComponent<Interactable>();
         }
 
@@ -143,8 +143,8 @@ namespace Game.Tests.Inventory
             InventoryUI ui = Open();
             Item key = Scenes.NewItem("Key");
             m_scenes.Inventory.AddItem(key);
-            Target("Lock", Vector3.zero, Asset<LostItemReaction>("Lose", r => r.item = key));
-            Target("Door", new Vector3(2, 0, 0));
+            Target("Lock", Vector3.zero, key, Asset<LostItemReaction>("Lose", r => r.item = key));
+            Target("Door", new Vector3(2, 0, 0), null);
             PlayerLoop.RunFrames(1);
             var slot = GameObject.Find("Key").GetComponent<ItemUI>();
             ParticleSystem sparks = m_scenes.Indication.ParticleSystems[0];
@@ -181,6 +181,34 @@ namespace Game.Tests.Inventory
             Assert.False(sparks.isPlaying);
             Assert.False(slot.BlockScrollRectDrag);
             Assert.Null(ui.SelectedItem);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void AnotherItemDroppedOnAnObjectStaysAndATapDoesNotRunAnOutcomeThatNeedsAnItem()
+        {
+            Open();
+            Item key = Scenes.NewItem("Key"), coin = Scenes.NewItem("Coin");
+            m_scenes.Inventory.AddItem(key);
+            m_scenes.Inventory.AddItem(coin);
+            Interactable lockObject = Target("Lock", Vector3.zero, key, Asset<LostItemReaction>("Lose", r => r.item = key));
+            var tap = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+            tap.callback.AddListener(data => lockObject.Interact());
+            lockObject.gameObject.AddComponent<EventTrigger>().triggers.Add(tap);
+            PlayerLoop.RunFrames(1);
+
+            Gesture.Press("Coin", new Vector2(100, 540));
+            PlayerLoop.RunFrames(1);
+            Gesture.Move(new Vector2(140, 545));
+            PlayerLoop.RunFrames(1);
+            Gesture.Move(m_scenes.CameraMain.WorldToScreenPoint(Vector3.zero));
+            PlayerLoop.RunFrames(1);
+            Assert.Same(coin, InventoryBase.Instance.activeItem);
+            Assert.False(m_scenes.Indication.Emit);
+            Gesture.Release();
+            Gesture.Click("Lock");
+            PlayerLoop.RunFrames(2);
+            Assert.Equal(new[] { key, coin }, m_scenes.Inventory.Items);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Quadanor.Core.InventorySystem;
 
 namespace Quadanor.Core.ConditionReaction
 {
@@ -12,9 +13,16 @@ namespace Quadanor.Core.ConditionReaction
         public string description;
         public Condition[] requiredConditions = new Condition[0];
         public ReactionCollection reactionCollection;
+        /// <summary>
+        /// The inventory item this outcome takes: it runs only when that item is dropped here, and
+        /// an outcome without one only on a plain interaction.
+        /// </summary>
+        public ItemBase requiredItem;
 
-        public bool CheckConditions()
+        public bool CheckConditions(ItemBase item = null)
         {
+            if (requiredItem != item)
+                return false;
             for (int i = 0; i < requiredConditions.Length; i++)
             {
                 if (!AllConditions.CheckCondition(requiredConditions[i]))

@@ -1,3 +1,4 @@
+using Quadanor.Core.InventorySystem;
 using Quadanor.Core.Saver;
 using UnityEngine;
 
@@ -15,9 +16,14 @@ namespace Quadanor.Core.ConditionReaction
 
         public void Interact()
         {
+            Interact(null);
+        }
+
+        private void Interact(ItemBase item)
+        {
             for (int i = 0; i < conditionCollections.Length; i++)
             {
-                if (conditionCollections[i].CheckConditions())
+                if (conditionCollections[i].CheckConditions(item))
                 {
                     Run(conditionCollections[i].reactionCollection, i);
                     return;
@@ -27,13 +33,14 @@ namespace Quadanor.Core.ConditionReaction
         }
 
         /// <summary>
-        /// True when a collection's conditions hold, i.e. an item dropped here would be taken.
+        /// True when a collection's conditions hold for the active item, i.e. that item dropped
+        /// here would be taken.
         /// </summary>
         public bool AreConditionsSatisfied()
         {
             for (int i = 0; i < conditionCollections.Length; i++)
             {
-                if (conditionCollections[i].CheckConditions())
+                if (conditionCollections[i].CheckConditions(InventoryBase.Instance.activeItem))
                     return true;
             }
             return false;
@@ -45,7 +52,7 @@ namespace Quadanor.Core.ConditionReaction
         /// </summary>
         public void InteractDrag()
         {
-            Interact();
+            Interact(InventoryBase.Instance.activeItem);
         }
 
         private void Run(ReactionCollection reactions, int index)
