@@ -5,6 +5,7 @@ using Quadanor.Core.User;
 using Quadanor.Riddlord.Interactions;
 using Quadanor.Riddlord.Inventory;
 using Quadanor.Riddlord.Managers;
+using Quadanor.Riddlord.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -62,6 +63,20 @@ namespace Game.Tests.Start
         }
 
         [Fact]
+        public void TransitionShowsTheLoadingOverlayAndHidesIt()
+        {
+            RegisterStart();
+            SceneManager.LoadScene("Persistent");
+
+            Assert.True(PlayerLoop.RunUntil(() => LoadingFX.Instance != null && LoadingFX.Instance.FXCG.alpha == 1f, 120));
+            Assert.True(LoadingFX.Instance.FXGO.activeSelf);
+            Assert.True(Loaded("Transition"));
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Transition"), 300));
+            Assert.True(PlayerLoop.RunUntil(() => !LoadingFX.Instance.FXGO.activeSelf, 120));
+            Assert.Equal(0f, LoadingFX.Instance.FXCG.alpha);
+        }
+
+        [Fact]
         public void EnteringALocationSetsUpTheInventoryWithTheProfilesIdols()
         {
             RegisterStart();
@@ -100,6 +115,25 @@ namespace Game.Tests.Start
             Assert.Equal(new[] { idol }, scenes.Inventory.Idols);
             Assert.NotNull(GameObject.Find("RedIdol").GetComponent<ItemIdolUI>());
             Assert.Equal(2, cheats);
+            Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void SceneReactionMovesToTheScenesItNames()
+        {
+            RegisterStart();
+            var scenes = new Game.Tests.Scenes();
+            SceneManager.RegisterSceneBuilder("Location_02", scenes.BuildLocation);
+            SceneManager.RegisterSceneBuilder("UI", scenes.BuildUI);
+            SceneManager.LoadScene("Persistent");
+            PlayerLoop.RunUntil(() => Loaded("MainMenu") && !Loaded("Transition"));
+
+            ReactionCollection enter = Game.Tests.Scenes.Reactions(Asset<SceneReaction>("Enter", r => r.sceneName = "Location_02, UI"));
+            PlayerLoop.RunFrames(1);
+            enter.React();
+            Assert.True(PlayerLoop.RunUntil(() => Loaded("UI") && !Loaded("Transition"), 300));
+            Assert.False(Loaded("MainMenu"));
+            Assert.Equal("Location_02", SceneManager.GetActiveScene().name);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }
