@@ -54,9 +54,9 @@ namespace Game.Tests.RootPuzzles
             Swipe("Lid", new Vector2(0, 120), 6);
             Assert.Equal(0.5f, two.GetComponent<Animation>().clip.sampledTime, 0.001f);
 
-            // A dial whose each finish runs the next clip and interaction.
+            // A dial whose each finish runs the next clip and interaction; the second clip is the longer.
             int[] done = new int[3];
-            var clips = new[] { Clip("Open0", 1), Clip("Open1", 1) };
+            var clips = new[] { Clip("Open0", 1), Clip("Open1", 2) };
             GameObject dial = Build("Dial", go =>
             {
                 AddHandler(go, "Open0");
@@ -85,7 +85,7 @@ namespace Game.Tests.RootPuzzles
             DragAround("Dial", Scenes.ScreenMiddle, 100, 0, 90);
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { 1, 1, 0 }, done);
-            Assert.Equal(1f, clips[1].sampledTime);
+            Assert.Equal(2f, clips[1].sampledTime);
             Assert.Same(clips[1], changer.anim.Clip);
         }
 

@@ -11,7 +11,6 @@ namespace Quadanor.Riddlord.Interactions{
 		public UnityEvent OnAnimationProgress;
 
 		GameObject m_gameObject;
-		float m_animationLength;
         
         public bool m_isComplete;
         public bool FinishOnComplete = true;
@@ -28,15 +27,13 @@ namespace Quadanor.Riddlord.Interactions{
 		}
 
 		/// <summary>
-		/// Falls back to the component's own Animation and its default clip; clip length is read
-		/// once here.
+		/// Falls back to the component's own Animation and its default clip.
 		/// </summary>
 		void Awake () {
 			if(Animation == null)
 				Animation = GetComponent<Animation>();
 			if(Clip == null)
 				Clip = Animation.clip;
-			m_animationLength = Clip.length;
 		}
 		
 		/// <summary>
@@ -45,7 +42,7 @@ namespace Quadanor.Riddlord.Interactions{
 		/// </summary>
 		public virtual void SetAnimationTime (float normalizedTime) {
             if ( m_isComplete ) return;
-			var target = Mathf.Lerp( 0, m_animationLength, Mathf.Clamp(normalizedTime, 0f, 1f) );
+			var target = Mathf.Lerp( 0, Clip.length, Mathf.Clamp(normalizedTime, 0f, 1f) );
 			Clip.SampleAnimation( GameObject, target );
             if ( OnAnimationProgress != null )
                 OnAnimationProgress.Invoke();
