@@ -65,10 +65,10 @@ namespace Game.Tests.Puzzles
             Assert.All(rings, r => Assert.Equal(0, Mathf.DeltaAngle(0, r.localEulerAngles.z), 1));
         }
 
-        [Fact]
-        public void CylinderFocusStageTwoIsSolvedWhenTheTurnsAreUndone()
+        /// <summary>The second stage as its scene holds it: four columns of three pieces at their right angles, and their triangles.</summary>
+        static CylinderFocusStageTwoSolver StageTwo()
         {
-            Scenes scenes = OpenPreview();
+            OpenPreview();
             var rows = new List<Transform>[3];
             var triangles = new List<Transform>();
             for (int r = 0; r < 3; r++)
@@ -79,13 +79,19 @@ namespace Game.Tests.Puzzles
             }
             foreach (string name in new[] { "c1_triangle_1", "c2_triangle_2", "c3_triangle_3", "c4_triangle" })
                 triangles.Add(Build(name, go => go.transform.localEulerAngles = new Vector3(-90, 0, 0)).transform);
-            var solver = Make<CylinderFocusStageTwoSolver>("StageTwo", s =>
+            return Make<CylinderFocusStageTwoSolver>("StageTwo", s =>
             {
                 s.Row1 = rows[0]; s.Row2 = rows[1]; s.Row3 = rows[2];
                 s.Triangles = triangles;
                 s.RotationPoint = new GameObject("Pivot").transform;
                 s.Arrows = new GameObject("Arrows");
             });
+        }
+
+        [Fact]
+        public void CylinderFocusStageTwoIsSolvedWhenTheTurnsAreUndone()
+        {
+            CylinderFocusStageTwoSolver solver = StageTwo();
             System.Func<int> solved = Count(solver.OnSolved), blocked = Count(solver.BlockInputReaction);
 
             // Up turns the first column a third round, sideways flips the first row; each is then undone.
@@ -95,13 +101,25 @@ namespace Game.Tests.Puzzles
                 PlayerLoop.RunSeconds(2);
                 Assert.False(solver.IsSolved);
             }
-            Assert.NotEqual(new Vector3(-90, 0, 60), rows[1][0].localEulerAngles);
+            Assert.NotEqual(new Vector3(-90, 0, 60), solver.Row2[0].localEulerAngles);
             Swipe("c1_p2", new Vector2(0, -20), 1);
             PlayerLoop.RunSeconds(2);
             Assert.Equal(1, solved());
             Assert.Equal(4, blocked());
             PlayerLoop.RunSeconds(10);
             Assert.False(solver.Arrows.activeSelf);
+        }
+
+        [Fact]
+        public void CylinderFocusStageTwoTurnsAColumnDownAfterTheMiddleRowIsFlipped()
+        {
+            CylinderFocusStageTwoSolver solver = StageTwo();
+            Swipe("c1_p2", new Vector2(20, 0), 1);
+            PlayerLoop.RunSeconds(2);
+            // Down moves the column's top piece to the bottom row.
+            Swipe("c1_p1", new Vector2(0, -20), 1);
+            PlayerLoop.RunSeconds(2);
+            Assert.Equal(2, solver.GetRow(solver.Row1[0].GetComponent<CylinderFocusStageTwoDetail>()));
         }
     }
 }

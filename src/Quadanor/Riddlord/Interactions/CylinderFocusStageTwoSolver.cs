@@ -197,6 +197,9 @@ namespace Quadanor.Riddlord.Interactions
 			int column = GetColumn(detail);
 			List<Transform> toRotate = new List<Transform>();
 			Transform[,] shifted = (Transform[,])m_grid.Clone();
+			// The pivot is reset first, so the direction is read from its resting rotation and each
+			// turn is a fresh 120 degrees rather than adding to the last one.
+			RotationPoint.localRotation = Quaternion.Euler(Vector3.zero);
 			// Flips the direction when the rotation pivot faces away from world forward, so the
 			// logical shift matches what the player sees.
 			direction = Mathf.Sign(direction * Vector3.Dot(RotationPoint.forward, Vector3.forward));
@@ -240,9 +243,6 @@ namespace Quadanor.Riddlord.Interactions
 			// pivot.
 			List<Transform> defaultParents = transforms.Select(x => x.parent).ToList();
 			Quaternion targetRotation = Quaternion.Euler(0, 120 * direction, 0);
-			// The pivot is reset first, so each turn is a fresh 120 degrees rather than adding to
-			// the last one.
-			RotationPoint.localRotation = Quaternion.Euler(Vector3.zero);
 			foreach (Transform temp in transforms)
 			{
 				temp.SetParent(RotationPoint, true);
