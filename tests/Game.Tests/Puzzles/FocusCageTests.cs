@@ -8,8 +8,8 @@ namespace Game.Tests.Puzzles
 {
     public class FocusCageTests : PuzzleTest
     {
-        [Fact]
-        public void PlatesGoThroughFreeSlotsOnlyAndSolveInTheirOwn()
+        /// <summary>The cage as its scene holds it, plates out: entry, middle and end slots in a line, the far plate belonging to the end, the near one to the middle.</summary>
+        FocusCageSolver Cage()
         {
             var cage = Make<FocusCageSolver>("Cage");
             FocusCageSlot entry = Make<FocusCageSlot>("Entry"), mid = Make<FocusCageSlot>("Mid", position: Vector3.right), end = Make<FocusCageSlot>("End", position: Vector3.right * 2);
@@ -23,12 +23,21 @@ namespace Game.Tests.Puzzles
                 p.UnusedSlot = unused;
                 p.PerlinNoisePosition = p.gameObject.AddComponent<PerlinNoisePosition>();
             });
-            FocusCageTrygramm far = Plate("Far", end), near = Plate("Near", mid);
             cage.EntrySocket = entry;
             cage.Sockets = new List<FocusCageSlot> { entry, mid, end };
-            cage.Trygramms = new List<FocusCageTrygramm> { far, near };
+            cage.Trygramms = new List<FocusCageTrygramm> { Plate("Far", end), Plate("Near", mid) };
             Hook(cage.OnSolved, "solved");
             cage.ActivateTrygramms();
+            return cage;
+        }
+
+        [Fact]
+        public void PlatesGoThroughFreeSlotsOnlyAndSolveInTheirOwn()
+        {
+            FocusCageSolver cage = Cage();
+            FocusCageSlot mid = cage.Sockets[1], end = cage.Sockets[2];
+            FocusCageTrygramm far = cage.Trygramms[0], near = cage.Trygramms[1];
+            Transform unused = near.UnusedSlot;
 
             Gesture.Click("Near");
             Gesture.Click("Mid");
@@ -54,6 +63,27 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(0.6f);
             Assert.Equal(new[] { "solved" }, Raised);
             Assert.Same(end.transform, far.transform.parent);
+        }
+
+        [Fact]
+        public void APlateMovedOnFromASlotLeavesItFree()
+        {
+            FocusCageSolver cage = Cage();
+            FocusCageSlot entry = cage.Sockets[0], end = cage.Sockets[2];
+            entry.Connections.Add(end);
+            end.Connections.Add(entry);
+
+            // The near plate is put in the end slot, then moved on to its own; the far plate then goes in the end.
+            foreach (string slot in new[] { "End", "Mid" })
+            {
+                Gesture.Click("Near");
+                Gesture.Click(slot);
+                PlayerLoop.RunSeconds(2.1f);
+            }
+            Gesture.Click("Far");
+            Gesture.Click("End");
+            PlayerLoop.RunSeconds(2.1f);
+            Assert.Equal(new[] { "solved" }, Raised);
         }
     }
 }

@@ -89,7 +89,8 @@ namespace Quadanor.Riddlord.Interactions
 				if (path != null && path.Count > 0)
 				{
 					// Occupancy is claimed before the move starts, so later paths already route
-					// around this slot.
+					// around this slot; a plate moved from another slot frees that one.
+					if (SelectedTrygram.Slot != null) SelectedTrygram.Slot.Trygramm = null;
 					slot.Trygramm = SelectedTrygram;
 					slot.Trygramm.Slot = slot;
 
