@@ -105,11 +105,11 @@ namespace Game.Tests.Puzzles
             Assert.All(solver.SubCubes, c => Assert.Equal(5f, c.Renderers[0].material.GetFloat("_Emissivemultiplier")));
         }
     
-        [Fact]
-        public void ZodiacIsSolvedWhenTheRunesAreMovedOnTheBaseAndTurnedToTheirAngles()
+        /// <summary>The zodiac as its scene holds it: the base and its ring, and two runes, each lifted off and put back by a drag on its handle.</summary>
+        ZodiacPuzzleController Zodiac()
         {
             Camera cam = MainCamera("CameraUI", 1);
-            var baseRotation = Make<ZodiacBaseRotation>("ZodiacBase", b => { b.transform.localEulerAngles = new Vector3(0, -30, -90); b.RotationSpeed = 5; });
+            Make<ZodiacBaseRotation>("ZodiacBase", b => { b.transform.localEulerAngles = new Vector3(0, -30, -90); b.RotationSpeed = 5; });
             Make<CircularRotationSnapping>("ZodiacRing", r => { r.Camera = cam; r.RotationAxis = Axis.Y; r.DragThreshold = 0.3f; r.RotationSpeed = 5; });
             var runes = new List<RuneController>();
             // Rune A sits in slot 0 and is right at 30 degrees; rune B, in slot 1, is right in slot 3 at 30 degrees.
@@ -139,25 +139,58 @@ namespace Game.Tests.Puzzles
                     }, rune.transform);
                 }));
             var zodiac = Make<ZodiacPuzzleController>("Zodiac", z => { z.Runes = runes; z.angles = Enumerable.Range(0, 12).Select(i => i * 30f).ToList(); });
-            System.Func<int> solved = Count(zodiac.OnSolved), powered = Count(zodiac.OnPowerOn);
             PlayerLoop.RunFrames(3);
-            System.Action<float> turn = degrees => { DragAround("ZodiacRing", OnScreen(Vector3.zero), 150, 0, degrees, 2, startOutward: true); PlayerLoop.RunSeconds(0.6f); };
+            return zodiac;
+        }
+
+        /// <summary>Drags around the base's centre by the given degrees on its ring or wheel (counter-clockwise positive), and lets the base snap.</summary>
+        static void Turn(string control, float degrees)
+        {
+            DragAround(control, OnScreen(Vector3.zero), 150, 0, degrees, 2, startOutward: true);
+            PlayerLoop.RunSeconds(0.6f);
+        }
+
+        [Fact]
+        public void ZodiacIsSolvedWhenTheRunesAreMovedOnTheBaseAndTurnedToTheirAngles()
+        {
+            ZodiacPuzzleController zodiac = Zodiac();
+            ZodiacBaseRotation baseRotation = ZodiacBaseRotation.Instance;
+            List<RuneController> runes = zodiac.Runes;
+            System.Func<int> solved = Count(zodiac.OnSolved), powered = Count(zodiac.OnPowerOn);
 
             // B is lifted off, the base turns two slots on under it, B is put back (in slot 3) and the base turns one back.
             Swipe("HandleB", new Vector2(400, 0), 20);
-            turn(25);
+            Turn("ZodiacRing", 25);
             Assert.Equal(1, powered());
-            turn(25);
+            Turn("ZodiacRing", 25);
             Assert.Equal(60, baseRotation.SnapAngle);
             Assert.Equal(0, solved());
             Swipe("HandleB", new Vector2(-400, 0), 20);
             PlayerLoop.RunFrames(2);
             Assert.Equal(3, runes[1].positionOnBase);
-            turn(-25);
+            Turn("ZodiacRing", -25);
             Assert.Equal(1, solved());
             Assert.Equal(new[] { "LiftB", "DropB" }, Raised);
             Assert.True(Quaternion.Angle(Quaternion.Euler(30, -30, -90), baseRotation.transform.localRotation) < 0.1f);
             Assert.All(runes, r => Assert.True(r.rune.material.IsKeywordEnabled("_EMISSION")));
+        }
+
+        [Fact]
+        public void ZodiacRuneLiftedAfterTheWheelAndArrowsTurnedTheBaseIsPutBackInItsSlot()
+        {
+            ZodiacPuzzleController zodiac = Zodiac();
+            Make<CircleDragForBase>("ZodiacWheel");
+            Make<DirectionOfRotation>("ZodiacArrows", a => a.Right = true);
+
+            Turn("ZodiacWheel", 25);
+            Swipe("ZodiacArrows", new Vector2(0, 30), 1);
+            PlayerLoop.RunSeconds(0.6f);
+            Assert.Equal(60, ZodiacBaseRotation.Instance.SnapAngle);
+            Swipe("HandleB", new Vector2(400, 0), 20);
+            Swipe("HandleB", new Vector2(-400, 0), 20);
+            PlayerLoop.RunFrames(2);
+            Assert.Equal(new[] { "LiftB", "DropB" }, Raised);
+            Assert.Equal(1, zodiac.Runes[1].positionOnBase);
         }
     }
 }

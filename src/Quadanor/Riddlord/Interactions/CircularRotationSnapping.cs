@@ -37,7 +37,7 @@ namespace Quadanor.Riddlord.Interactions
         public static CircularRotationSnapping Instance = null;
 
         public delegate void TurnDelegate(int direction);
-        public static event TurnDelegate Turn;
+        public static TurnDelegate Turn;
 
         void Awake()
         {
@@ -131,11 +131,9 @@ namespace Quadanor.Riddlord.Interactions
                 m_transform.localRotation = Quaternion.Lerp(m_transform.localRotation, targetRotation, lerp);
                 yield return null;
             }
-            // Negative steps report +1 and positive steps report -1; the base rotation then uses
-            // the opposite sign of that.
+            // Negative steps give +1 and positive steps give -1; the base rotation then uses the
+            // opposite sign of that.
             int direction = targetAngle < 0 ? 1 : -1;
-            if (Turn != null)
-                Turn(direction);
             this.Snapping = false;
             if (direction < 0)
             {

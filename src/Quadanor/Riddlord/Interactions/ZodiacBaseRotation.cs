@@ -110,6 +110,8 @@ namespace Quadanor.Riddlord.Interactions
         
             LastAngle = SnapAngle;
             SnapAngle = SnapAngle + direction * SnappingStep;
+            // Each turn of the base, by ring, arrows or wheel, moves the slots of the runes on it.
+            CircularRotationSnapping.Turn?.Invoke(-direction);
             StartCoroutine(SnappingCoroutine(SnapAngle));
         }
     }
