@@ -87,5 +87,22 @@ namespace Game.Tests.Menus
             AudioSettings.GetInstance().Reset();
             Assert.Equal(1f, AudioSettings.GetInstance().SoundVolume);
         }
+
+        [Fact]
+        public void AnApplyOrBackThatChangesNoResolutionKeepsTheWindowsSize()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            Screen.SetResolution(1600, 900, false);
+            StartMenu();
+            Tap("ButtonOptions");
+            Tap("VSync");
+            Tap("ButtonApply");
+            Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+            Tap("ButtonOptions");
+            Tap("ButtonBack");
+            Tap("ButtonOptions");
+            Tap("ButtonApply");
+            Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+        }
     }
 }

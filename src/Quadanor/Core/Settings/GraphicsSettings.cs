@@ -48,7 +48,7 @@ namespace Quadanor.Core.Settings
             OnAdvancedLightingValueChanged = new BooleanGraphicOptionEvent();
 
             // Pending values start from the ones in force, so an Apply with no edits keeps them.
-            resolution = Screen.currentResolution;
+            resolution = new Resolution { width = Screen.width, height = Screen.height };
             isFullScreen = Screen.fullScreen;
             shadowResolution = QualitySettings.shadowResolution;
             vSync = QualitySettings.vSyncCount > 0;

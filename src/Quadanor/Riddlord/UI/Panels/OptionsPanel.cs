@@ -1,5 +1,6 @@
 using Quadanor.Core.Localization;
 using Quadanor.Core.Settings;
+using UnityEngine;
 using UnityEngine.UI;
 using AudioSettings = Quadanor.Core.Settings.AudioSettings;
 
@@ -65,7 +66,7 @@ namespace Quadanor.Riddlord.UI.Panels
             application.SetReverseCameraY(application.GetReverseCameraY());
 
             GraphicsSettings graphics = GraphicsSettings.GetInstance();
-            graphics.WriteResolution(graphics.CurrResolution);
+            graphics.WriteResolution(new Resolution { width = Screen.width, height = Screen.height });
             graphics.WriteFullScreen(graphics.IsFullScreen);
             graphics.WriteShadowResolution(graphics.CurrShadowResolution);
             graphics.WriteVsync(graphics.VSync);
