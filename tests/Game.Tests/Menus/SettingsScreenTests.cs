@@ -7,6 +7,7 @@ using Quadanor.Core.Settings;
 using Quadanor.Core.User;
 using Quadanor.Riddlord.UI.Panels;
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 using AudioSettings = Quadanor.Core.Settings.AudioSettings;
@@ -86,6 +87,37 @@ namespace Game.Tests.Menus
             ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Bob"));
             AudioSettings.GetInstance().Reset();
             Assert.Equal(1f, AudioSettings.GetInstance().SoundVolume);
+        }
+
+        [Fact]
+        public void BackDropsPendingAntialiasingLightingAndMotionBlur()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            Transform content = GameObject.Find("OptionsPanelContent").transform;
+            PostProcessingProfile profile = Asset<PostProcessingProfile>("Near");
+            var antialiasing = Build("Antialiasing", go =>
+            {
+                go.AddComponent<Text>();
+                go.AddComponent<SwitchAntialiasing>().PostProcessProfiles = new[] { profile };
+            }, content).GetComponent<SwitchAntialiasing>();
+            var lighting = Build("Lighting", go => go.AddComponent<Toggle>().onValueChanged.AddListener(go.AddComponent<SwitchAdvancedLighting>().OnToggleValueChanged), content).GetComponent<Toggle>();
+            var blur = Build("Blur", go => go.AddComponent<Toggle>().onValueChanged.AddListener(go.AddComponent<SwitchMotionBlur>().OnToggleValueChanged), content).GetComponent<Toggle>();
+            antialiasing.Right();
+            antialiasing.Right();
+            Tap("ButtonApply");
+
+            Tap("ButtonOptions");
+            antialiasing.Right();
+            lighting.isOn = blur.isOn = true;
+            Tap("ButtonBack");
+            Tap("ButtonOptions");
+            Assert.Equal("x4", antialiasing.GetComponent<Text>().text);
+            Assert.False(lighting.isOn || blur.isOn);
+            Tap("ButtonApply");
+            Assert.Equal(AntialiasingModel.FxaaPreset.Default, profile.antialiasing.settings.fxaaSettings.preset);
+            Assert.False(profile.motionBlur.enabled || GraphicsSettings.GetInstance().AdvancedLighting);
         }
 
         [Fact]

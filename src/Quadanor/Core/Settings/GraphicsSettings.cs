@@ -88,6 +88,14 @@ namespace Quadanor.Core.Settings
             }
         }
 
+        public AntialiasingModel.FxaaPreset CurrAntiAliasingPreset
+        {
+            get
+            {
+                return m_antiAliasing;
+            }
+        }
+
         public ShadowResolution CurrShadowResolution
         {
             get { return QualitySettings.shadowResolution; }

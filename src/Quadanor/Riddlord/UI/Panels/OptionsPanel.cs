@@ -1,6 +1,7 @@
 using Quadanor.Core.Localization;
 using Quadanor.Core.Settings;
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using AudioSettings = Quadanor.Core.Settings.AudioSettings;
 
@@ -21,12 +22,23 @@ namespace Quadanor.Riddlord.UI.Panels
 
         //Instances
         eLanguage m_language;
+        int m_antiAliasing;
+        AntialiasingModel.FxaaPreset m_antiAliasingPreset;
+        bool m_advancedLighting;
+        bool m_motionBlur;
 
         //Methods
         public override void Show()
         {
             // The language switch changes the language at once, so the one in force is kept here.
             m_language = LanguageSettings.GetInstance().GetLanguge();
+            // GraphicsSettings keeps no applied antialiasing, lighting or motion blur, so the pending
+            // ones, which are those in force while no options are open, are kept here too.
+            GraphicsSettings graphics = GraphicsSettings.GetInstance();
+            m_antiAliasing = graphics.CurrAntiAliasing;
+            m_antiAliasingPreset = graphics.CurrAntiAliasingPreset;
+            m_advancedLighting = graphics.AdvancedLighting;
+            m_motionBlur = graphics.MotionBlur;
             ButtonApply.onClick.AddListener(Apply);
             ButtonBack.onClick.AddListener(Close);
             PanelsController.Instance.ShowPanel(Type);
@@ -53,7 +65,8 @@ namespace Quadanor.Riddlord.UI.Panels
 
         /// <summary>
         /// Pending values go back to those in force: saved volumes, the language and the
-        /// application settings as last applied, and the screen, shadows and vertical sync.
+        /// application settings as last applied, the screen, shadows and vertical sync, and the
+        /// antialiasing, lighting and motion blur kept on Show.
         /// </summary>
         void DropChanges()
         {
@@ -70,6 +83,10 @@ namespace Quadanor.Riddlord.UI.Panels
             graphics.WriteFullScreen(graphics.IsFullScreen);
             graphics.WriteShadowResolution(graphics.CurrShadowResolution);
             graphics.WriteVsync(graphics.VSync);
+            graphics.WriteAntiAliasing(m_antiAliasing);
+            graphics.WriteAntiAliasing(m_antiAliasingPreset);
+            graphics.WriteAdvancedLighting(m_advancedLighting);
+            graphics.WriteMotionBlur(m_motionBlur);
         }
     }
 }
