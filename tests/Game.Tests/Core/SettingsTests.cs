@@ -283,5 +283,27 @@ namespace Game.Tests.Core
             ApplySettings.Apply();
             Assert.All(profiles, p => Assert.False(p.antialiasing.enabled || p.motionBlur.enabled));
         }
+
+        [Fact]
+        public void AppliedLightingAndMotionBlurAreInForceAgainAfterARestart()
+        {
+            Build("Lighting", go => go.AddComponent<Toggle>().onValueChanged.AddListener(go.AddComponent<SwitchAdvancedLighting>().OnToggleValueChanged)).GetComponent<Toggle>().isOn = true;
+            Build("Blur", go => go.AddComponent<Toggle>().onValueChanged.AddListener(go.AddComponent<SwitchMotionBlur>().OnToggleValueChanged)).GetComponent<Toggle>().isOn = true;
+            ApplySettings.Apply();
+
+            Restart();
+            Application.platform = RuntimePlatform.Android;
+            var cameraLight = new GameObject("CameraLight");
+            cameraLight.SetActive(false);
+            Build("Camera", go => go.AddComponent<AdvancedLightingMobile>().CameraLight = cameraLight);
+            PostProcessingProfile profile = Asset<PostProcessingProfile>("Near");
+            Build("Antialiasing", go =>
+            {
+                go.AddComponent<Text>();
+                go.AddComponent<SwitchAntialiasing>().PostProcessProfiles = new[] { profile };
+            });
+            PlayerLoop.RunFrames(1);
+            Assert.True(cameraLight.activeSelf && profile.motionBlur.enabled);
+        }
     }
 }

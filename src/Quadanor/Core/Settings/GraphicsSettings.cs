@@ -52,6 +52,8 @@ namespace Quadanor.Core.Settings
             isFullScreen = Screen.fullScreen;
             shadowResolution = QualitySettings.shadowResolution;
             vSync = QualitySettings.vSyncCount > 0;
+            advancedLighting = PlayerPrefs.GetInt(m_advancedLightingKey) > 0;
+            motionBlur = PlayerPrefs.GetInt(m_MotionBlurKey) > 0;
         }
 
         public static GraphicsSettings GetInstance()
@@ -136,6 +138,8 @@ namespace Quadanor.Core.Settings
         public void SetPostProcessingProfiles(PostProcessingProfile[] profiles)
         {
             m_postProcessingProfiles = profiles;
+            if (m_postProcessingProfiles != null)
+                SwitchMotionBlur();
         }
 
         public void WriteAntiAliasing(int Value)
@@ -221,13 +225,15 @@ namespace Quadanor.Core.Settings
         /// <summary>
         /// Puts the pending values in force: screen mode, shadows and vertical sync, the
         /// post-processing profiles once SwitchAntialiasing has handed them over, and the lighting
-        /// event.
+        /// event; lighting and motion blur are kept for the next start.
         /// </summary>
         public void Apply()
         {
             Screen.SetResolution(resolution.width, resolution.height, isFullScreen);
             QualitySettings.shadowResolution = shadowResolution;
             QualitySettings.vSyncCount = vSync ? 1 : 0;
+            PlayerPrefs.SetInt(m_advancedLightingKey, advancedLighting ? 1 : 0);
+            PlayerPrefs.SetInt(m_MotionBlurKey, motionBlur ? 1 : 0);
 
             if (m_postProcessingProfiles != null)
             {
