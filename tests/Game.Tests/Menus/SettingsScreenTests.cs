@@ -90,6 +90,23 @@ namespace Game.Tests.Menus
         }
 
         [Fact]
+        public void AProfileSwitchBringsThatProfilesVolumes()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            GameObject.Find("SoundVolume").GetComponent<Slider>().value = 0.3f;
+            Tap("ButtonApply");
+            Tap("ButtonProfiles");
+            Tap("ButtonCreateUser");
+            GameObject.Find("InputName").GetComponent<Text>().text = "Bob";
+            Tap("ButtonCreateOk");
+            Tap("ButtonUsersOk");
+            Tap("ButtonOptions");
+            Assert.Equal(1f, GameObject.Find("SoundVolume").GetComponent<Slider>().value);
+        }
+
+        [Fact]
         public void BackDropsPendingAntialiasingLightingAndMotionBlur()
         {
             ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));

@@ -25,6 +25,7 @@ namespace Quadanor.Core.Settings
         {
             OnSoundVolumeChanged = new EventFloat();
             OnMusicVolumeChanged = new EventFloat();
+            ProfilesManager.OnCurrentProfileChanged.AddListener(Reset);
 
             Reset();
         }
