@@ -147,11 +147,14 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
-    /// <summary>The display; the host may set it up with the stand-in-only <see cref="SetDisplay"/>.</summary>
+    /// <summary>The display; the host may set it up with the stand-in-only <see cref="SetDisplay"/>. As a standalone player, the window
+    /// keeps the size and mode it was last set to in PlayerPrefs and a start takes them back.</summary>
     public static class Screen
     {
         static Resolution[] s_resolutions;
         static Resolution s_current;
+        static int s_width, s_height;
+        static bool s_fullScreen, s_started;
 
         static Screen() { PlayerLoop.Resetting += Defaults; Defaults(); }
 
@@ -161,6 +164,15 @@ namespace UnityEngine
             foreach (var size in new[] { (1280, 720), (1280, 1024), (1600, 900), (1920, 1080), (2560, 1440) })
                 list.Add(new Resolution { width = size.Item1, height = size.Item2, refreshRate = 60 });
             SetDisplay(list.ToArray(), list[3], true, 96f);
+            s_started = false;
+        }
+
+        /// <summary>On the first look after a start, once PlayerPrefs reads the start's data folder: the size and mode last set.</summary>
+        static void Start()
+        {
+            if (!s_started && PlayerPrefs.HasKey("Screen.width"))
+                SetResolution(PlayerPrefs.GetInt("Screen.width"), PlayerPrefs.GetInt("Screen.height"), PlayerPrefs.GetInt("Screen.fullScreen") > 0);
+            s_started = true;
         }
 
         /// <summary>Stand-in only: the modes the display offers, the current one, full screen, and dots per inch.</summary>
@@ -168,25 +180,29 @@ namespace UnityEngine
         {
             s_resolutions = resolutions;
             s_current = current;
-            Screen.fullScreen = fullScreen;
+            s_fullScreen = fullScreen;
             Screen.dpi = dpi;
-            width = current.width;
-            height = current.height;
+            s_width = current.width;
+            s_height = current.height;
         }
 
-        public static int width { get; private set; }
-        public static int height { get; private set; }
+        public static int width { get { Start(); return s_width; } }
+        public static int height { get { Start(); return s_height; } }
         public static float dpi { get; private set; }
-        public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get { return s_current; } }
+        public static bool fullScreen { get { Start(); return s_fullScreen; } set { Start(); s_fullScreen = value; } }
+        public static Resolution currentResolution { get { Start(); return s_current; } }
         public static Resolution[] resolutions { get { return (Resolution[])s_resolutions.Clone(); } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
+            s_started = true;
+            s_width = width;
+            s_height = height;
+            s_fullScreen = fullscreen;
             if (fullscreen) s_current = new Resolution { width = width, height = height, refreshRate = s_current.refreshRate };
+            PlayerPrefs.SetInt("Screen.width", width);
+            PlayerPrefs.SetInt("Screen.height", height);
+            PlayerPrefs.SetInt("Screen.fullScreen", fullscreen ? 1 : 0);
         }
     }
 

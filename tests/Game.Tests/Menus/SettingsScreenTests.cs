@@ -138,6 +138,19 @@ namespace Game.Tests.Menus
         }
 
         [Fact]
+        public void AnAppliedResolutionAndWindowModeAreInForceAfterARestart()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            Tap("SwitchResolution/ButtonRight");
+            Tap("SwitchScreenMode/ButtonLeft");
+            Tap("ButtonApply");
+            Restart();
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+        }
+
+        [Fact]
         public void AnApplyOrBackThatChangesNoResolutionKeepsTheWindowsSize()
         {
             ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
