@@ -107,5 +107,76 @@ namespace Game.Tests.Menus
             Assert.True(profile.antialiasing.enabled && profile.motionBlur.enabled && GraphicsSettings.GetInstance().AdvancedLighting);
             Assert.Equal(ApplicationSettings.DifficultyOption.Hardcore, ApplicationSettings.GetInstance().GetDifficulty());
         }
+
+        [Fact]
+        public void AProfileSwitchBringsThatProfilesVolumes()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            GameObject.Find("SoundVolume").GetComponent<Slider>().value = 0.3f;
+            Tap("ButtonApply");
+            Tap("ButtonProfiles");
+            Tap("ButtonCreateUser");
+            GameObject.Find("InputName").GetComponent<Text>().text = "Bob";
+            Tap("ButtonCreateOk");
+            Tap("ButtonUsersOk");
+            Tap("ButtonOptions");
+            Assert.Equal(1f, GameObject.Find("SoundVolume").GetComponent<Slider>().value);
+        }
+
+        [Fact]
+        public void BackDropsPendingAntialiasingLightingAndMotionBlur()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            PostProcessingProfile profile = UnityEngine.Object.FindObjectOfType<SwitchAntialiasing>().PostProcessProfiles[0];
+            Tap("SwitchAntialiasing/ButtonRight");
+            Tap("SwitchAntialiasing/ButtonRight");
+            Tap("ButtonApply");
+
+            Tap("ButtonOptions");
+            Tap("SwitchAntialiasing/ButtonRight");
+            Tap("AdvancedLighting");
+            Tap("MotionBlur");
+            Tap("ButtonBack");
+            Tap("ButtonOptions");
+            Assert.Equal("x4", TextOf("SwitchAntialiasing"));
+            Assert.False(GameObject.Find("AdvancedLighting").GetComponent<Toggle>().isOn || GameObject.Find("MotionBlur").GetComponent<Toggle>().isOn);
+            Tap("ButtonApply");
+            Assert.Equal(AntialiasingModel.FxaaPreset.Default, profile.antialiasing.settings.fxaaSettings.preset);
+            Assert.False(profile.motionBlur.enabled || GraphicsSettings.GetInstance().AdvancedLighting);
+        }
+
+        [Fact]
+        public void AnAppliedResolutionAndWindowModeAreInForceAfterARestart()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            StartMenu();
+            Tap("ButtonOptions");
+            Tap("SwitchResolution/ButtonRight");
+            Tap("SwitchScreenMode/ButtonLeft");
+            Tap("ButtonApply");
+            Restart();
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+        }
+
+        [Fact]
+        public void AnApplyOrBackThatChangesNoResolutionKeepsTheWindowsSize()
+        {
+            ProfilesManager.SetCurrentUser(ProfilesManager.CreateUser("Ann"));
+            Screen.SetResolution(1600, 900, false);
+            StartMenu();
+            Tap("ButtonOptions");
+            Tap("VSync");
+            Tap("ButtonApply");
+            Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+            Tap("ButtonOptions");
+            Tap("ButtonBack");
+            Tap("ButtonOptions");
+            Tap("ButtonApply");
+            Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+        }
     }
 }
