@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI components (UnityEngine.UI): they keep their fields; Button clicks, Toggle and Slider changes fire their events; nothing is laid out or drawn.
+// Stand-in for Unity's UI components (UnityEngine.UI): they keep their fields; a Selectable takes the press itself; Button clicks, Toggle and Slider changes fire their events; nothing is laid out or drawn.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -20,11 +20,15 @@ namespace UnityEngine.UI
         public string text { get; set; } = string.Empty;
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
 
         public bool IsInteractable() { return interactable && isActiveAndEnabled; }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler

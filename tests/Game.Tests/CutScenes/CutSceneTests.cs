@@ -27,7 +27,9 @@ namespace Game.Tests.CutScenes
                     setup(go);
                     CutSceneBase cutScene = go.GetComponent<CutSceneBase>();
                     cutScene.CutSceneType = type;
-                    cutScene.SkipButtonCG = Scenes.Node("ButtonSkip", go.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+                    GameObject skip = Scenes.Node("ButtonSkip", go.transform, typeof(CanvasGroup), typeof(Button));
+                    cutScene.SkipButtonCG = skip.GetComponent<CanvasGroup>();
+                    skip.GetComponent<Button>().onClick.AddListener(cutScene.Skip);
                     go.SetActive(true);
                 });
             new GameObject("Transitions", typeof(TransitionManager));
@@ -91,6 +93,7 @@ namespace Game.Tests.CutScenes
         {
             Register((Loads.CutScene_1_2, Video), (Loads.CutScene_2_3, Video));
             Play(Loads.CutScene_1_2);
+            float shown = Time.time;
             CanvasGroup skip = GameObject.Find("ButtonSkip").GetComponent<CanvasGroup>();
             Assert.Equal(0f, skip.alpha);
             Gesture.Click("CutScene");
@@ -100,12 +103,19 @@ namespace Game.Tests.CutScenes
             PlayerLoop.RunSeconds(0.2f);
             Assert.False(skip.interactable || skip.blocksRaycasts);
 
+            Gesture.Click("CutScene");
+            Gesture.Click("ButtonSkip");
+            Assert.True(PlayerLoop.RunUntil(() => Loaded("Location_02") && Loaded("UI") && !Loaded("Transition"), 600));
+            Assert.False(Loaded("CutScene_1_2"));
+            Assert.True(Time.time - shown < 10f);
+
+            Play(Loads.CutScene_1_2);
             Input.PressKey(KeyCode.Escape);
             Assert.True(PlayerLoop.RunUntil(() => Loaded("Location_02") && Loaded("UI") && !Loaded("Transition"), 600));
             Assert.False(Loaded("CutScene_1_2"));
 
             Play(Loads.CutScene_2_3);
-            float shown = Time.time;
+            shown = Time.time;
             Assert.True(PlayerLoop.RunUntil(() => Loaded("Location_03") && Loaded("UI"), 3000));
             Assert.InRange(Time.time - shown, 19f, 22f);
         }
