@@ -31,9 +31,10 @@ namespace Game.Tests.Web
                 Assert.Equal(-1, manager.Progress);
 
                 manager.StartDownload();
+                Assert.Equal(0, manager.Progress);
+                Assert.True(PlayerLoop.RunUntil(() => manager.IsDone));
                 Assert.Equal(100, manager.Progress);
                 Assert.Equal(-1, manager.Progress);
-                Assert.True(PlayerLoop.RunUntil(() => manager.IsDone));
                 soDeck deck = manager.GetAsset<soDeck>("Deck");
                 Assert.Empty(deck.Cards);
                 Assert.False(manager.IsDone);
@@ -118,19 +119,23 @@ namespace Game.Tests.Web
 
                 var loader = new ContentLoader();
                 Assert.True(loader.DownloadComponent<Texture2D>(server.Url + "/image.png"));
-                Assert.True(loader.RunProcess().isDone);
+                Assert.False(loader.RunProcess().isDone);
+                PlayerLoop.RunFrames(1);
                 Assert.Equal((3, 2), (loader.GetTexture.width, loader.GetTexture.height));
                 loader.DownloadAsset(deckUrl);
                 loader.RunProcess();
+                PlayerLoop.RunFrames(1);
                 Assert.Equal("Card", loader.GetAsset<GameObject>().name);
                 Assert.Equal("Assets/Scenes/Table.unity", loader.GetAsset());
 
                 var brige = new TTestBrige();
                 Assert.True(brige.DownloadComponent<AudioClip>(server.Url + "/tone.ogg"));
-                brige.RunProcess();
+                Assert.False(brige.RunProcess().isDone);
+                PlayerLoop.RunFrames(1);
                 Assert.NotNull(brige.GetAudioClip);
                 brige.DownloadAsset(deckUrl, 0);
                 brige.RunProcess();
+                PlayerLoop.RunFrames(1);
                 Assert.Equal("pairs", brige.GetAsset<TextAsset>("Rules").text);
 
                 Build("Loader", go => go.AddComponent<SLoadBundle>());

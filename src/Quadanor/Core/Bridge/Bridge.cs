@@ -97,14 +97,13 @@ namespace Quadanor.Core.Bridge
         public AsyncOperation RunProcess()
         {
             async = webRequest.Send();
-            while ( webRequest.responseCode == -1)
+            async.completed += operation =>
             {
-                
-            }
-            if (webRequest.isNetworkError)
-            {
-                Debug.Log(webRequest.error);
-            }
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log(webRequest.error);
+                }
+            };
             
             return async;
         }

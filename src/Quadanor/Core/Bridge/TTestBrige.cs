@@ -58,13 +58,14 @@ namespace Quadanor.Core.Bridge
         public AsyncOperation RunProcess()
         {
             @async = webRequest.Send();
-            // Spins the calling thread until a response code arrives, so the frame blocks and
-            // never returns if no response comes.
-            while (webRequest.responseCode == -1) { }
-            if (webRequest.isNetworkError)
+            // Returns at once; the error is logged when the response arrives.
+            @async.completed += operation =>
             {
-                Debug.Log(webRequest.error);
-            }
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log(webRequest.error);
+                }
+            };
             return @async;
         }
         #endregion
