@@ -127,6 +127,8 @@ namespace Game.Tests.Web
                 PlayerLoop.RunFrames(1);
                 Assert.Equal("Card", loader.GetAsset<GameObject>().name);
                 Assert.Equal("Assets/Scenes/Table.unity", loader.GetAsset());
+                loader.DownloadAsset(server.Url + "/none");
+                loader.RunProcess();
 
                 var brige = new TTestBrige();
                 Assert.True(brige.DownloadComponent<AudioClip>(server.Url + "/tone.ogg"));
@@ -137,6 +139,10 @@ namespace Game.Tests.Web
                 brige.RunProcess();
                 PlayerLoop.RunFrames(1);
                 Assert.Equal("pairs", brige.GetAsset<TextAsset>("Rules").text);
+                brige.DownloadAsset(server.Url + "/none", 0);
+                brige.RunProcess();
+                PlayerLoop.RunFrames(1);
+                Assert.True(loader.IsError && brige.IsError);
 
                 Build("Loader", go => go.AddComponent<SLoadBundle>());
                 PlayerLoop.RunFrames(2);
@@ -197,6 +203,12 @@ namespace Game.Tests.Web
                 Assert.Equal("quadanor.riddlord.missing", name);
                 Assert.Null(bundle);
                 Assert.Equal(new[] { "/quadanor.riddlord.missing" }, server.Requests);
+
+                var bridge = new Bridge();
+                bridge.DownloadAsset(server.Url + "/quadanor.riddlord.missing");
+                bridge.RunProcess();
+                PlayerLoop.RunFrames(1);
+                Assert.True(bridge.IsError);
             }
         }
     }

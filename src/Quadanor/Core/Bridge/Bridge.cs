@@ -71,7 +71,7 @@ namespace Quadanor.Core.Bridge
 
         public bool IsError
         {
-            get { return webRequest.isNetworkError; }
+            get { return webRequest.isNetworkError || webRequest.responseCode >= 400; }
         }
 
         public string Error

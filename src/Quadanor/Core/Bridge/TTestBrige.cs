@@ -49,7 +49,7 @@ namespace Quadanor.Core.Bridge
             }
         }
 
-        public bool IsError { get { return webRequest.isNetworkError; } }
+        public bool IsError { get { return webRequest.isNetworkError || webRequest.responseCode >= 400; } }
 
         public string Error { get { return webRequest.error; } }
         #endregion
