@@ -135,6 +135,7 @@ namespace Quadanor.Core.Bridge
 
             // A cached copy with the same version is reused, and a CRC of 0 skips the checksum
             // check.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url, Version, CRC);
         }
 

@@ -86,6 +86,7 @@ namespace Quadanor.Core.Bridge
         public void DownloadAsset(string Url)
         {
             // No version is given, so the bundle is not taken from Unity's cache.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url);
         }
 
@@ -96,12 +97,14 @@ namespace Quadanor.Core.Bridge
             bool Error = false;
             if (typeof(T) == (typeof(Texture2D)))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestTexture.GetTexture(Url);
                 Error = true;
             }
 
             if (typeof(T) == typeof(AudioClip))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestMultimedia.GetAudioClip(Url, audioType);
                 Error = true;
             }

@@ -101,6 +101,7 @@ namespace Quadanor.Core.Bridge
         public void DownloadAsset(string Url, int Version)
         {
             // The version is passed as a cache version; a negative int becomes a very large uint.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url, (uint)Version, 0u);
         }
         /// <summary>
@@ -112,11 +113,13 @@ namespace Quadanor.Core.Bridge
             bool loaded = false;
             if (typeof(T) == typeof(Texture2D))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestTexture.GetTexture(Url);
                 loaded = true;
             }
             else if (typeof(T) == typeof(AudioClip))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestMultimedia.GetAudioClip(Url, audioType);
                 loaded = true;
             }
