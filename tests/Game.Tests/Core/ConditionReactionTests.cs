@@ -45,6 +45,13 @@ namespace Game.Tests.Core
 
             AllConditions.Instance.conditions = new Condition[] { null, Cond(1, true) };
             Assert.False(AllConditions.CheckCondition(Cond(1, true)));
+
+            // A scene without its own conditions, then a start without any.
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Hall");
+            PlayerLoop.RunFrames(1);
+            Assert.False(AllConditions.CheckCondition(Cond(1, true)));
+            Restart();
+            Assert.False(AllConditions.CheckCondition(Cond(1, true)));
         }
 
         [Fact]

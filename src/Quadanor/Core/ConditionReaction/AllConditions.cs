@@ -41,6 +41,8 @@ namespace Quadanor.Core.ConditionReaction
                 {
                     Debug.LogWarning(
                         "AllConditions has not been created yet. It will be create automatically. Make sure it is created inside Resources folder.");
+                    instance = CreateInstance<AllConditions>();
+                    instance.name = SceneManager.GetActiveScene().name;
                 }
 
                 if (Application.isPlaying)
@@ -49,7 +51,8 @@ namespace Quadanor.Core.ConditionReaction
                     {
                         Debug.Log("Instance was changed IN RUNTIME from " + instance.name + " to " +
                                   SceneManager.GetActiveScene().name);
-                        instance = Resources.Load<AllConditions>(SceneManager.GetActiveScene().name);
+                        instance = Resources.Load<AllConditions>(SceneManager.GetActiveScene().name) ?? CreateInstance<AllConditions>();
+                        instance.name = SceneManager.GetActiveScene().name;
                     }
                 }
 
@@ -75,6 +78,7 @@ namespace Quadanor.Core.ConditionReaction
                 {
                     Debug.LogWarning(
                         "AllConditions has not been created yet. It will be create automatically. Make sure it is created inside Resources folder.");
+                    instanceOriginal = CreateInstance<AllConditions>();
                 }
 
                 return instanceOriginal;
