@@ -15,7 +15,7 @@ namespace Quadanor.Core.Saver
             PlayerReactions = playerReactions;
         }
 
-        public void Apply(MetaReact[] playerReactions)
+        public void Apply(ref MetaReact[] playerReactions)
         {
             playerReactions = PlayerReactions;
         }
