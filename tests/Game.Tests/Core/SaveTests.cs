@@ -120,5 +120,14 @@ namespace Game.Tests.Core
             PlayerLoop.RunFrames(1);
             Assert.True(added == null);
         }
+
+        [Fact]
+        public void SGetAllComponentLoadKeySkipsAMissingSave()
+        {
+            Build("Crate", go => go.AddComponent<BoxCollider>().gameObject.AddComponent<SGetAllComponent>());
+            Input.PressKey(KeyCode.F9);
+            PlayerLoop.RunFrames(3);
+            Assert.Contains("Log: LoadComponent", Log);
+        }
     }
 }

@@ -65,16 +65,18 @@ namespace Quadanor.Core.Saver
                 if (components[j] is Transform)
                 {
                     Transform transform = components[j] as Transform;
-                    // Expects files from an earlier F5 on an object with this name.
+                    // Files come from an earlier F5 on an object with this name; a missing one is skipped.
                     MetaGameObject tGO = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(path, "GameObject");
-                    tGO.Apply(transform.gameObject);
+                    if (tGO != null)
+                        tGO.Apply(transform.gameObject);
                     continue;
                 }
                 if (components[j] is BoxCollider)
                 {
                     BoxCollider BoxCollider = components[j] as BoxCollider;
                     MetaBoxCollider tGO = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(path, "BoxCollider");
-                    tGO.Apply(BoxCollider);
+                    if (tGO != null)
+                        tGO.Apply(BoxCollider);
                 }
                 if (components[j] is CameraOrbitCenter)
                 {
