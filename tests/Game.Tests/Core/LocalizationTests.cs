@@ -14,9 +14,9 @@ namespace Game.Tests.Core
             var none = new metaLanguage(1);
             none.addLine(0, "none");
             var table = Asset<ScriptableLocalization>("Table");
-            table.AddLanguages(new[] { "{\"line\":[\"0_Start\"]}", "{\"line\":[\"0_Старт\"]}", JsonUtility.ToJson(none) });
+            table.AddLanguages(new[] { "{\"line\":[\"0_Start_Game\"]}", "{\"line\":[\"0_Старт\"]}", JsonUtility.ToJson(none) });
 
-            Assert.Equal("Start", table.GetText(0));
+            Assert.Equal("Start_Game", table.GetText(0));
             LanguageSettings.GetInstance().SetLanguage(eLanguage.Russian);
             Assert.Equal("Старт", table.GetText(0));
             LanguageSettings.GetInstance().SetLanguage(eLanguage.German);

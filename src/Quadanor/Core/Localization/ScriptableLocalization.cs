@@ -42,9 +42,8 @@ namespace Quadanor.Core.Localization
         public string GetText(int ID)
         {
             int curLangID = LanguageSettings.GetInstance().GetLangugeID();
-            // Splits on '_' and keeps the second part, e.g. "3_Start" gives "Start". Text
-            // containing '_' is cut at it.
-            string[] t_line = allLanguage[curLangID].line[ID].Split(new char[] { '_' });
+            // Splits at the first '_' and keeps the rest, e.g. "3_Start" gives "Start".
+            string[] t_line = allLanguage[curLangID].line[ID].Split(new char[] { '_' }, 2);
             // The placeholder "none" yields an empty string.
             if (t_line[1] == "none") t_line[1] = string.Empty;
             return t_line[1];
