@@ -176,6 +176,9 @@ namespace Game.Tests.Core
             antialiasing.Left();
             Assert.Equal("x8", antialiasing.GetComponent<Text>().text);
             Assert.Equal(8, graphics.CurrAntiAliasing);
+
+            Screen.SetDisplay(new[] { Res(1280, 720), Res(1280, 1024) }, modes[0], false, 96f);
+            Assert.Equal("1280 x 720", Switch<SwitchResolution>().GetComponent<Text>().text);
         }
 
         [Fact]

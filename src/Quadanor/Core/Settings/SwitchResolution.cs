@@ -59,15 +59,14 @@ namespace Quadanor.Core.Settings
         }
 
         /// <summary>
-        /// Compares width only, so two sizes with the same width match; the last match in the list
-        /// wins. Returns 0 when none match.
+        /// Compares width and height; the last match in the list wins. Returns 0 when none match.
         /// </summary>
         private int WhatCurrentState(Resolution currValue)
         {
             int index = 0;
             for (int i = 0; i < m_keys.Count; i++)
             {
-                if (m_keys[i].width == currValue.width)
+                if (m_keys[i].width == currValue.width && m_keys[i].height == currValue.height)
                 {
                     index = i;
                 }
