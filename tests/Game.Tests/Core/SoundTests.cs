@@ -60,6 +60,11 @@ namespace Game.Tests.Core
             Assert.Equal(0.24f, music.AudioSource.volume, 3);
             PlayerLoop.RunSeconds(1.1f);
             Assert.Equal(0.8f, AudioSettings.GetInstance().MusicVolume, 3);
+
+            voice.Play(0);
+            PlayerLoop.RunFrames(2);
+            voice.gameObject.SetActive(false);
+            Assert.Equal(0.8f, AudioSettings.GetInstance().MusicVolume, 3);
         }
 
         [Fact]

@@ -81,6 +81,12 @@ namespace Quadanor.Core.Audio
             {
                 Settings.AudioSettings.GetInstance().OnMusicVolumeChanged.RemoveListener(OnVolumeChanged);
             }
+            // A voice switched off while playing gives the music its volume back.
+            if (prevIsPlaying)
+            {
+                Settings.AudioSettings.GetInstance().MusicVolume = prevSoundVolume;
+                prevIsPlaying = false;
+            }
         }
 
         void Update()
