@@ -41,6 +41,8 @@ namespace Game.Tests.Core
             Assert.Equal(0.2f, player.AudioSource.volume, 3);
             AudioSettings.GetInstance().MusicVolume = 0.1f;
             Assert.Equal(0.2f, player.AudioSource.volume, 3);
+            player.PlayWithPich(2f);
+            Assert.Equal((2f, 1f), (player.AudioSource.pitch, ((ScriptableTrack)player.Track).Pitch));
 
             PlayerLoop.RunSeconds(1.05f);
             Assert.False(player.gameObject.activeSelf);

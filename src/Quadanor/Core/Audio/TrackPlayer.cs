@@ -177,8 +177,8 @@ namespace Quadanor.Core.Audio
         /// Plays track with pitch level
         public void PlayWithPich(float Value)
         {
-            ((ScriptableTrack) Track).Pitch = Value;
             Play(0);
+            AudioSource.pitch = Value;
         }
         /// Play only if track does not play
         public void PlayToEnd(float Delayed)
