@@ -165,6 +165,10 @@ namespace Game.Tests.Web
                 Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Checked", 10));
                 Assert.NotNull(GameObject.Find("Checked Root"));
                 Assert.Contains("Log: 0", Log);
+
+                Build("Missing", go => go.AddComponent<BuildMachineBundleVerification>().BundleID = "none");
+                PlayerLoop.RunFrames(3);
+                Assert.Contains(Log, l => l.StartsWith("Error: Could not find file"));
             }
             finally
             {

@@ -32,6 +32,11 @@ namespace Quadanor.Core.BundleBuilder
 
                 var handler = (DownloadHandlerAssetBundle)request.downloadHandler;
                 var bundle = handler.assetBundle;
+                if (bundle == null)
+                {
+                    Debug.LogError(request.error);
+                    yield break;
+                }
 
                 var scenes = bundle.GetAllScenePaths();
 
