@@ -41,6 +41,8 @@ namespace Game.Tests.Core
             Assert.Equal(0.2f, player.AudioSource.volume, 3);
             AudioSettings.GetInstance().MusicVolume = 0.1f;
             Assert.Equal(0.2f, player.AudioSource.volume, 3);
+            player.PlayWithPich(2f);
+            Assert.Equal((2f, 1f), (player.AudioSource.pitch, ((ScriptableTrack)player.Track).Pitch));
 
             PlayerLoop.RunSeconds(1.05f);
             Assert.False(player.gameObject.activeSelf);
@@ -59,6 +61,11 @@ namespace Game.Tests.Core
             Assert.Equal(0.24f, AudioSettings.GetInstance().MusicVolume, 3);
             Assert.Equal(0.24f, music.AudioSource.volume, 3);
             PlayerLoop.RunSeconds(1.1f);
+            Assert.Equal(0.8f, AudioSettings.GetInstance().MusicVolume, 3);
+
+            voice.Play(0);
+            PlayerLoop.RunFrames(2);
+            voice.gameObject.SetActive(false);
             Assert.Equal(0.8f, AudioSettings.GetInstance().MusicVolume, 3);
         }
 

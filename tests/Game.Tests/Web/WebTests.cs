@@ -31,9 +31,10 @@ namespace Game.Tests.Web
                 Assert.Equal(-1, manager.Progress);
 
                 manager.StartDownload();
+                Assert.Equal(0, manager.Progress);
+                Assert.True(PlayerLoop.RunUntil(() => manager.IsDone));
                 Assert.Equal(100, manager.Progress);
                 Assert.Equal(-1, manager.Progress);
-                Assert.True(PlayerLoop.RunUntil(() => manager.IsDone));
                 soDeck deck = manager.GetAsset<soDeck>("Deck");
                 Assert.Empty(deck.Cards);
                 Assert.False(manager.IsDone);
@@ -118,20 +119,30 @@ namespace Game.Tests.Web
 
                 var loader = new ContentLoader();
                 Assert.True(loader.DownloadComponent<Texture2D>(server.Url + "/image.png"));
-                Assert.True(loader.RunProcess().isDone);
+                Assert.False(loader.RunProcess().isDone);
+                PlayerLoop.RunFrames(1);
                 Assert.Equal((3, 2), (loader.GetTexture.width, loader.GetTexture.height));
                 loader.DownloadAsset(deckUrl);
                 loader.RunProcess();
+                PlayerLoop.RunFrames(1);
                 Assert.Equal("Card", loader.GetAsset<GameObject>().name);
                 Assert.Equal("Assets/Scenes/Table.unity", loader.GetAsset());
+                loader.DownloadAsset(server.Url + "/none");
+                loader.RunProcess();
 
                 var brige = new TTestBrige();
                 Assert.True(brige.DownloadComponent<AudioClip>(server.Url + "/tone.ogg"));
-                brige.RunProcess();
+                Assert.False(brige.RunProcess().isDone);
+                PlayerLoop.RunFrames(1);
                 Assert.NotNull(brige.GetAudioClip);
                 brige.DownloadAsset(deckUrl, 0);
                 brige.RunProcess();
+                PlayerLoop.RunFrames(1);
                 Assert.Equal("pairs", brige.GetAsset<TextAsset>("Rules").text);
+                brige.DownloadAsset(server.Url + "/none", 0);
+                brige.RunProcess();
+                PlayerLoop.RunFrames(1);
+                Assert.True(loader.IsError && brige.IsError);
 
                 Build("Loader", go => go.AddComponent<SLoadBundle>());
                 PlayerLoop.RunFrames(2);
@@ -154,6 +165,10 @@ namespace Game.Tests.Web
                 Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Checked", 10));
                 Assert.NotNull(GameObject.Find("Checked Root"));
                 Assert.Contains("Log: 0", Log);
+
+                Build("Missing", go => go.AddComponent<BuildMachineBundleVerification>().BundleID = "none");
+                PlayerLoop.RunFrames(3);
+                Assert.Contains(Log, l => l.StartsWith("Error: Could not find file"));
             }
             finally
             {
@@ -192,6 +207,12 @@ namespace Game.Tests.Web
                 Assert.Equal("quadanor.riddlord.missing", name);
                 Assert.Null(bundle);
                 Assert.Equal(new[] { "/quadanor.riddlord.missing" }, server.Requests);
+
+                var bridge = new Bridge();
+                bridge.DownloadAsset(server.Url + "/quadanor.riddlord.missing");
+                bridge.RunProcess();
+                PlayerLoop.RunFrames(1);
+                Assert.True(bridge.IsError);
             }
         }
     }

@@ -81,6 +81,12 @@ namespace Quadanor.Core.Audio
             {
                 Settings.AudioSettings.GetInstance().OnMusicVolumeChanged.RemoveListener(OnVolumeChanged);
             }
+            // A voice switched off while playing gives the music its volume back.
+            if (prevIsPlaying)
+            {
+                Settings.AudioSettings.GetInstance().MusicVolume = prevSoundVolume;
+                prevIsPlaying = false;
+            }
         }
 
         void Update()
@@ -171,8 +177,8 @@ namespace Quadanor.Core.Audio
         /// Plays track with pitch level
         public void PlayWithPich(float Value)
         {
-            ((ScriptableTrack) Track).Pitch = Value;
             Play(0);
+            AudioSource.pitch = Value;
         }
         /// Play only if track does not play
         public void PlayToEnd(float Delayed)

@@ -71,7 +71,7 @@ namespace Quadanor.Core.Bridge
 
         public bool IsError
         {
-            get { return webRequest.isNetworkError; }
+            get { return webRequest.isNetworkError || webRequest.responseCode >= 400; }
         }
 
         public string Error
@@ -97,14 +97,13 @@ namespace Quadanor.Core.Bridge
         public AsyncOperation RunProcess()
         {
             async = webRequest.Send();
-            while ( webRequest.responseCode == -1)
+            async.completed += operation =>
             {
-                
-            }
-            if (webRequest.isNetworkError)
-            {
-                Debug.Log(webRequest.error);
-            }
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log(webRequest.error);
+                }
+            };
             
             return async;
         }
@@ -136,6 +135,7 @@ namespace Quadanor.Core.Bridge
 
             // A cached copy with the same version is reused, and a CRC of 0 skips the checksum
             // check.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url, Version, CRC);
         }
 

@@ -41,7 +41,7 @@ namespace Quadanor.Core.Bridge
 
         public bool IsError
         {
-            get { return webRequest.isNetworkError; }
+            get { return webRequest.isNetworkError || webRequest.responseCode >= 400; }
         }
 
         public string Error
@@ -53,14 +53,13 @@ namespace Quadanor.Core.Bridge
         public AsyncOperation RunProcess()
         {
             async = webRequest.Send();
-            while ( webRequest.responseCode == -1)
+            async.completed += operation =>
             {
-                
-            }
-            if (webRequest.isNetworkError)
-            {
-                Debug.Log(webRequest.error);
-            }
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log(webRequest.error);
+                }
+            };
             
             return async;
         }
@@ -87,6 +86,7 @@ namespace Quadanor.Core.Bridge
         public void DownloadAsset(string Url)
         {
             // No version is given, so the bundle is not taken from Unity's cache.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url);
         }
 
@@ -97,12 +97,14 @@ namespace Quadanor.Core.Bridge
             bool Error = false;
             if (typeof(T) == (typeof(Texture2D)))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestTexture.GetTexture(Url);
                 Error = true;
             }
 
             if (typeof(T) == typeof(AudioClip))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestMultimedia.GetAudioClip(Url, audioType);
                 Error = true;
             }

@@ -49,7 +49,7 @@ namespace Quadanor.Core.Bridge
             }
         }
 
-        public bool IsError { get { return webRequest.isNetworkError; } }
+        public bool IsError { get { return webRequest.isNetworkError || webRequest.responseCode >= 400; } }
 
         public string Error { get { return webRequest.error; } }
         #endregion
@@ -58,13 +58,14 @@ namespace Quadanor.Core.Bridge
         public AsyncOperation RunProcess()
         {
             @async = webRequest.Send();
-            // Spins the calling thread until a response code arrives, so the frame blocks and
-            // never returns if no response comes.
-            while (webRequest.responseCode == -1) { }
-            if (webRequest.isNetworkError)
+            // Returns at once; the error is logged when the response arrives.
+            @async.completed += operation =>
             {
-                Debug.Log(webRequest.error);
-            }
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log(webRequest.error);
+                }
+            };
             return @async;
         }
         #endregion
@@ -100,6 +101,7 @@ namespace Quadanor.Core.Bridge
         public void DownloadAsset(string Url, int Version)
         {
             // The version is passed as a cache version; a negative int becomes a very large uint.
+            webRequest?.Dispose();
             webRequest = UnityWebRequest.GetAssetBundle(Url, (uint)Version, 0u);
         }
         /// <summary>
@@ -111,11 +113,13 @@ namespace Quadanor.Core.Bridge
             bool loaded = false;
             if (typeof(T) == typeof(Texture2D))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestTexture.GetTexture(Url);
                 loaded = true;
             }
             else if (typeof(T) == typeof(AudioClip))
             {
+                webRequest?.Dispose();
                 webRequest = UnityWebRequestMultimedia.GetAudioClip(Url, audioType);
                 loaded = true;
             }
