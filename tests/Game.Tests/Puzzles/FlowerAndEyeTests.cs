@@ -113,6 +113,9 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(1.1f);
             Assert.Equal(new Vector3(-0.2f, -0.2f, 0), solver.Rays[0].transform.position);
             Assert.Equal(0, solved());
+            // Dragged out of its socket onto another, a ray goes home and frees its socket.
+            drop("RayRed", "SocketBlue");
+            drop("RayRed", "SocketRed");
             drop("RayRed", "SocketRed");
             drop("RayBlue", "SocketBlue");
             Assert.Equal(1, solved());

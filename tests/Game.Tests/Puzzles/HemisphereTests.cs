@@ -84,6 +84,8 @@ namespace Game.Tests.Puzzles
             // The way to P4 leads through the third token's point: the fourth stays where it is.
             Walk("Fourth", 2, 4);
             Assert.Equal(transforms[2].position, fourth.transform.position);
+            // A token turned on its own axis still walks straight along the points.
+            third.transform.rotation = Quaternion.Euler(0, 0, 90);
             Walk("Third", 3, 4);
             Assert.Equal(0f, Vector3.Distance(transforms[4].position, third.transform.position), 1);
             Assert.Same(third, solver.Points[4].Snippet);

@@ -120,7 +120,8 @@ namespace Game.Tests.Puzzles
                     r.SnappingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     r.RotationSpeed = 5;
                 });
-            FlaskBehaviour flask = Make<FlaskBehaviour>("Flask", f => f.Locks = rings.ToList());
+            // The list's empty slot is passed over.
+            FlaskBehaviour flask = Make<FlaskBehaviour>("Flask", f => f.Locks = rings.Prepend(null).ToList());
             System.Func<int> opened = Count(flask.OnSolved);
             PlayerLoop.RunFrames(1);
 

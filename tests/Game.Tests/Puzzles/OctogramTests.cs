@@ -38,6 +38,10 @@ namespace Game.Tests.Puzzles
             Assert.All(legs, l => Assert.Equal(0f, Mathf.DeltaAngle(0, l.transform.localEulerAngles.y), 2));
             PlayerLoop.RunFrames(1);
             Assert.Null(legs[0].GetComponent<OctogramLegElement>());
+            // Legs of two positions start at 1, never at their zero.
+            var two = Enumerable.Range(0, 12).Select(i => Make<OctogramLegElement>("Two" + i, l => l.Positions = 2)).ToList();
+            PlayerLoop.RunFrames(1);
+            Assert.All(two, l => Assert.Equal(1, l.CurrentPosition));
         }
 
         [Fact]

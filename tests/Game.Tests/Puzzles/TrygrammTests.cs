@@ -46,6 +46,12 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(1.1f);
             Assert.Equal(new Vector3(-1, 1, 0), fire.transform.position);
             Assert.True(left.Collider.enabled && right.Collider.enabled);
+            // Plates landed while one is selected: a slot tapped then takes none.
+            Gesture.Click("Fire");
+            solver.LandPlates();
+            Gesture.Click("LeftSlot");
+            PlayerLoop.RunSeconds(1.1f);
+            Assert.Null(fire.CurrentSlot);
             Seat("Fire", "LeftSlot");
             Seat("Water", "RightSlot");
             Assert.Equal(new[] { "solved" }, Raised);

@@ -112,6 +112,7 @@ namespace Quadanor.Riddlord.Interactions
 		}
 		public void PlaceIntoDefault()
 		{
+			if (CurrentSocket != null) CurrentSocket.Ray = null;
 			CurrentSocket = null;
 			if (m_translateCoroutine != null)
 			{

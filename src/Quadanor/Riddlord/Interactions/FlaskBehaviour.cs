@@ -16,7 +16,7 @@ namespace Quadanor.Riddlord.Interactions{
         /// </summary>
         protected override void Awake() {
             foreach ( var @lock in Locks ) {
-                @lock.OnChangedPosition.AddListener( OnFlashChangedPosition );
+                if ( @lock != null ) @lock.OnChangedPosition.AddListener( OnFlashChangedPosition );
             }
         }
 

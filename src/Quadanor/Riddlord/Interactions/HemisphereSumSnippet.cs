@@ -90,7 +90,7 @@ namespace Quadanor.Riddlord.Interactions
 				}
 
 				// Constant speed of 0.25 units per second; a point counts as reached within 0.01.
-				m_transform.Translate((CurrentPath[CurrentPath.Count - 1].position - m_transform.position).normalized * Time.deltaTime * 0.25f);
+				m_transform.Translate((CurrentPath[CurrentPath.Count - 1].position - m_transform.position).normalized * Time.deltaTime * 0.25f, Space.World);
 
 				if (Vector3.Distance(m_transform.position, CurrentPath[CurrentPath.Count - 1].position) < 0.01f)
 				{
@@ -102,7 +102,7 @@ namespace Quadanor.Riddlord.Interactions
 				// Without a drag, the token drifts back to its claimed point.
 				if (Vector3.Distance(m_transform.position, CurrentPoint.Transform.position) > 0.01f)
 					// ReSharper disable once PossibleNullReferenceException
-					m_transform.Translate((CurrentPoint.Transform.position - m_transform.position).normalized * Time.deltaTime * 0.25f);
+					m_transform.Translate((CurrentPoint.Transform.position - m_transform.position).normalized * Time.deltaTime * 0.25f, Space.World);
 			}
 		}
 

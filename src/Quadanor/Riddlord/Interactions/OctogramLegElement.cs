@@ -93,8 +93,8 @@ namespace Quadanor.Riddlord.Interactions
 
         private void SetRandromPosition()
         {
-            // Upper bound is exclusive, giving 1 to 7, so a segment never starts solved.
-            CurrentPosition = Random.Range(1, 8);
+            // Upper bound is exclusive, giving 1 to Positions - 1, so a segment never starts solved.
+            CurrentPosition = Random.Range(1, Positions);
             Vector3 rotation = m_transform.localEulerAngles;
             rotation.y = CurrentPosition * Step;
             m_transform.localEulerAngles = rotation;

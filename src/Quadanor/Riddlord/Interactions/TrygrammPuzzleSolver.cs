@@ -130,6 +130,7 @@ namespace Quadanor.Riddlord.Interactions
                 Slots[i].Collider.enabled = true;
                 Slots[i].Plate = null;
             }
+            m_selectedPlate = null;
 
             ActivationObject.SetActive(true);
         }
