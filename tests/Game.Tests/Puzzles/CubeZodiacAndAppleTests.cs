@@ -55,6 +55,10 @@ namespace Game.Tests.Puzzles
             Assert.Equal(Color.black, mask.GetPixel(6, 16));
             Assert.Equal(Color.white, mask.GetPixel(16, 28));
             Assert.Equal(Color.white, mask.GetPixel(0, 16));
+            // At the mask's left edge the stamp keeps to the hit's rows and columns.
+            knife.position = new Vector3(-0.199f, 0, 0);
+            PlayerLoop.RunFrames(1);
+            Assert.Equal(Color.black, mask.GetPixel(0, 14));
         }
     
         [Fact]
@@ -193,6 +197,15 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { "LiftB", "DropB" }, Raised);
             Assert.Equal(1, zodiac.Runes[1].positionOnBase);
+
+            // A long slow sweep on the wheel steps the base once per 20 degrees, not at each move past them.
+            DragAround("ZodiacWheel", OnScreen(Vector3.zero), 150, 0, 31.5f, 45, startOutward: true);
+            PlayerLoop.RunSeconds(0.6f);
+            Assert.Equal(90, ZodiacBaseRotation.Instance.SnapAngle);
+            // Runes destroyed (as on a scene unload) leave the base's turn event.
+            zodiac.Runes.ForEach(r => Object.Destroy(r.gameObject));
+            PlayerLoop.RunFrames(1);
+            Assert.Null(CircularRotationSnapping.Turn);
         }
     }
 }

@@ -127,13 +127,13 @@ namespace Quadanor.Riddlord.Interactions{
             userTexX = m_brushTexHalfWidth > UVx ? m_brushTexHalfWidth - UVx : 0,
             drawX = Mathf.Clamp(UVx - m_brushTexHalfWidth, 0, m_maskTexWidth),
             drawY = Mathf.Clamp(UVy - m_brushTexHalfHeight, 0, m_maskTexHeight);
-            for(x = userTexX; x < m_brushTexWidth + userTexX; x++) {
-                for ( int y2 = y; y2 < m_brushTexHeight + y; y2++ ) {
+            for(x = userTexX; x < m_brushTexWidth; x++) {
+                for ( int y2 = y; y2 < m_brushTexHeight; y2++ ) {
                     // Brush pixels darker than 0.3 brightness erase; lighter brush pixels leave
                     // the mask untouched.
-                    Color colorOuter = BrushTexture.GetPixel(y2, x);
+                    Color colorOuter = BrushTexture.GetPixel(x, y2);
                     if(GetBrightness(colorOuter) < 0.3f)
-                        MaskTexture.SetPixel(drawX + y2, drawY + x, Color.black);
+                        MaskTexture.SetPixel(drawX + x - userTexX, drawY + y2 - y, Color.black);
                 }
             }
             // Uploads to the GPU once per stamp instead of per pixel.

@@ -8,7 +8,7 @@ namespace Quadanor.Riddlord.Interactions
     using Camera = UnityEngine.Camera;
     /// <summary>
     /// Turns circular drags around this object into single step rotations of the zodiac base, one
-    /// step per drag sample that sweeps past 20 degrees.
+    /// step each time the drag sweeps on past 20 degrees.
     /// </summary>
     public class CircleDragForBase : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
@@ -40,11 +40,12 @@ namespace Quadanor.Riddlord.Interactions
             // position; Direction flips the sense.
             SignedAngle = Mathf.Sign(Direction) * Mathl.GetAngle(m_v2, m_v1);
             m_angle += SignedAngle;
-            // The previous pointer position is set only at drag start, so the angle keeps growing
-            // until it passes 20 and a step fires.
+            // The previous pointer position is set at drag start and at each step, so the angle
+            // grows until it passes 20 and a step fires.
             if (SignedAngle > 20)
             {
                 ZodiacBaseRotation.Instance.StartRotation(1);
+                m_pointerPositionPrevious = eventData.position;
                 SignedAngle = 0;
                 m_angle = 0;
 
@@ -54,6 +55,7 @@ namespace Quadanor.Riddlord.Interactions
                 if (SignedAngle < -20)
                 {
                     ZodiacBaseRotation.Instance.StartRotation(-1);
+                    m_pointerPositionPrevious = eventData.position;
                     SignedAngle = 0;
                     m_angle = 0;
                 }

@@ -86,6 +86,11 @@ namespace Quadanor.Riddlord.Interactions
             CircularRotationSnapping.Turn += ChangeSlotIndexValue;
         }
 
+        void OnDestroy()
+        {
+            CircularRotationSnapping.Turn -= ChangeSlotIndexValue;
+        }
+
         public void Reset()
         {
             if (_anim != null)
