@@ -62,6 +62,10 @@ namespace Game.Tests.Puzzles
             Swipe("Slider", new Vector2(200, 0));
             PlayerLoop.RunSeconds(3);
             Assert.Equal(0f, drag.AnimationTime);
+            // From a short drag it runs back as briskly.
+            Swipe("Slider", new Vector2(40, 0), 2);
+            PlayerLoop.RunSeconds(1);
+            Assert.Equal(0f, drag.AnimationTime);
 
             // While completion is not allowed, reaching the threshold sends it back.
             drag.CompleteAllowed = false;
@@ -69,6 +73,10 @@ namespace Game.Tests.Puzzles
             PlayerLoop.RunSeconds(3);
             Assert.Equal(0f, drag.AnimationTime);
             Assert.Equal(new[] { "Done" }, Raised);
+            // Dragged on past it, one run back at a time: the drag holds it near the threshold.
+            drag.AnimationSpeed = 4.5f;
+            Swipe("Slider", new Vector2(400, 0), 16);
+            Assert.InRange(drag.AnimationTime, 0.7f, 0.8f);
         }
     
         [Fact]
@@ -234,6 +242,19 @@ namespace Game.Tests.Puzzles
             Assert.Equal(1.2f, glow.GetFloat("_Emissivemultiplier"), 3);
             hint.gameObject.SetActive(true);
             Assert.Equal(0f, glow.GetFloat("_Emissivemultiplier"));
+            Assert.Equal(1f, glow.GetFloat("_Colorintensity"));
+
+            // Lit while hidden later, it rises when shown, once; lit without the pattern, its colour stays full.
+            hint.gameObject.SetActive(false);
+            hint.SetIllumination(true);
+            hint.gameObject.SetActive(true);
+            Assert.InRange(glow.GetFloat("_Emissivemultiplier"), 0f, 0.1f);
+            PlayerLoop.RunSeconds(2.5f);
+            hint.gameObject.SetActive(false);
+            hint.gameObject.SetActive(true);
+            Assert.Equal(1.2f, glow.GetFloat("_Emissivemultiplier"), 3);
+            hint.SetPatternState(false);
+            hint.UpdateEmission();
             Assert.Equal(1f, glow.GetFloat("_Colorintensity"));
         }
 

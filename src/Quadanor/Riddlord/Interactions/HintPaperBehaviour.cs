@@ -35,6 +35,7 @@ namespace Quadanor.Riddlord.Interactions
             if(updateEmissionOnActivation)
             {
                 animateIlluminationOnActivation = false;
+                updateEmissionOnActivation = false;
                 UpdateEmissionImmediately();
             }
 
@@ -89,6 +90,7 @@ namespace Quadanor.Riddlord.Interactions
                 PaperRenderer.materials[1].SetFloat("_Colorintensity", colorIntensity);
                 yield return null;
             }
+            animateIlluminationOnActivation = false;
         }
 
         /// <summary>
@@ -107,7 +109,7 @@ namespace Quadanor.Riddlord.Interactions
             PaperRenderer.materials[1].SetFloat("_Emcolortexture", IsPatternActive ? 1f : 0f);
             PaperRenderer.materials[1].SetFloat("_Emissivemultiplier",
                 Illumination ? (IsPatternActive ? IlluminationTargetMax : IlluminationTargetMin) : 0f);
-            PaperRenderer.materials[1].SetFloat("_Colorintensity", Illumination ? 0.5f : 1f);
+            PaperRenderer.materials[1].SetFloat("_Colorintensity", Illumination && IsPatternActive ? 0.5f : 1f);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace Quadanor.Riddlord.Interactions
             // controls locked.
             if (CompleteAllowed == false)
             {
-                if (AnimationTime >= AutoCompleteThreshold)
+                if (AnimationTime >= AutoCompleteThreshold && !AutoCompleteActive)
                     AutoCompleteCoroutineField = StartCoroutine(AutoCompleteCoroutine(0, false));
             }
 
@@ -121,10 +121,6 @@ namespace Quadanor.Riddlord.Interactions
 
         public virtual IEnumerator AutoCompleteCoroutine(float target, bool allowControls = true)
         {
-            // The speed scales with the time at the start. Starting from 0 gives a zero step, so a
-            // run that starts there would never end.
-            var cache = AnimationTime;
-
             AutoCompleteActive = true;
             AllowControlsOnAutoComplete = allowControls;
 
@@ -132,7 +128,7 @@ namespace Quadanor.Riddlord.Interactions
             {
                 // Exponential easing never quite reaches the target. RoundLerp snaps the value
                 // once it is within 0.005, which ends the loop.
-                AnimationTime = RoundLerp(Mathf.Lerp(AnimationTime, target, Time.deltaTime * cache * 1.5f * AutoCompleteSpeed), target);
+                AnimationTime = RoundLerp(Mathf.Lerp(AnimationTime, target, Time.deltaTime * 1.5f * AutoCompleteSpeed), target);
                 this.AnimationHandler.SetAnimationTime(AnimationTime);
                 yield return null;
             }
