@@ -40,9 +40,8 @@ public class DrawerWithButtonsController : Singleton<DrawerWithButtonsController
 
     public void CheckTapButton(ButtonController but)
     {
-        // step is not checked against the upper end; after a solve, a further press would index
-        // past RightButtons.
-        if (RightButtons.Length > 0 && step >= 0)
+        // After a solve, step equals RightButtons.Length and a further press does nothing.
+        if (RightButtons.Length > 0 && step >= 0 && step < RightButtons.Length)
         {
             // A button already lit in this round counts as a wrong press.
             if (RightButtons[step] == but && !RightButtons[step].rightButton)

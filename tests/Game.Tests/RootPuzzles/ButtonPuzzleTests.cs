@@ -119,6 +119,7 @@ namespace Game.Tests.RootPuzzles
                 PlayerLoop.RunSeconds(0.3f);
             }
             Assert.Equal(1, solved);
+            Gesture.Click("Button0");
             Assert.True(glows(0) && glows(1) && glows(2));
             Assert.Equal(1f, drawer.GetComponent<LineDragForBoxes>().AnimationTime);
         }
