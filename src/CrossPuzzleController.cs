@@ -59,7 +59,7 @@ public class CrossPuzzleController : MonoBehaviour
         // of the distance towards the centre.
         while (p1.position != p2.position)
         {
-            Vector3 newPos =  Vector3.Lerp(Centre.position, Part.position,  Time.deltaTime * 10);
+            Vector3 newPos =  Vector3.Lerp(Part.position, Centre.position,  Time.deltaTime * 10);
             p2.position = newPos;
             yield return null;
         }

@@ -45,7 +45,8 @@ namespace Game.Tests.RootPuzzles
             Assert.Equal(1, solved);
             Assert.Equal(180f, parts[0].eulerAngles.z, 0.01f);
             Assert.Equal(155f, parts[1].eulerAngles.z, 0.01f);
-            PlayerLoop.RunFrames(20);
+            Assert.Equal(-1.25f, pivots[0].position.x, 0.01f);
+            PlayerLoop.RunSeconds(2);
             foreach (Transform pivot in pivots) Assert.True(pivot.position == Vector3.zero);
         }
 
