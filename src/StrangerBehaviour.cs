@@ -53,18 +53,19 @@ public class StrangerBehaviour : MonoBehaviour
         }
         else if (m_isWalkingPersonReady)
         {
-            // Called every frame while ready until the hide coroutine sets m_isWalkingPersonDone.
-            // Each call sets the trigger again and starts another timer.
+            // Called once: m_isWalkingPersonDone stops further calls while the hide coroutine
+            // waits.
             ActivateWalkingPerson();
+            m_isWalkingPersonDone = true;
         }
     }
 
     void PrepareWalkingPerson()
     {
         var helper = WatchRotationHelper.forward.normalized;
-        // The camera's x component is dropped, so only pitch and z heading count toward the facing
-        // test.
-        var cam = new Vector3(0, m_mainCameraTransform.forward.y, m_mainCameraTransform.forward.z).normalized; 
+        // The camera's y component is dropped, so only its horizontal heading counts toward the
+        // facing test.
+        var cam = new Vector3(m_mainCameraTransform.forward.x, 0, m_mainCameraTransform.forward.z).normalized; 
         
         float direction = Vector3.Dot(helper, cam);
         

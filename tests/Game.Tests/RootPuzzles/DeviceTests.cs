@@ -75,11 +75,16 @@ namespace Game.Tests.RootPuzzles
             Assert.False(watcher.activeSelf);
 
             stranger.StartPreparingWalkingPerson();
+            cam.transform.rotation = Quaternion.Euler(0, 250, 0);
             PlayerLoop.RunSeconds(1);
             Assert.False(walker.activeSelf);
             cam.transform.rotation = Quaternion.Euler(0, 180, 0);
             PlayerLoop.RunFrames(2);
             Assert.True(walker.activeSelf && walker.GetComponent<Animator>().GetBool("walk"));
+            // The trigger, once taken (cleared here), is not set again.
+            walker.GetComponent<Animator>().SetFloat("walk", 0);
+            PlayerLoop.RunFrames(1);
+            Assert.False(walker.GetComponent<Animator>().GetBool("walk"));
             PlayerLoop.RunSeconds(3.1f);
             Assert.False(walker.activeSelf);
             PlayerLoop.RunSeconds(1);
