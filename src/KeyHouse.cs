@@ -170,7 +170,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
             position = thisTransform.position;
             prevMousePosition = uiCamera.ScreenToWorldPoint(new Vector3(eventData.position.x,
                                                                         eventData.position.y,
-                                                                        position.z));
+                                                                        position.z - uiCamera.transform.position.z));
             // Pinning z keeps drag deltas in the key's plane.
             prevMousePosition.z = position.z;
             if (isShuffle)
@@ -190,7 +190,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
         {
             OnDownRotate(uiCamera.ScreenToWorldPoint(new Vector3(eventData.position.x,
                                                                  eventData.position.y,
-                                                                 thisTransform.position.z)));
+                                                                 thisTransform.position.z - uiCamera.transform.position.z)));
         }
     }
 
@@ -236,7 +236,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
         {
             Marker.gameObject.SetActive(false);
             Marker.SetOwner(null);
-            MoveKey(new Vector3(eventData.position.x, eventData.position.y, position.z));
+            MoveKey(new Vector3(eventData.position.x, eventData.position.y, position.z - uiCamera.transform.position.z));
         }
 
         //нажата правая клавиша мыши
@@ -287,7 +287,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
         currMousePosition = uiCamera.ScreenToWorldPoint(new Vector3(
             Input.mousePosition.x,
             Input.mousePosition.y,
-            position.z));
+            position.z - uiCamera.transform.position.z));
         currMousePosition.z = position.z;
         // Direction runs from the pointer to the key, the same way as in OnDownRotate, so the
         // angle deltas stay consistent.

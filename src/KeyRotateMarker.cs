@@ -30,7 +30,7 @@ public class KeyRotateMarker : MonoBehaviour,
         owner.OnDownRotate(uiCamera.ScreenToWorldPoint(
             new Vector3(eventData.position.x,
                         eventData.position.y,
-                        transform.position.z)));
+                        transform.position.z - uiCamera.transform.position.z)));
     }
 
     public void OnPointerUp(PointerEventData eventData)
@@ -50,7 +50,7 @@ public class KeyRotateMarker : MonoBehaviour,
         thisTransform.position = uiCamera.ScreenToWorldPoint(
             new Vector3(eventData.position.x,
                         eventData.position.y,
-                        transform.position.z));
+                        transform.position.z - uiCamera.transform.position.z));
         LookAtOwner();
         owner.RotateKey();
     }

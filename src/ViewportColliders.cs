@@ -24,10 +24,10 @@ public class ViewportColliders : MonoBehaviour
         uiCamera = GameObject.Find("CameraUI").GetComponent<Camera>();
         int sw = Screen.width;
         int sh = Screen.height;
-        leftDownPoint = uiCamera.ScreenToWorldPoint(new Vector3(0, 0, position.z));
-        leftUpPoint = uiCamera.ScreenToWorldPoint(new Vector3(0, sh, position.z));
-        rightUpPoint = uiCamera.ScreenToWorldPoint(new Vector3(sw, sh, position.z));
-        rightDownPoint = uiCamera.ScreenToWorldPoint(new Vector3(sw, 0, position.z));
+        leftDownPoint = uiCamera.ScreenToWorldPoint(new Vector3(0, 0, position.z - uiCamera.transform.position.z));
+        leftUpPoint = uiCamera.ScreenToWorldPoint(new Vector3(0, sh, position.z - uiCamera.transform.position.z));
+        rightUpPoint = uiCamera.ScreenToWorldPoint(new Vector3(sw, sh, position.z - uiCamera.transform.position.z));
+        rightDownPoint = uiCamera.ScreenToWorldPoint(new Vector3(sw, 0, position.z - uiCamera.transform.position.z));
 
         Vector3 HeightDirection = (leftUpPoint - leftDownPoint).normalized;
         Vector3 WidthDirection = (rightDownPoint - leftDownPoint).normalized;

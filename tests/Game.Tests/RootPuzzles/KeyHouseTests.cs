@@ -47,7 +47,6 @@ namespace Game.Tests.RootPuzzles
         KeyHouse[] ShuffledKeys(UnityAction snapped = null, UnityAction solved = null, UnityAction shuffled = null)
         {
             m_cam = OpenPreview().CameraUI;
-            m_cam.transform.position = Vector3.zero;
             GameObject house = Build("KeyHouse", go =>
             {
                 go.AddComponent<RectTransform>();
