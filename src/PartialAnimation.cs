@@ -17,12 +17,14 @@ public class PartialAnimation : MonoBehaviour
 
     public void PlayAnimationUntilTime(float time = 1)
     {
-        // Speed 1 means no pause is pending, so the clip restarts and freezes after the given
-        // seconds. Otherwise a frozen clip just resumes from where it stopped.
+        // Speed 1 means the clip is not frozen, so it restarts and freezes after the given
+        // seconds, dropping a pause still pending. Otherwise a frozen clip just resumes from
+        // where it stopped.
         if (m_animation[m_animationName].speed == 1)
         {
             m_animation.Play();
             m_animation[m_animationName].speed = 1;
+            StopAllCoroutines();
             StartCoroutine(PauseAnimation(time));
         }
         else m_animation[m_animationName].speed = 1;

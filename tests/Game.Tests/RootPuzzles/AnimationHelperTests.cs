@@ -95,6 +95,8 @@ namespace Game.Tests.RootPuzzles
             GameObject door = Build("Door", go => { AddAnimation(go, "Open", 2f); go.AddComponent<PartialAnimation>(); });
             AnimationState open = door.GetComponent<Animation>()["Open"];
             door.GetComponent<PartialAnimation>().PlayAnimationUntilTime(0.5f);
+            PlayerLoop.RunSeconds(0.3f);
+            door.GetComponent<PartialAnimation>().PlayAnimationUntilTime(0.5f);
             PlayerLoop.RunSeconds(1);
             Assert.Equal(0.5f, open.time, 0.02f);
             door.GetComponent<PartialAnimation>().PlayAnimationUntilTime(0.5f);
