@@ -23,6 +23,6 @@ public class ScrollbarEnabler : UIBehaviour
     private void UpdateScrollBarState()
     {
         // Equal heights also enable it, though nothing can scroll.
-        Scrollbar.SetActive(Content.sizeDelta.y >= Viewport.sizeDelta.y);
+        Scrollbar.SetActive(Content.rect.height >= Viewport.rect.height);
     }
 }

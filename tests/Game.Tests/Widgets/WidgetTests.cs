@@ -49,6 +49,7 @@ namespace Game.Tests.Widgets
             Slider slider = null;
             Build("Scroll", go =>
             {
+                go.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 400);
                 viewport = (RectTransform)Scenes.Node("Viewport", go.transform, typeof(RectTransform)).transform;
                 viewport.sizeDelta = new Vector2(100, 400);
                 content = (RectTransform)Scenes.Node("Content", viewport, typeof(RectTransform)).transform;
@@ -75,6 +76,8 @@ namespace Game.Tests.Widgets
             Assert.Equal(0.8f, slider.value, 3);
             Assert.Equal(180f, content.anchoredPosition.y, 3);
 
+            // A viewport stretched over its parent, as scroll views lay it out.
+            (viewport.anchorMin, viewport.anchorMax, viewport.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
             content.sizeDelta = new Vector2(100, 300);
             Assert.False(slider.gameObject.activeSelf);
             content.sizeDelta = new Vector2(100, 400);
