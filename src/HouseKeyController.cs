@@ -96,9 +96,8 @@ public class HouseKeyController : Singleton<HouseKeyController>
         while (time < duration)
         {
             time += Time.deltaTime;
-            // A factor of 10 over 0.1 seconds reaches the pivot spot in roughly one pass. It can
-            // stop just short of the target if the last frame ends early.
-            Vector3 newPos = Vector3.Lerp(centr1.localPosition, centr2.localPosition, time * 10);
+            // A factor of 10 over 0.1 seconds reaches the pivot spot on the last frame.
+            Vector3 newPos = Vector3.Lerp(centr2.localPosition, centr1.localPosition, time * 10);
             p2.localPosition = newPos;
             yield return null;
         }

@@ -61,9 +61,8 @@ public class PieceController : MonoBehaviour
                 }
                 else
                 {
-                    // Set inside the loop, so one distant pivot after a close one clears the flag
-                    // for the whole piece.
-                    attached = false;
+                    // A distant pivot clears the flag only when no other pivot is attached.
+                    attached = CheckStateAttachPieces();
                     
                 }
             }

@@ -34,6 +34,7 @@ namespace Game.Tests.RootPuzzles
             {
                 go.transform.position = new Vector3(0, 0, 1);
                 var house = go.AddComponent<HouseKeyController>();
+                house.Rect = go.AddComponent<RectTransform>();
                 for (int i = 0; i < 2; i++)
                 {
                     spots[i] = Build("Spot" + i, _ => { }, go.transform).transform;
@@ -49,7 +50,7 @@ namespace Game.Tests.RootPuzzles
                         drag.enabled = false;
                     }, spots[i]).GetComponent<FreeDragOnPreview>();
                 }
-                pieces[0]._piece.OtherPivots = new[] { pieces[1]._piece };
+                pieces[0]._piece.OtherPivots = new[] { pieces[1]._piece, Make<PieceController>("Far", f => (f.centre, f.OtherPivots) = (f.transform, new PieceController[0])) };
                 pieces[1]._piece.OtherPivots = new[] { pieces[0]._piece };
                 house.Spots = spots;
                 house.Center = Build("Center", _ => { }, spots[0]).transform;
@@ -76,12 +77,17 @@ namespace Game.Tests.RootPuzzles
             PlayerLoop.RunFrames(5);
             Assert.NotEqual(0, solved);
             Assert.True(spots[1].position == spots[0].position);
-            Assert.True(pieces[0]._piece.CheckStateAttachPieces());
+            Assert.True(pieces[0]._piece.CheckStateAttachPieces() && pieces[0]._piece.attached);
 
             // Linked pieces move together.
             Gesture.Drag("Piece1", new Vector2(900, 540), new Vector2(900, 640), 2);
             Assert.Equal(0.02f, spots[0].localPosition.z, 0.0001f);
             Assert.True(spots[1].position == spots[0].position);
+            // A reset puts the spots on the pivot spot.
+            mechanism.PivotSpot = mechanism.pivotsForPiece[1];
+            mechanism.ResetPos();
+            PlayerLoop.RunSeconds(0.2f);
+            Assert.True(spots[0].localPosition == mechanism.PivotSpot.localPosition);
         }
     }
 }
