@@ -53,7 +53,7 @@ public class FreeDragOnPreview : MonoBehaviour, IBeginDragHandler, IDragHandler,
         
         // Rotation is skipped while the piece reports attached pieces; the drag then moves the
         // parent instead.
-        if (rotate && !_piece.CheckStateAttachPieces())
+        if (rotate && (_piece == null || !_piece.CheckStateAttachPieces()))
         {
             // Zero means no previous sample yet, so the first rotating frame measures from the
             // current pointer and adds no turn.
@@ -115,7 +115,7 @@ public class FreeDragOnPreview : MonoBehaviour, IBeginDragHandler, IDragHandler,
     public virtual void OnBeginDrag(PointerEventData eventData)
     {
         m_touch = true;
-        if(Application.platform != RuntimePlatform.Android || Application.platform != RuntimePlatform.IPhonePlayer)
+        if(Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
         {
             rotate = (eventData.button == PointerEventData.InputButton.Right) ? true : false;
         }
@@ -134,6 +134,7 @@ public class FreeDragOnPreview : MonoBehaviour, IBeginDragHandler, IDragHandler,
     {
         m_touch = false;
         rotate = false;
+        _pointerPositionPrevious = Vector2.zero;
         // Snap runs before CanAttach is read below, so attaching uses the final angle.
         CheckLocalAngle();
 
@@ -226,7 +227,7 @@ public class FreeDragOnPreview : MonoBehaviour, IBeginDragHandler, IDragHandler,
             if ((a - 5) <= localAngle && localAngle <= (a + 5))
             {
                 localAngle = a;
-                m_transform.localRotation = Quaternion.Euler(new Vector3(m_transform.localRotation.x, m_transform.localRotation.y, localAngle));
+                m_transform.localRotation = Quaternion.Euler(new Vector3(m_transform.localRotation.eulerAngles.x, m_transform.localRotation.eulerAngles.y, localAngle));
 
                 if (MustBeZero)
                 {

@@ -88,6 +88,18 @@ namespace Game.Tests.RootPuzzles
             mechanism.ResetPos();
             PlayerLoop.RunSeconds(0.2f);
             Assert.True(spots[0].localPosition == mechanism.PivotSpot.localPosition);
+
+            // A tilted item with no piece turns and snaps keeping its tilt. A new turn starts from its own press;
+            // on a phone a right-button drag moves the item instead.
+            Transform lone = Build("Lone", p => { p.transform.localRotation = Quaternion.Euler(30, 0, 0); p.AddComponent<FreeDragOnPreview>().RotationSpeed = 57.29578f; }, spots[1]).transform;
+            TurnTo(lone, 90);
+            Assert.Equal(30f, lone.localEulerAngles.x, 0.01f);
+            for (int i = 0; i < 2; i++)
+            {
+                DragAround("Lone", OnScreen(lone.position), 100, 0, -54, 6, button: PointerEventData.InputButton.Right);
+                Assert.Equal(135f, lone.localEulerAngles.z, 0.01f);
+                Application.platform = RuntimePlatform.Android;
+            }
         }
     }
 }
