@@ -34,6 +34,7 @@ namespace Game.Tests.RootPuzzles
             {
                 go.transform.position = new Vector3(0, 0, 1);
                 var house = go.AddComponent<HouseKeyController>();
+                house.Rect = go.AddComponent<RectTransform>();
                 for (int i = 0; i < 2; i++)
                 {
                     spots[i] = Build("Spot" + i, _ => { }, go.transform).transform;
@@ -49,7 +50,7 @@ namespace Game.Tests.RootPuzzles
                         drag.enabled = false;
                     }, spots[i]).GetComponent<FreeDragOnPreview>();
                 }
-                pieces[0]._piece.OtherPivots = new[] { pieces[1]._piece };
+                pieces[0]._piece.OtherPivots = new[] { pieces[1]._piece, Make<PieceController>("Far", f => (f.centre, f.OtherPivots) = (f.transform, new PieceController[0])) };
                 pieces[1]._piece.OtherPivots = new[] { pieces[0]._piece };
                 house.Spots = spots;
                 house.Center = Build("Center", _ => { }, spots[0]).transform;
@@ -76,12 +77,29 @@ namespace Game.Tests.RootPuzzles
             PlayerLoop.RunFrames(5);
             Assert.NotEqual(0, solved);
             Assert.True(spots[1].position == spots[0].position);
-            Assert.True(pieces[0]._piece.CheckStateAttachPieces());
+            Assert.True(pieces[0]._piece.CheckStateAttachPieces() && pieces[0]._piece.attached);
 
             // Linked pieces move together.
             Gesture.Drag("Piece1", new Vector2(900, 540), new Vector2(900, 640), 2);
             Assert.Equal(0.02f, spots[0].localPosition.z, 0.0001f);
             Assert.True(spots[1].position == spots[0].position);
+            // A reset puts the spots on the pivot spot.
+            mechanism.PivotSpot = mechanism.pivotsForPiece[1];
+            mechanism.ResetPos();
+            PlayerLoop.RunSeconds(0.2f);
+            Assert.True(spots[0].localPosition == mechanism.PivotSpot.localPosition);
+
+            // A tilted item with no piece turns and snaps keeping its tilt. A new turn starts from its own press;
+            // on a phone a right-button drag moves the item instead.
+            Transform lone = Build("Lone", p => { p.transform.localRotation = Quaternion.Euler(30, 0, 0); p.AddComponent<FreeDragOnPreview>().RotationSpeed = 57.29578f; }, spots[1]).transform;
+            TurnTo(lone, 90);
+            Assert.Equal(30f, lone.localEulerAngles.x, 0.01f);
+            for (int i = 0; i < 2; i++)
+            {
+                DragAround("Lone", OnScreen(lone.position), 100, 0, -54, 6, button: PointerEventData.InputButton.Right);
+                Assert.Equal(135f, lone.localEulerAngles.z, 0.01f);
+                Application.platform = RuntimePlatform.Android;
+            }
         }
     }
 }
