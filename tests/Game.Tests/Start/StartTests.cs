@@ -67,6 +67,9 @@ namespace Game.Tests.Start
         {
             RegisterStart();
             SceneManager.LoadScene("Persistent");
+            // With only Persistent loaded the panel comes at once; the start's own request is then dropped.
+            PlayerLoop.RunFrames(1);
+            TransitionManager.Instance.Transition(Loads.MainMenu);
 
             Assert.True(PlayerLoop.RunUntil(() => LoadingFX.Instance != null && LoadingFX.Instance.FXCG.alpha == 1f, 120));
             Assert.True(LoadingFX.Instance.FXGO.activeSelf);
@@ -74,6 +77,7 @@ namespace Game.Tests.Start
             Assert.True(PlayerLoop.RunUntil(() => !Loaded("Transition"), 300));
             Assert.True(PlayerLoop.RunUntil(() => !LoadingFX.Instance.FXGO.activeSelf, 120));
             Assert.Equal(0f, LoadingFX.Instance.FXCG.alpha);
+            Assert.Equal(new[] { "-Untitled", "+Persistent", "+Plugins", "+Transition", "+MainMenu", "-Transition" }, m_scenes);
         }
 
         [Fact]

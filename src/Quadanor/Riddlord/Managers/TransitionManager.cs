@@ -312,7 +312,7 @@ namespace Quadanor.Riddlord.Managers
                     PanelCanvasGroup = null;
                 }
                 // Set back to false only after a fade-out, so Transition calls are ignored from
-                // the first fade until the panel scene has been unloaded.
+                // the request until the panel scene has been unloaded.
                 IsInTransition = false;
             }
         }
@@ -397,6 +397,7 @@ namespace Quadanor.Riddlord.Managers
                 return;
             }
 
+            IsInTransition = true;
             StartCoroutine(TransitionCoroutine(scenes));
         }
 
