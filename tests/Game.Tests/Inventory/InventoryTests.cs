@@ -56,6 +56,10 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunFrames(1);
             Assert.Empty(inventory.Items);
             Assert.Equal(new[] { "+Key", "-Key", "+Key", "-Key" }, m_events);
+            play.React();
+            PlayerLoop.RunFrames(1);
+            inventory.InitilizeItems(Quadanor.Riddlord.Managers.TransitionManager.Scenes.Location_02);
+            Assert.Empty(inventory.ItemsInPlay);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
 

@@ -152,10 +152,11 @@ namespace Quadanor.Riddlord.Inventory
         // - Initialize starting items for each Location
         public void InitilizeItems(TransitionManager.Scenes scene)
         {
-            // Both lists are rebuilt from scratch, so idols come only from the saved profile data,
-            // not from the previous scene.
+            // All lists are rebuilt from scratch, so idols come only from the saved profile data,
+            // not from the previous scene, whose placed items are gone with it.
             Items = new List<Item>();
             Idols = new List<Idol>();
+            ItemsInPlay = new List<Item>();
 
             // - Load all idols
             var loadedIdols = LoadIdols();
