@@ -63,17 +63,22 @@ namespace Game.Tests.Inventory
             Assert.Null(ui.SelectedItem);
             Assert.Equal(ItemState.IDLE, idolSlot.State);
 
+            // The coin has no preview object: turns and zooms on the panel find no item.
+            Tap("Coin", twice: true);
+            Gesture.Scroll("PreviewSurface", new Vector2(0, 1));
+            Gesture.Drag("PreviewSurface", Scenes.ScreenMiddle, Scenes.ScreenMiddle + new Vector2(100, 0), 5);
+            ui.ClosePreviewPanel();
             Tap("Key", twice: true);
             Assert.Same(keySlot, ui.PreviewItem);
             Assert.Equal(ItemState.PREVIEW, keySlot.State);
-            Assert.Equal(new[] { "KeyPreview" }, previewed);
+            Assert.Equal(new[] { "CoinPreview", "KeyPreview" }, previewed);
             Assert.True(m_scenes.KeyPreview.gameObject.activeInHierarchy);
 
             ui.ClosePreviewPanel();
             Assert.Null(ui.PreviewItem);
             Assert.Equal(ItemState.IDLE, keySlot.State);
             Assert.False(ui.PreviewPanel.activeSelf);
-            Assert.Equal(1, closed);
+            Assert.Equal(2, closed);
 
             ReactionCollection block = Scenes.Reactions(Asset<BlockInputReaction>("Block", r => r.Duration = 1f));
             m_scenes.Inventory.RemoveItem(key);

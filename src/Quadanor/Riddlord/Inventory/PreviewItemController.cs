@@ -118,8 +118,11 @@ namespace Quadanor.Riddlord.Inventory
 
         void OnScrollDeltaChanged(Vector2 scrollDelta)
         {
-            // Assumes an item has been activated; a scroll before any match dereferences null.
-            ActivePreviewItem.SetScale(scrollDelta.y);
+            // A scroll before any match scales nothing.
+            if (ActivePreviewItem != null)
+            {
+                ActivePreviewItem.SetScale(scrollDelta.y);
+            }
         }
         #endregion
         #region Panel Control Methods
@@ -152,7 +155,7 @@ namespace Quadanor.Riddlord.Inventory
         }
         public void OnDrag(PointerEventData eventData)
         {
-            if (m_isInTransition | !AllowDrag)
+            if (m_isInTransition | !AllowDrag | ActivePreviewItem == null)
             {
                 return;
             }
