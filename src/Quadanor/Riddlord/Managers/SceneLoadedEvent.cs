@@ -7,6 +7,7 @@ namespace Quadanor.Riddlord.Managers
     /// <summary>
     /// Concrete subclass of the generic event, letting it be serialized and shown in the inspector.
     /// </summary>
+    [System.Serializable]
     public class SceneLoadedEvent : UnityEvent<TransitionManager.Scenes>
     {
     }
