@@ -74,6 +74,8 @@ namespace Game.Tests.Widgets
             Gesture.Drag("Viewport", new Vector2(0, 0), new Vector2(0, -150), 5);
             Assert.Equal(0.8f, slider.value, 3);
             Assert.Equal(180f, content.anchoredPosition.y, 3);
+            slider.value = 1f;
+            Assert.Equal(300f, content.anchoredPosition.y);
 
             content.sizeDelta = new Vector2(100, 300);
             Assert.False(slider.gameObject.activeSelf);

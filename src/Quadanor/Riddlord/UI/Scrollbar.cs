@@ -65,8 +65,11 @@ namespace Quadanor.Riddlord.UI
             float delta2 = ContentTransform.anchoredPosition.y + half;
             // Inverse of the mapping above: y = 300 gives 1 - 0/-600 = 0, wait—y = 300 gives
             // delta2 = 0 and a value of 1, and y = -300 gives 0.
-            Slider.value = Mathf.Clamp(1 - (delta2 / viewSurfaceHeight), 0, 1);
+            // The slider calls back at once, so the flag is up before the value is set and down
+            // after, also when the value does not change.
             ScrollRectValueManuallyChanged = true;
+            Slider.value = Mathf.Clamp(1 - (delta2 / viewSurfaceHeight), 0, 1);
+            ScrollRectValueManuallyChanged = false;
         }
     }
 }
