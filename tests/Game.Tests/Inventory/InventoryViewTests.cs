@@ -202,6 +202,7 @@ namespace Game.Tests.Inventory
             lockObject.gameObject.AddComponent<EventTrigger>().triggers.Add(tap);
             PlayerLoop.RunFrames(1);
 
+            Tap("Coin");
             Gesture.Press("Coin", new Vector2(100, 540));
             PlayerLoop.RunFrames(1);
             Gesture.Move(new Vector2(140, 545));
@@ -214,6 +215,7 @@ namespace Game.Tests.Inventory
             Gesture.Click("Lock");
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { key, coin }, m_scenes.Inventory.Items);
+            Assert.Equal("Coin", m_scenes.UI.SelectedItem.name);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }

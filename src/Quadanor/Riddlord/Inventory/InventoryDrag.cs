@@ -35,6 +35,7 @@ namespace Quadanor.Riddlord.Inventory
 
         [SerializeField] private Interactable m_currentInteractable;
         [SerializeField] private Interactable m_newInteractable;
+        private bool m_selectedOnDrag;
 
         #endregion Private Fields
 
@@ -123,7 +124,8 @@ namespace Quadanor.Riddlord.Inventory
         {
             // Selects the item first if it isn't already selected, so the drag always works on the
             // selected item.
-            if (InventoryUI.Instance.SelectedItem == null || InventoryUI.Instance.SelectedItem.AssignedItem != itemUI.AssignedItem)
+            m_selectedOnDrag = InventoryUI.Instance.SelectedItem == null || InventoryUI.Instance.SelectedItem.AssignedItem != itemUI.AssignedItem;
+            if (m_selectedOnDrag)
             {
                 InventoryUI.Instance.OnItemSingleClick(itemUI);
             }
@@ -139,8 +141,12 @@ namespace Quadanor.Riddlord.Inventory
         {
             if (CurrentDragItem != null)
             {
-                // Second click on the same item reverts the selection made when the drag began.
-                InventoryUI.Instance.OnItemSingleClick(CurrentDragItem);
+                // Second click on the same item reverts the selection made when the drag began; an
+                // item selected before the drag stays selected.
+                if (m_selectedOnDrag)
+                {
+                    InventoryUI.Instance.OnItemSingleClick(CurrentDragItem);
+                }
                 CurrentDragItem.BlockScrollRectDrag = false;
                 CurrentDragItem = null;
                 DragItem.Disable();
