@@ -216,6 +216,13 @@ namespace Game.Tests.Inventory
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { key, coin }, m_scenes.Inventory.Items);
             Assert.Equal("Coin", m_scenes.UI.SelectedItem.name);
+            // A drag from beside the lock that is over it at its first step lights up for the key.
+            Vector2 lockPoint = m_scenes.CameraMain.WorldToScreenPoint(Vector3.zero);
+            Gesture.Press("Key", lockPoint - new Vector2(40, 0));
+            PlayerLoop.RunFrames(1);
+            Gesture.Move(lockPoint);
+            PlayerLoop.RunFrames(1);
+            Assert.True(m_scenes.Indication.Emit);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }

@@ -149,6 +149,7 @@ namespace Quadanor.Riddlord.Inventory
                 }
                 CurrentDragItem.BlockScrollRectDrag = false;
                 CurrentDragItem = null;
+                m_currentInteractable = null;
                 DragItem.Disable();
                 InteractionIndication.Instance.Emit = false;
             }
