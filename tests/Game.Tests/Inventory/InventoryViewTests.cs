@@ -54,6 +54,11 @@ namespace Game.Tests.Inventory
             Tap("Key");
             Assert.Same(keySlot, ui.SelectedItem);
             Assert.Equal(ItemState.SELECTED, keySlot.State);
+            keySlot.ClearItem();
+            keySlot.SetItem(key);
+            keySlot.State = ItemState.SELECTED;
+            PlayerLoop.RunSeconds(0.6f);
+            Assert.Equal(0.75f, keySlot.ImageSelected.color.a);
             Tap("RedIdol");
             Assert.Equal(ItemState.IDLE, keySlot.State);
             PlayerLoop.RunSeconds(0.5f);

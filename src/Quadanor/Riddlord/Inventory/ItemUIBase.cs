@@ -84,6 +84,7 @@ namespace Quadanor.Riddlord.Inventory
                 AssignedItem = null;
                 ImageIcon.sprite = null;
                 m_ImageIconTransform.sizeDelta = Vector2.zero;
+                m_state = ItemState.IDLE;
                 SetStateImmediately(ItemState.IDLE);
             }
         }
