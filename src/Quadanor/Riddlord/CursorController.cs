@@ -67,7 +67,7 @@ namespace Quadanor.Riddlord
                 IsAnyButtonPressed = false;
             }
 
-            ScreenPoint = Camera.ViewportToScreenPoint(Input.mousePosition);
+            ScreenPoint = Input.mousePosition;
             // The mouse position is turned into the local space of ParentTransform through Camera,
             // so the graphic lines up on a camera-space canvas.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentTransform, Input.mousePosition, Camera, out LocalPoint);

@@ -104,6 +104,7 @@ namespace Game.Tests.Widgets
             PlayerLoop.RunFrames(1);
             Assert.Equal(100f, cursor.CursorContainerTransform.anchoredPosition.x, 2);
             Assert.Equal(-100f, cursor.CursorContainerTransform.anchoredPosition.y, 2);
+            Assert.Equal(new Vector2(1060, 440), cursor.ScreenPoint);
             Assert.Equal(1f, cursor.CursorAnimator.GetFloat("Blend"));
             Input.SetKey(KeyCode.Mouse1, false);
             PlayerLoop.RunFrames(1);
