@@ -28,12 +28,18 @@ namespace Game.Tests.Menus
             CanvasGroup pause = Content("PausePanelContent");
             Assert.Equal(1f, pause.alpha);
 
+            var sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
+            sparks.SetParticles(new ParticleSystem.Particle[1], 1);
+            Panels.PanelsList.Find(p => p.Type == PanelType.OptionsShort).Particles = new List<ParticleSystem> { sparks };
             Gesture.Click("ButtonPauseOptions");
             CanvasGroup options = Content("OptionsPanelContent");
             Assert.InRange(options.alpha, 0.01f, 0.5f);
             Assert.InRange(pause.alpha, 0.5f, 0.99f);
             Settle();
             Assert.Equal(1f, options.alpha);
+            var spark = new ParticleSystem.Particle[1];
+            sparks.GetParticles(spark);
+            Assert.Equal(0.502f, spark[0].color.a, 3);
             Assert.False(pause.gameObject.activeSelf);
             Assert.Equal(new[] { PanelType.Pause }, Panels.PanelsStack);
 

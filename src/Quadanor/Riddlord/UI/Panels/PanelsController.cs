@@ -59,8 +59,9 @@ namespace Quadanor.Riddlord.UI.Panels
                 float targetAlpha = state ? 1f : 0f;
                 float time = 0f;
                 float lerp = 0f;
-                // Particle colors are byte-based, so 128 is about half opacity when shown.
-                float targetParticlesAlpha = state ? 128 : 0f;
+                // Particle colors are floats from 0 to 1, so the byte value 128 is 128 / 255, about
+                // half opacity when shown.
+                float targetParticlesAlpha = state ? 128 / 255f : 0f;
 
                 // Runs on scaled time, so it stalls while timeScale is 0; a duration of 0 also
                 // ends at once with no frames.
