@@ -36,8 +36,8 @@ namespace Quadanor.Riddlord
                         {
                             p.Stop();
                         }
-                        m_emit = value;
                     }
+                    m_emit = value;
                 }
             }
         }
