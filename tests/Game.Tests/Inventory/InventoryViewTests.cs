@@ -54,6 +54,11 @@ namespace Game.Tests.Inventory
             Tap("Key");
             Assert.Same(keySlot, ui.SelectedItem);
             Assert.Equal(ItemState.SELECTED, keySlot.State);
+            keySlot.ClearItem();
+            keySlot.SetItem(key);
+            keySlot.State = ItemState.SELECTED;
+            PlayerLoop.RunSeconds(0.6f);
+            Assert.Equal(0.75f, keySlot.ImageSelected.color.a);
             Tap("RedIdol");
             Assert.Equal(ItemState.IDLE, keySlot.State);
             PlayerLoop.RunSeconds(0.5f);
@@ -63,17 +68,22 @@ namespace Game.Tests.Inventory
             Assert.Null(ui.SelectedItem);
             Assert.Equal(ItemState.IDLE, idolSlot.State);
 
+            // The coin has no preview object: turns and zooms on the panel find no item.
+            Tap("Coin", twice: true);
+            Gesture.Scroll("PreviewSurface", new Vector2(0, 1));
+            Gesture.Drag("PreviewSurface", Scenes.ScreenMiddle, Scenes.ScreenMiddle + new Vector2(100, 0), 5);
+            ui.ClosePreviewPanel();
             Tap("Key", twice: true);
             Assert.Same(keySlot, ui.PreviewItem);
             Assert.Equal(ItemState.PREVIEW, keySlot.State);
-            Assert.Equal(new[] { "KeyPreview" }, previewed);
+            Assert.Equal(new[] { "CoinPreview", "KeyPreview" }, previewed);
             Assert.True(m_scenes.KeyPreview.gameObject.activeInHierarchy);
 
             ui.ClosePreviewPanel();
             Assert.Null(ui.PreviewItem);
             Assert.Equal(ItemState.IDLE, keySlot.State);
             Assert.False(ui.PreviewPanel.activeSelf);
-            Assert.Equal(1, closed);
+            Assert.Equal(2, closed);
 
             ReactionCollection block = Scenes.Reactions(Asset<BlockInputReaction>("Block", r => r.Duration = 1f));
             m_scenes.Inventory.RemoveItem(key);
@@ -197,6 +207,7 @@ namespace Game.Tests.Inventory
             lockObject.gameObject.AddComponent<EventTrigger>().triggers.Add(tap);
             PlayerLoop.RunFrames(1);
 
+            Tap("Coin");
             Gesture.Press("Coin", new Vector2(100, 540));
             PlayerLoop.RunFrames(1);
             Gesture.Move(new Vector2(140, 545));
@@ -209,6 +220,14 @@ namespace Game.Tests.Inventory
             Gesture.Click("Lock");
             PlayerLoop.RunFrames(2);
             Assert.Equal(new[] { key, coin }, m_scenes.Inventory.Items);
+            Assert.Equal("Coin", m_scenes.UI.SelectedItem.name);
+            // A drag from beside the lock that is over it at its first step lights up for the key.
+            Vector2 lockPoint = m_scenes.CameraMain.WorldToScreenPoint(Vector3.zero);
+            Gesture.Press("Key", lockPoint - new Vector2(40, 0));
+            PlayerLoop.RunFrames(1);
+            Gesture.Move(lockPoint);
+            PlayerLoop.RunFrames(1);
+            Assert.True(m_scenes.Indication.Emit);
             Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
         }
     }

@@ -75,6 +75,8 @@ namespace Game.Tests.Widgets
             Gesture.Drag("Viewport", new Vector2(0, 0), new Vector2(0, -150), 5);
             Assert.Equal(0.8f, slider.value, 3);
             Assert.Equal(180f, content.anchoredPosition.y, 3);
+            slider.value = 1f;
+            Assert.Equal(300f, content.anchoredPosition.y);
 
             // A viewport stretched over its parent, as scroll views lay it out.
             (viewport.anchorMin, viewport.anchorMax, viewport.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
@@ -105,6 +107,7 @@ namespace Game.Tests.Widgets
             PlayerLoop.RunFrames(1);
             Assert.Equal(100f, cursor.CursorContainerTransform.anchoredPosition.x, 2);
             Assert.Equal(-100f, cursor.CursorContainerTransform.anchoredPosition.y, 2);
+            Assert.Equal(new Vector2(1060, 440), cursor.ScreenPoint);
             Assert.Equal(1f, cursor.CursorAnimator.GetFloat("Blend"));
             Input.SetKey(KeyCode.Mouse1, false);
             PlayerLoop.RunFrames(1);
