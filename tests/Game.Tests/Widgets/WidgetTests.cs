@@ -84,6 +84,9 @@ namespace Game.Tests.Widgets
             Assert.False(slider.gameObject.activeSelf);
             content.sizeDelta = new Vector2(100, 400);
             Assert.True(slider.gameObject.activeSelf);
+            content.sizeDelta = new Vector2(100, 1000);
+            slider.value = 0f;
+            Assert.Equal(-300f, content.anchoredPosition.y);
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace Quadanor.Riddlord.UI
 
             // Negative when the content is taller than the viewport, for example 400 - 1000 =
             // -600.
-            float viewSurfaceHeight = ViewportTransform.sizeDelta.y - ContentTransform.sizeDelta.y;
+            float viewSurfaceHeight = ViewportTransform.rect.height - ContentTransform.rect.height;
             float half = viewSurfaceHeight / 2f;
             // With half = -300, value 0 gives y = -300 and value 1 gives y = 300.
             float delta = Mathf.Lerp(half, -half, value);
@@ -58,13 +58,13 @@ namespace Quadanor.Riddlord.UI
                 return;
             }
 
-            float viewSurfaceHeight = ViewportTransform.sizeDelta.y - ContentTransform.sizeDelta.y;
+            float viewSurfaceHeight = ViewportTransform.rect.height - ContentTransform.rect.height;
 
             float half = viewSurfaceHeight / 2f;
             //Delta
             float delta2 = ContentTransform.anchoredPosition.y + half;
-            // Inverse of the mapping above: y = 300 gives 1 - 0/-600 = 0, wait—y = 300 gives
-            // delta2 = 0 and a value of 1, and y = -300 gives 0.
+            // Inverse of the mapping above: y = 300 gives delta2 = 0 and a value of 1, and
+            // y = -300 gives 0.
             // The slider calls back at once, so the flag is up before the value is set and down
             // after, also when the value does not change.
             ScrollRectValueManuallyChanged = true;
