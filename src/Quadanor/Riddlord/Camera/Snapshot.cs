@@ -20,16 +20,16 @@ namespace Quadanor.Riddlord.Camera
 		/// </summary>
 		public static Snapshot CreateSnapshot(string name, string scene, int orbitCenterHash, Vector3 position, Quaternion rotation, bool useX, bool useY)
 		{
-			Snapshot obj = CreateInstance<Snapshot>();
-			obj.Name = name;
-			obj.Scene = scene;
-			obj.OrbitCenterHash = orbitCenterHash;
-			obj.Position = position;
-			obj.Rotation = rotation;
-			obj.UseX = useX;
-			obj.UseY = useY;
+			Snapshot snapshot = CreateInstance<Snapshot>();
+			snapshot.Name = name;
+			snapshot.Scene = scene;
+			snapshot.OrbitCenterHash = orbitCenterHash;
+			snapshot.Position = position;
+			snapshot.Rotation = rotation;
+			snapshot.UseX = useX;
+			snapshot.UseY = useY;
 
-			return obj;
+			return snapshot;
 		}
 
 	}
