@@ -56,7 +56,7 @@ namespace Quadanor.Riddlord.Managers
             base.Awake();
         }
 
-        public void OnScrollHandler(ScrollFocusType eventType, Vector2 scrollDeta)
+        public void OnScrollHandler(ScrollFocusType eventType, Vector2 scrollDelta)
         {
             switch (eventType)
             {
@@ -66,13 +66,13 @@ namespace Quadanor.Riddlord.Managers
                 case ScrollFocusType.Preview:
                     if (OnPreviewScrollDeltaChanged != null)
                     {
-                        OnPreviewScrollDeltaChanged.Invoke(scrollDeta);
+                        OnPreviewScrollDeltaChanged.Invoke(scrollDelta);
                     }
                     break;
                 case ScrollFocusType.Scene:
                     if (OnSceneScrollDeltaChanged != null)
                     {
-                        OnSceneScrollDeltaChanged.Invoke(scrollDeta);
+                        OnSceneScrollDeltaChanged.Invoke(scrollDelta);
                     }
                     break;
                 default:
