@@ -115,7 +115,7 @@ namespace Quadanor.Riddlord.Inventory
             // Apply must come before reset, since reset clears CurrentDragItem which apply
             // requires.
             ApplyDragItem();
-            ResetDragitem();
+            ResetDragItem();
             InventoryUI.Instance.Snapping.Drag = false;
             InventoryUI.Instance.Snapping.Snap = true;
         }
@@ -137,7 +137,7 @@ namespace Quadanor.Riddlord.Inventory
             DragItem.Enable(itemUI.AssignedItem.inventorySprite);
         }
 
-        private void ResetDragitem()
+        private void ResetDragItem()
         {
             if (CurrentDragItem != null)
             {
