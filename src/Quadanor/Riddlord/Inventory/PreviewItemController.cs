@@ -138,7 +138,6 @@ namespace Quadanor.Riddlord.Inventory
                 return;
             }
 
-            PointerEventData ped = eventData;
             // A single touch or a mouse starts a fresh gesture, dropping pointers whose end-drag
             // was never received.
             if (Input.touchCount <= 1)
@@ -146,7 +145,7 @@ namespace Quadanor.Riddlord.Inventory
                 m_currentPointers.Clear();
             }
 
-            m_currentPointers.Add(ped);
+            m_currentPointers.Add(eventData);
             isDragHappened = true;
         }
         public void OnDrag(BaseEventData eventData)
@@ -163,8 +162,7 @@ namespace Quadanor.Riddlord.Inventory
             // Three or more tracked pointers do nothing.
             if (m_currentPointers.Count == 1)
             {
-                PointerEventData ped = eventData;
-                ActivePreviewItem.SetRotationWithDelta((Vector3)ped.delta);
+                ActivePreviewItem.SetRotationWithDelta(eventData.delta);
             }
             else if (m_currentPointers.Count == 2)
             {
@@ -200,9 +198,8 @@ namespace Quadanor.Riddlord.Inventory
             }
 
 
-            PointerEventData ped = eventData;
             // Remove only the lifted pointer so a pinch can continue as a one-finger rotation.
-            m_currentPointers = m_currentPointers.Where(x => x.pointerId != ped.pointerId).ToList();
+            m_currentPointers = m_currentPointers.Where(x => x.pointerId != eventData.pointerId).ToList();
             isDragHappened = false;
         }
         public void SetDragState(bool state)
