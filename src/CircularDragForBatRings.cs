@@ -42,7 +42,7 @@ public class CircularDragForBatRings : CircularDrag
         _pointerPositionPrevious = eventData.position;
         // Dividing by 57.29578 scales the angle down by degrees per radian, e.g. 57.3 becomes 1,
         // before AnimationSpeed applies.
-        _getangle = Mathl.GetAngle(v2, v1) / 57.29578f;
+        _getangle = Mathl.GetAngle(v2, v1) / Mathf.Rad2Deg;
         float signedAngle = Mathf.Sign(Direction) * _getangle;
         angle = signedAngle * AnimationSpeed;
         circle.rotation *= Quaternion.Euler(new Vector3(0, 0, angle));

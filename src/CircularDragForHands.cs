@@ -54,7 +54,7 @@ public class CircularDragForHands : CircularDrag
         Vector2 v1 = (_pointerPositionPrevious - rotateAroundScreenPosition);
         Vector2 v2 = (eventData.position - rotateAroundScreenPosition);
         _pointerPositionPrevious = eventData.position;
-        _getangle = Mathl.GetAngle(v2, v1) / 57.29578f;
+        _getangle = Mathl.GetAngle(v2, v1) / Mathf.Rad2Deg;
         float signedAngle = Mathf.Sign(Direction) * _getangle;
         // Sound plays while this sample's angle exceeds the previous one by more than 0.01,
         // otherwise it stops.

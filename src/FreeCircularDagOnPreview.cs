@@ -30,7 +30,7 @@ public class FreeCircularDagOnPreview : CircularDrag
         Vector2 v2 = (eventData.position - rotateAroundScreenPosition);
         _pointerPositionPrevious = eventData.position;
         // Dividing by 57.29578 turns a 57.3 sweep into 1 before AnimationSpeed.
-        _getangle = Mathl.GetAngle(v2, v1) / 57.29578f;
+        _getangle = Mathl.GetAngle(v2, v1) / Mathf.Rad2Deg;
         float signedAngle = Mathf.Sign(Direction) * _getangle;
         angle = signedAngle * AnimationSpeed;
         objOfRotation.rotation *= Quaternion.Euler(new Vector3(0, 0, angle));
