@@ -70,9 +70,8 @@ public class FreeDragOnPreview : MonoBehaviour, IBeginDragHandler, IDragHandler,
             _pointerPositionPrevious = eventData.position;
             float angle = Quadanor.Core.Mathl.GetAngle(b, a) / Mathf.Rad2Deg;
             float steer = Mathf.Sign(Direction) * angle;
-            float zrot = steer;
             // RotationSpeed scales the turn, so at 0.7 a measured 10 degrees becomes 7.
-            float scrot = zrot * RotationSpeed;
+            float scrot = steer * RotationSpeed;
             m_transform.localRotation *= Quaternion.Euler(new Vector3(0, 0, scrot));
 
             CheckLocalAngle();
