@@ -7,6 +7,6 @@ public class DragThresholdUtility : MonoBehaviour {
         // Scales the threshold by screen density against a 160 dpi baseline, never going below the
         // original: 10 px at 320 dpi becomes 20 px. Screen.dpi of 0 yields 0, so the original
         // value is kept.
-        EventSystem.current.pixelDragThreshold = Mathf.Max( ps, (int)( (float)ps * Screen.dpi / 160f ) );
+        EventSystem.current.pixelDragThreshold = Mathf.Max( ps, (int)( ps * Screen.dpi / 160f ) );
     }
 }
