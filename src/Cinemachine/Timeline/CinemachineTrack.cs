@@ -24,9 +24,9 @@ namespace Cinemachine.Timeline
             }
 
             // The mixer gets one input per clip so every shot can feed it.
-            ScriptPlayable<CinemachineMixer> director = ScriptPlayable<CinemachineMixer>.Create(graph);
-            director.SetInputCount(inputCount);
-            return director;
+            ScriptPlayable<CinemachineMixer> mixer = ScriptPlayable<CinemachineMixer>.Create(graph);
+            mixer.SetInputCount(inputCount);
+            return mixer;
         }
     }
 }
