@@ -6,7 +6,7 @@ using UnityEngine.Timeline;
 namespace Cinemachine.Timeline
 {
     [Serializable]
-    [TrackColor(0.5300000f, 0f, 0.08f)]
+    [TrackColor(0.53f, 0f, 0.08f)]
     [TrackClipType(typeof(CinemachineShot))]
     [TrackMediaType(TimelineAsset.MediaType.Script)]
 	[TrackBindingType(typeof(CinemachineBrain))]
