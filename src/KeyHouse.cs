@@ -338,10 +338,10 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
     {
         // At speed 3 the lerp reaches its target when time is about 0.33, but the loop keeps going
         // until time passes 1.
-        bool end = true;
+        bool running = true;
         float time = 0;
         float speed = 3;
-        while (end)
+        while (running)
         {
             time += Time.deltaTime;
             Vector3 currPosition = new Vector3();
@@ -356,7 +356,7 @@ public class KeyHouse : MonoBehaviour, IPointerDownHandler,
             thisTransform.position = currPosition;
             if (time > 1f)
             {
-                end = false;
+                running = false;
             }
             yield return null;
         }

@@ -64,10 +64,10 @@ public class KeyHouseController : MonoBehaviour
 
     private IEnumerator ShuffleHouse(Vector3 AulerAngle)
     {
-        bool end = true;
+        bool running = true;
         float time = 0;
         float speed = 3;
-        while (end)
+        while (running)
         {
             time += Time.deltaTime;
             Vector3 angleFinish = new Vector3();
@@ -79,7 +79,7 @@ public class KeyHouseController : MonoBehaviour
             // about 0.33 seconds.
             if (time > 1f)
             {
-                end = false;
+                running = false;
             }
             yield return null;
         }
