@@ -6,7 +6,7 @@ using UnityEngine.Timeline;
 namespace Cinemachine.Timeline
 {
     [Serializable]
-    [TrackColor(0.5300000f, 0f, 0.08f)]
+    [TrackColor(0.53f, 0f, 0.08f)]
     [TrackClipType(typeof(CinemachineShot))]
     [TrackMediaType(TimelineAsset.MediaType.Script)]
 	[TrackBindingType(typeof(CinemachineBrain))]
@@ -24,9 +24,9 @@ namespace Cinemachine.Timeline
             }
 
             // The mixer gets one input per clip so every shot can feed it.
-            ScriptPlayable<CinemachineMixer> director = ScriptPlayable<CinemachineMixer>.Create(graph);
-            director.SetInputCount(inputCount);
-            return director;
+            ScriptPlayable<CinemachineMixer> mixer = ScriptPlayable<CinemachineMixer>.Create(graph);
+            mixer.SetInputCount(inputCount);
+            return mixer;
         }
     }
 }
