@@ -104,8 +104,8 @@ namespace Game.Tests.RootPuzzles
             {
                 go.AddComponent<BoxCollider>().enabled = false;
                 AddHandler(go, "LockTurn");
-                go.AddComponent<CircularDragForMainLoсk>().DragCollider = go.GetComponent<BoxCollider>();
-            }).GetComponent<CircularDragForMainLoсk>();
+                go.AddComponent<CircularDragForMainLock>().DragCollider = go.GetComponent<BoxCollider>();
+            }).GetComponent<CircularDragForMainLock>();
             PlayerLoop.RunFrames(1);
             DragAround("MainLock", Scenes.ScreenMiddle, 100, 0, 60);
             Assert.Equal(0f, ring.AnimationTime);

@@ -5,7 +5,7 @@ using Quadanor.Riddlord.Interactions;
 /// <summary>
 /// Lock ring that ignores drags while its collider is disabled.
 /// </summary>
-public class CircularDragForMainLoсk : CircularDrag
+public class CircularDragForMainLock : CircularDrag
 {
     public Collider DragCollider;
     public override void OnDrag(PointerEventData eventData)
