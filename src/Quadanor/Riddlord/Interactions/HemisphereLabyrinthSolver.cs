@@ -43,12 +43,12 @@ namespace Quadanor.Riddlord.Interactions
 
 		bool playSound = true;
 
-		float previosAnimTime;
+		float previousAnimTime;
 
 		protected override void Awake()
 		{
 			clipLength = BallClip.length;
-			previosAnimTime = AnimationTime;
+			previousAnimTime = AnimationTime;
 		}
 
 		private void Start()
@@ -77,11 +77,11 @@ namespace Quadanor.Riddlord.Interactions
 			AnimationTime = Mathf.Clamp(AnimationTime + Time.deltaTime * Velocity, 0, 1);
 
 			// Sound plays only while the ball moved at least 0.001 since last sounded;
-			// previosAnimTime updates only then.
-			if (EualAnimTime())
+			// previousAnimTime updates only then.
+			if (HasAnimTimeChanged())
 			{
 				BallInLabyrintPlaySound?.Invoke();
-				previosAnimTime = AnimationTime;
+				previousAnimTime = AnimationTime;
 			}
 			else
 			{
@@ -160,9 +160,9 @@ namespace Quadanor.Riddlord.Interactions
 			OnSolved?.Invoke();
 		}
 
-		private bool EualAnimTime()
+		private bool HasAnimTimeChanged()
 		{
-			float delta = (Mathf.Abs(Mathf.Abs(AnimationTime) - Mathf.Abs(previosAnimTime)));
+			float delta = (Mathf.Abs(Mathf.Abs(AnimationTime) - Mathf.Abs(previousAnimTime)));
 			if (delta < 0.001f)
 			{
 				return false;
