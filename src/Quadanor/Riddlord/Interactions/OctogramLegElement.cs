@@ -59,7 +59,7 @@ namespace Quadanor.Riddlord.Interactions
 
         private void Start()
         {
-            SetRandromPosition();
+            SetRandomPosition();
         }
 
         public void OnBeginDrag(PointerEventData eventData)
@@ -91,7 +91,7 @@ namespace Quadanor.Riddlord.Interactions
         {
         }
 
-        private void SetRandromPosition()
+        private void SetRandomPosition()
         {
             // Upper bound is exclusive, giving 1 to Positions - 1, so a segment never starts solved.
             CurrentPosition = Random.Range(1, Positions);
