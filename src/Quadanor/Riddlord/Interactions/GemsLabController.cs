@@ -54,13 +54,13 @@ namespace Quadanor.Riddlord.Interactions
                 OnSolved.Invoke();//ивент решения
         }
         
-        public void ChangeStateOfGems(GemsController tempgem) //смена сосотояние драгов
+        public void ChangeStateOfGems(GemsController gem) //смена сосотояние драгов
         {
             // On the first tap the opposite end marker goes dark; the link check below takes only
             // an end gem then (its outward link is empty).
             if (lastGem == null)
             {
-                if (tempgem.gameObject == startGems.gameObject)
+                if (gem.gameObject == startGems.gameObject)
                 {
                     endGems.material.DisableKeyword("_EMISSION");
                 }
@@ -70,18 +70,18 @@ namespace Quadanor.Riddlord.Interactions
                 }
             }
 
-            if (tempgem.Istrue)
+            if (gem.Istrue)
             {               
                 // Tapping a lit gem turns it off, and that resets the whole puzzle.
-                tempgem.StateOnTap = !tempgem.StateOnTap;
-                if (tempgem.StateOnTap)
+                gem.StateOnTap = !gem.StateOnTap;
+                if (gem.StateOnTap)
                 {
                     // A new gem is accepted only if the last gem is linked to it in either
                     // direction, so the chain can run either way.
-                    if (lastGem == tempgem.next || tempgem.backward == lastGem)
+                    if (lastGem == gem.next || gem.backward == lastGem)
                     {                      
-                        lastGem = tempgem;
-                        tempgem.SetEmmision(true);
+                        lastGem = gem;
+                        gem.SetEmmision(true);
                         CheckGems();
                     }
                     else
