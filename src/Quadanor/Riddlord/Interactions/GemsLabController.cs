@@ -105,8 +105,7 @@ namespace Quadanor.Riddlord.Interactions
         /// </summary>
         public void ClearAllData()
         {
-            var temp = GetComponentsInChildren<Transform>();
-            foreach (var item in temp)
+            foreach (var item in GetComponentsInChildren<Transform>())
             {
                 Destroy(item.GetComponent<BoxCollider>());
             }
