@@ -53,9 +53,9 @@ namespace Quadanor.Riddlord.Interactions
 			if (Connections != null)
 			{
 				Gizmos.color = Color.green;
-				foreach (var temp in Connections)
+				foreach (var connection in Connections)
 				{
-					Gizmos.DrawLine(this.transform.position, temp.transform.position);
+					Gizmos.DrawLine(this.transform.position, connection.transform.position);
 				}
 			}
 		}
