@@ -83,9 +83,9 @@ namespace Quadanor.Riddlord.Interactions
         
         public void ActivateRays()
         {
-            foreach (var t in Rays)
+            foreach (var ray in Rays)
             {                
-                t.Transform.gameObject.SetActive(true);
+                ray.Transform.gameObject.SetActive(true);
             }
         }
         
