@@ -243,9 +243,9 @@ namespace Quadanor.Riddlord.Interactions
 			// pivot.
 			List<Transform> defaultParents = transforms.Select(x => x.parent).ToList();
 			Quaternion targetRotation = Quaternion.Euler(0, 120 * direction, 0);
-			foreach (Transform temp in transforms)
+			foreach (Transform piece in transforms)
 			{
-				temp.SetParent(RotationPoint, true);
+				piece.SetParent(RotationPoint, true);
 			}
 
 			while (lerp != 1)
@@ -301,9 +301,9 @@ namespace Quadanor.Riddlord.Interactions
 			RotationPoint.localRotation = Quaternion.Euler(Vector3.zero);
 
 			List<Transform> defaultParents = transforms.Select(x => x.parent).ToList();
-			foreach (Transform temp in transforms)
+			foreach (Transform piece in transforms)
 			{
-				temp.SetParent(RotationPoint, true);
+				piece.SetParent(RotationPoint, true);
 			}
 			Quaternion targetRotation = Quaternion.identity;
 			// Each row turns half a revolution about its own axis; any other row index leaves the
@@ -355,10 +355,10 @@ namespace Quadanor.Riddlord.Interactions
 			{
 				for (int j = 0; j < m_grid.GetLength(1); j++)
 				{
-					Transform temp = m_grid[i, j];
-					if (m_correctRotations.ContainsKey(temp.name))
+					Transform piece = m_grid[i, j];
+					if (m_correctRotations.ContainsKey(piece.name))
 					{
-						if (!EulerAnglesApproximately(temp.localEulerAngles, m_correctRotations[temp.name]))
+						if (!EulerAnglesApproximately(piece.localEulerAngles, m_correctRotations[piece.name]))
 						{
 							return;
 						}
@@ -392,10 +392,10 @@ namespace Quadanor.Riddlord.Interactions
 			{
 				for (int j = 0; j < m_grid.GetLength(1); j++)
 				{
-					string str = m_grid[i, j].name;
-					if (m_correctRotations.ContainsKey(str))
+					string pieceName = m_grid[i, j].name;
+					if (m_correctRotations.ContainsKey(pieceName))
 					{
-						m_grid[i, j].localEulerAngles = m_correctRotations[str];
+						m_grid[i, j].localEulerAngles = m_correctRotations[pieceName];
 					}
 				}
 			}
