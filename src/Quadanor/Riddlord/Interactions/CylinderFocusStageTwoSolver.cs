@@ -132,11 +132,11 @@ namespace Quadanor.Riddlord.Interactions
 			RotationSpeed = 0.5f;
 			for (int i = 0; i < steps; i++)
 			{
-				int row = m_grid.GetLength(0);
-				int column = m_grid.GetLength(1);
+				int rows = m_grid.GetLength(0);
+				int columns = m_grid.GetLength(1);
 				// Picks a random cell and then rotates its whole column or row, so each step moves
 				// several pieces.
-				Transform detailTransform = m_grid[UnityEngine.Random.Range(0, row), UnityEngine.Random.Range(0, column)];
+				Transform detailTransform = m_grid[UnityEngine.Random.Range(0, rows), UnityEngine.Random.Range(0, columns)];
 				CylinderFocusStageTwoDetail detail = detailTransform.GetComponent<CylinderFocusStageTwoDetail>();
 				int plane = UnityEngine.Random.Range(0, 2);
 				switch (plane)
