@@ -90,27 +90,27 @@ namespace Quadanor.Riddlord.Interactions
 
                 // ParallelCheck's local axes are projected to screen space. This decides whether
                 // the swipe runs more along its up axis or along another axis.
-                Vector2 _v = InvCamera.WorldToScreenPoint(ParallelCheck.position);
-                Vector2 _right = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.right);
-                Vector2 _up = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.up);
-                Vector2 _forward = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.forward);
+                Vector2 screenOrigin = InvCamera.WorldToScreenPoint(ParallelCheck.position);
+                Vector2 screenRight = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.right);
+                Vector2 screenUp = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.up);
+                Vector2 screenForward = InvCamera.WorldToScreenPoint(ParallelCheck.position + ParallelCheck.forward);
 
                 Vector2 dir = eventData.delta.normalized;
-                Vector3 vsum = new Vector3(Vector2.Dot(dir, (_right - _v).normalized), Vector2.Dot(dir, (_up - _v).normalized), Vector2.Dot(dir, (_forward - _v).normalized));
+                Vector3 vsum = new Vector3(Vector2.Dot(dir, (screenRight - screenOrigin).normalized), Vector2.Dot(dir, (screenUp - screenOrigin).normalized), Vector2.Dot(dir, (screenForward - screenOrigin).normalized));
                 Vector3 axis = new Vector3(Mathf.Abs(vsum.x), Mathf.Abs(vsum.y), Mathf.Abs(vsum.z));
-                float _direction = 1;
+                float direction = 1;
 
                 // A mostly vertical swipe uses the sign of the vertical drag. Any other swipe uses
                 // the horizontal sign.
                 if (axis.y > axis.x && axis.y > axis.z)
-                    _direction = -Mathf.Sign(Drag.y);
+                    direction = -Mathf.Sign(Drag.y);
                 else
-                    _direction = -Mathf.Sign(Drag.x);
+                    direction = -Mathf.Sign(Drag.x);
                 
                 // When ParallelCheck is upside down, the direction is reversed so the ring still
                 // follows the pointer.
-                if (flippedY) _direction *= -1;
-                SnapAngle = SnapAngle - _direction * SnappingStep;
+                if (flippedY) direction *= -1;
+                SnapAngle = SnapAngle - direction * SnappingStep;
 
                 Drag = Vector2.zero;
 
