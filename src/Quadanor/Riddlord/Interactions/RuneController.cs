@@ -105,8 +105,8 @@ namespace Quadanor.Riddlord.Interactions
 
         public void shuffle()
         {
-            Vector3 _rotation = new Vector3(0, CurrentAngleOnBase, 0);
-            m_transform.localRotation = Quaternion.Euler(_rotation);
+            Vector3 rotation = new Vector3(0, CurrentAngleOnBase, 0);
+            m_transform.localRotation = Quaternion.Euler(rotation);
             myCollider.enabled = true;
             SetCurrSnapAngle();
                        
@@ -131,10 +131,10 @@ namespace Quadanor.Riddlord.Interactions
         }
 
         /// <summary>
-        /// The _base argument is unused; correctness depends only on the derived CorrectAngle
+        /// The baseAngle argument is unused; correctness depends only on the derived CorrectAngle
         /// matching RightSnapAngle exactly.
         /// </summary>
-        public void CheckState(float _base)
+        public void CheckState(float baseAngle)
         {
             SetCurrSnapAngle();
             if (CorrectAngle == RightSnapAngle)
@@ -208,15 +208,15 @@ namespace Quadanor.Riddlord.Interactions
 
         public void SetCurrSnapAngle()
         {
-            float _correctAngle = ZodiacBaseRotation.Instance.SnapAngle;
+            float correctAngle = ZodiacBaseRotation.Instance.SnapAngle;
             // Example: SnapAngle 90, step 30, position 4 gives -30, which becomes 330.
-            _correctAngle -= positionOnBase * ZodiacBaseRotation.Instance.SnappingStep;
+            correctAngle -= positionOnBase * ZodiacBaseRotation.Instance.SnappingStep;
 
-            if (_correctAngle < 0)
+            if (correctAngle < 0)
             {
-                _correctAngle = 360 + _correctAngle;
+                correctAngle = 360 + correctAngle;
             }
-            CorrectAngle = _correctAngle;
+            CorrectAngle = correctAngle;
         }
     }
 }
