@@ -105,9 +105,9 @@ namespace Quadanor.Riddlord.Interactions
             SetStateForButtonsColliders(true);
             PreviewItemController.Instance.SetDragState(false);
         }
-        public void GetNameTapButton(ABCButtons but)
+        public void GetNameTapButton(ABCButtons button)
         {
-            string name = but.gameObject.name;
+            string name = button.gameObject.name;
             char[] tapLetter = name.ToCharArray();
             if (tapLetter.Length == 1)
             {
@@ -176,7 +176,7 @@ namespace Quadanor.Riddlord.Interactions
             }
             _puzzleMat.SetFloat("_STEP", step + 1);
         }
-        IEnumerator SetEmission(Material _mat, float end)
+        IEnumerator SetEmission(Material material, float end)
         {
             float duration = 0.5f;
             float time = 0f;
@@ -189,7 +189,7 @@ namespace Quadanor.Riddlord.Interactions
                 time += Time.deltaTime;
                 lerp = Mathf.Clamp(time / duration, 0f, 1f);
                 lerpStep = Mathf.Lerp(0, end, lerp);
-                _mat.SetFloat("_Emissive2amount", lerpStep);
+                material.SetFloat("_Emissive2amount", lerpStep);
                 yield return null;
             }
         }
