@@ -98,13 +98,13 @@ namespace Quadanor.Riddlord.Interactions
                         {
                             TargetPoint = connection;
                             
-                            bool poinFound = false;
+                            bool pointFound = false;
 
                             // Waypoints marked DynamicallyConnectable are passed through. The walk
                             // keeps going in the same direction until a point has no onward link
                             // or is not dynamic. A cycle of dynamic points that all link the same
                             // way would never end.
-                            while (!poinFound)
+                            while (!pointFound)
                             {
                                 if (TargetPoint.DynamicallyConnectable)
                                 {
@@ -113,9 +113,9 @@ namespace Quadanor.Riddlord.Interactions
                                     if (connectionInDirection != null)
                                         TargetPoint = connectionInDirection;
                                     else
-                                        poinFound = true;
+                                        pointFound = true;
                                 }
-                                else poinFound = true;
+                                else pointFound = true;
                             }
                             
                             // The parent changes before the move starts, and SetParent keeps the
