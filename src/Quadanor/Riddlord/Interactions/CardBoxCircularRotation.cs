@@ -100,7 +100,7 @@ namespace Quadanor.Riddlord.Interactions
 
             // Dividing by 57.29578 converts degrees to radians, so DragThreshold is measured in
             // radians. For example, a 20° sweep adds about 0.35.
-            Drag += (Mathf.Sign(Direction) * angle) / 57.29578f;
+            Drag += (Mathf.Sign(Direction) * angle) / Mathf.Rad2Deg;
 
             if (Mathf.Abs(Drag) > DragThreshold)
             {

@@ -88,7 +88,7 @@ namespace Quadanor.Riddlord.Interactions
             float signedAngle = Mathl.GetAngle(v2, v1);
             // Drag is kept in degrees divided by 57.29578, so the threshold of 20 equals about
             // 1146 degrees of raw sweep.
-            this.Drag += (Mathf.Sign(this.Direction) * signedAngle / 57.29578f);
+            this.Drag += (Mathf.Sign(this.Direction) * signedAngle / Mathf.Rad2Deg);
             if (Mathf.Abs(this.Drag) > this.DragThreshold)
             {
 
