@@ -23,7 +23,7 @@ namespace Quadanor.Riddlord.Interactions
         public float FadeSpeed = 1f;
         
         private Transform m_transform;
-        private Vector3 m_staringPosition;
+        private Vector3 m_startingPosition;
 
         public bool State
         {
@@ -53,7 +53,7 @@ namespace Quadanor.Riddlord.Interactions
             m_transform = transform;
             // The shake offset is always added to this saved position, so moving the object while
             // it shakes is overwritten each frame.
-            m_staringPosition = m_transform.localPosition;
+            m_startingPosition = m_transform.localPosition;
         }
         
         private void LateUpdate()
@@ -67,7 +67,7 @@ namespace Quadanor.Riddlord.Interactions
                                             
             // PerlinNoise returns 0 to 1; times 2 minus 1 gives -1 to 1. For example, noise 0.75
             // with ScaleByAxis.x 2 and Amplitude 0.5 gives an X offset of 0.5.
-            m_transform.localPosition = m_staringPosition + 
+            m_transform.localPosition = m_startingPosition + 
                                         new Vector3
                                         (
                                             ScaleByAxis.x * (Mathf.PerlinNoise(Time.time * SpeedByAxis.x, 0) * 2 - 1),

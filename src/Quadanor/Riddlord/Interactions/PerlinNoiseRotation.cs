@@ -19,12 +19,12 @@ namespace Quadanor.Riddlord.Interactions
         public float FadeSpeed = 1f;
         
         private Transform m_transform;
-        private Vector3 m_staringRotation;
+        private Vector3 m_startingRotation;
         
         private void Awake()
         {
             m_transform = transform;
-            m_staringRotation = m_transform.localEulerAngles;
+            m_startingRotation = m_transform.localEulerAngles;
         }
         
         private void Start()
@@ -40,7 +40,7 @@ namespace Quadanor.Riddlord.Interactions
                     
             // Noise is mapped to -1 to 1 as in PerlinNoisePosition; the result is in degrees per
             // axis.
-            m_transform.localEulerAngles = m_staringRotation + 
+            m_transform.localEulerAngles = m_startingRotation + 
                                         new Vector3
                                         (
                                             ScaleByAxis.x * (Mathf.PerlinNoise(Time.time * SpeedByAxis.x, 0) * 2 - 1),
