@@ -42,7 +42,7 @@ namespace Quadanor.Riddlord.Interactions{
 			AnimationTime = Mathf.Clamp( AnimationTime + angle * Time.deltaTime * AnimationSpeed, 0f, 1f );
 			this.pointerPositionPrevious = eventData.position;
 			AnimationHandler.SetAnimationTime( AnimationTime );
-            OnDraged();
+            OnDragged();
 		}
 
 		public virtual void OnEndDrag( PointerEventData eventData ){

@@ -56,7 +56,7 @@ namespace Quadanor.Riddlord.Interactions{
             }
         }
 
-        protected void OnDraged(){
+        protected void OnDragged(){
             drag = true;
         }
 

@@ -101,7 +101,7 @@ namespace Quadanor.Riddlord.Interactions
 
             this.AnimationHandler.SetAnimationTime(AnimationTime);
 
-            OnDraged();
+            OnDragged();
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
