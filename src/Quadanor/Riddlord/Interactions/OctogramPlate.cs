@@ -19,7 +19,7 @@ namespace Quadanor.Riddlord.Interactions
         public static float AirborneY => (AirborneFlagY = !AirborneFlagY) ? 1.38f : 1.4f;
         public static float IdleY = 1.305118f;
         private static bool AirborneFlagY;
-        private static Color EmmissionColor = new Color(0.036f, 0.82f, 0.98f, 1f);
+        private static Color EmissionColor = new Color(0.036f, 0.82f, 0.98f, 1f);
         private static Color DefaultColor = new Color(0f, 0f, 0f, 1f);
 
         public enum PlateState
@@ -49,7 +49,7 @@ namespace Quadanor.Riddlord.Interactions
                     // continues from the colour it had reached.
                     if(m_emissionCoroutine != null)
                         StopCoroutine(m_emissionCoroutine);
-                    m_emissionCoroutine = StartCoroutine(EmissionAnimation(m_emission ? EmmissionColor : DefaultColor));
+                    m_emissionCoroutine = StartCoroutine(EmissionAnimation(m_emission ? EmissionColor : DefaultColor));
                 }
             }
         }
