@@ -7,7 +7,7 @@ namespace Quadanor.Core.Saver
 {
     public class InteractableListParcer : MonoBehaviour
     {
-        List<Interactable> interractables;
+        List<Interactable> interactables;
         public Transform[] transforms;
 
         /// <summary>
@@ -18,16 +18,16 @@ namespace Quadanor.Core.Saver
         {
             if (transforms.Length > 0)
             {
-                interractables = new List<Interactable>();
+                interactables = new List<Interactable>();
                 for (int count = 0; count < transforms.Length; count++)
                 {
                     // Null entries and transforms without an Interactable are skipped.
                     if (transforms[count] != null)
                     {
-                        Interactable tInteractable = transforms[count].GetComponent<Interactable>();
-                        if (tInteractable != null)
+                        Interactable interactable = transforms[count].GetComponent<Interactable>();
+                        if (interactable != null)
                         {
-                            interractables.Add(tInteractable);
+                            interactables.Add(interactable);
                         }
                     }
                 }
@@ -45,13 +45,13 @@ namespace Quadanor.Core.Saver
         /// </summary>
         public List<Interactable> GetComponent()
         {
-            List<Interactable> tinteractables;
+            List<Interactable> result;
             if (transforms.Length > 0)
             {
-                tinteractables = interractables;
+                result = interactables;
             }
-            else tinteractables = new List<Interactable>(FindObjectsOfType<Interactable>());
-            return tinteractables;
+            else result = new List<Interactable>(FindObjectsOfType<Interactable>());
+            return result;
         }
 
         public void CreateList()
