@@ -29,9 +29,7 @@ namespace Quadanor.Core.Saver
             allInteractable = new List<Interactable>();
             for (int count = 0; count < ListParcers.Count; count++)
             {
-                List<Interactable> tInteractable = ListParcers[count].GetComponent();
-                
-                allInteractable.AddRange(tInteractable);
+                allInteractable.AddRange(ListParcers[count].GetComponent());
             }
 
             return allInteractable.ToArray();
