@@ -43,7 +43,7 @@ namespace Quadanor.Core.Saver
         /// With no transforms listed, every Interactable in the scene is returned. Otherwise the
         /// list built at Start is returned.
         /// </summary>
-        public List<Interactable> GetComponent()
+        public List<Interactable> GetInteractables()
         {
             List<Interactable> result;
             if (transforms.Length > 0)

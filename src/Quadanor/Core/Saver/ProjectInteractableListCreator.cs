@@ -29,7 +29,7 @@ namespace Quadanor.Core.Saver
             allInteractable = new List<Interactable>();
             for (int count = 0; count < ListParcers.Count; count++)
             {
-                allInteractable.AddRange(ListParcers[count].GetComponent());
+                allInteractable.AddRange(ListParcers[count].GetInteractables());
             }
 
             return allInteractable.ToArray();
