@@ -20,16 +20,16 @@ namespace Quadanor.Core.Saver
                 if (components[j] is Transform) 
                 {
                     Transform transform = components[j] as Transform;
-                    MetaGameObject tGO = new MetaGameObject(transform.gameObject);
-                    MetaSerializer.SerializeToJson(tGO, tPath, "GameObject");
+                    MetaGameObject metaGameObject = new MetaGameObject(transform.gameObject);
+                    MetaSerializer.SerializeToJson(metaGameObject, tPath, "GameObject");
                     continue;
                 }
                 // Only BoxCollider is captured; other component types are skipped.
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = new MetaBoxCollider(BoxCollider);
-                    MetaSerializer.SerializeToJson(tGO, tPath, "BoxCollider");
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = new MetaBoxCollider(boxCollider);
+                    MetaSerializer.SerializeToJson(metaBoxCollider, tPath, "BoxCollider");
                 }
             }
         }
@@ -44,23 +44,23 @@ namespace Quadanor.Core.Saver
                 {
                     Transform transform = components[j] as Transform;
                     // Expects GameObject.json to exist at this path.
-                    MetaGameObject tGO = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(tPath, "GameObject");
-                    tGO.Apply(transform.gameObject);
+                    MetaGameObject metaGameObject = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(tPath, "GameObject");
+                    metaGameObject.Apply(transform.gameObject);
                     continue;
                 }
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(tPath, "BoxCollider");
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(tPath, "BoxCollider");
                     // A missing BoxCollider file is treated as the collider not existing in the
                     // save, so it is removed.
-                    if (tGO != null)
+                    if (metaBoxCollider != null)
                     {
-                        tGO.Apply(BoxCollider);
+                        metaBoxCollider.Apply(boxCollider);
                     }
                     else 
                     {
-                        Object.Destroy(BoxCollider); 
+                        Object.Destroy(boxCollider); 
                     }
                 }
             }
@@ -74,9 +74,9 @@ namespace Quadanor.Core.Saver
             string tPath = Path;
             if (SO is AllConditions)
             {
-                AllConditions tSO = SO as AllConditions;
-                MetaAllConditions tAC = new MetaAllConditions(tSO);
-                MetaSerializer.SerializeToJson(tAC, tPath, "AllConditions");
+                AllConditions allConditions = SO as AllConditions;
+                MetaAllConditions metaAllConditions = new MetaAllConditions(allConditions);
+                MetaSerializer.SerializeToJson(metaAllConditions, tPath, "AllConditions");
             }
         }
 
@@ -85,10 +85,10 @@ namespace Quadanor.Core.Saver
             string tPath = Path;
             if (SO is AllConditions)
             {
-                AllConditions tSO = SO as AllConditions;
+                AllConditions allConditions = SO as AllConditions;
                 // Expects AllConditions.json to exist at this path.
-                MetaAllConditions tAC = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(tPath, "AllConditions");
-                tAC.Apply(tSO);
+                MetaAllConditions metaAllConditions = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(tPath, "AllConditions");
+                metaAllConditions.Apply(allConditions);
             }
         }
     }

@@ -35,17 +35,17 @@ namespace Quadanor.Core.Saver
                 if (components[j] is Transform)
                 {
                     Transform transform = components[j] as Transform;
-                    MetaGameObject tGO = new MetaGameObject(transform.gameObject);
-                    MetaSerializer.SerializeToJson(tGO, path, "GameObject");
+                    MetaGameObject metaGameObject = new MetaGameObject(transform.gameObject);
+                    MetaSerializer.SerializeToJson(metaGameObject, path, "GameObject");
                     continue;
                 }
                 // Not followed by continue, so the CameraOrbitCenter check below also runs for
                 // this component.
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = new MetaBoxCollider(BoxCollider);
-                    MetaSerializer.SerializeToJson(tGO, path, "BoxCollider");
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = new MetaBoxCollider(boxCollider);
+                    MetaSerializer.SerializeToJson(metaBoxCollider, path, "BoxCollider");
                 }
                 // CameraOrbitCenter is only logged, not saved.
                 if (components[j] is CameraOrbitCenter)
@@ -66,17 +66,17 @@ namespace Quadanor.Core.Saver
                 {
                     Transform transform = components[j] as Transform;
                     // Files come from an earlier F5 on an object with this name; a missing one is skipped.
-                    MetaGameObject tGO = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(path, "GameObject");
-                    if (tGO != null)
-                        tGO.Apply(transform.gameObject);
+                    MetaGameObject metaGameObject = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(path, "GameObject");
+                    if (metaGameObject != null)
+                        metaGameObject.Apply(transform.gameObject);
                     continue;
                 }
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(path, "BoxCollider");
-                    if (tGO != null)
-                        tGO.Apply(BoxCollider);
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(path, "BoxCollider");
+                    if (metaBoxCollider != null)
+                        metaBoxCollider.Apply(boxCollider);
                 }
                 if (components[j] is CameraOrbitCenter)
                 {
