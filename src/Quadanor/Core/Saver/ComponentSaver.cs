@@ -12,7 +12,6 @@ namespace Quadanor.Core.Saver
         public static void Save(string Path, GameObject GO)
         {
             Component[] components = GO.GetComponents<Component>();
-            string tPath = Path;
             for (int j = 0; j < components.Length; ++j)
             {
                 // Every GameObject has a Transform. It stands for the whole object state, so the
@@ -21,7 +20,7 @@ namespace Quadanor.Core.Saver
                 {
                     Transform transform = components[j] as Transform;
                     MetaGameObject metaGameObject = new MetaGameObject(transform.gameObject);
-                    MetaSerializer.SerializeToJson(metaGameObject, tPath, "GameObject");
+                    MetaSerializer.SerializeToJson(metaGameObject, Path, "GameObject");
                     continue;
                 }
                 // Only BoxCollider is captured; other component types are skipped.
@@ -29,7 +28,7 @@ namespace Quadanor.Core.Saver
                 {
                     BoxCollider boxCollider = components[j] as BoxCollider;
                     MetaBoxCollider metaBoxCollider = new MetaBoxCollider(boxCollider);
-                    MetaSerializer.SerializeToJson(metaBoxCollider, tPath, "BoxCollider");
+                    MetaSerializer.SerializeToJson(metaBoxCollider, Path, "BoxCollider");
                 }
             }
         }
@@ -37,21 +36,20 @@ namespace Quadanor.Core.Saver
         public static void Load(string Path, GameObject GO)
         {
             Component[] components = GO.GetComponents<Component>();
-            string tPath = Path;
             for (int j = 0; j < components.Length; ++j)
             {
                 if (components[j] is Transform)
                 {
                     Transform transform = components[j] as Transform;
                     // Expects GameObject.json to exist at this path.
-                    MetaGameObject metaGameObject = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(tPath, "GameObject");
+                    MetaGameObject metaGameObject = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(Path, "GameObject");
                     metaGameObject.Apply(transform.gameObject);
                     continue;
                 }
                 if (components[j] is BoxCollider)
                 {
                     BoxCollider boxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider metaBoxCollider = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(tPath, "BoxCollider");
+                    MetaBoxCollider metaBoxCollider = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(Path, "BoxCollider");
                     // A missing BoxCollider file is treated as the collider not existing in the
                     // save, so it is removed.
                     if (metaBoxCollider != null)
@@ -71,23 +69,21 @@ namespace Quadanor.Core.Saver
         /// </summary>
         public static void Save(string Path, ScriptableObject SO)
         {
-            string tPath = Path;
             if (SO is AllConditions)
             {
                 AllConditions allConditions = SO as AllConditions;
                 MetaAllConditions metaAllConditions = new MetaAllConditions(allConditions);
-                MetaSerializer.SerializeToJson(metaAllConditions, tPath, "AllConditions");
+                MetaSerializer.SerializeToJson(metaAllConditions, Path, "AllConditions");
             }
         }
 
         public static void Load(string Path, ScriptableObject SO)
         {
-            string tPath = Path;
             if (SO is AllConditions)
             {
                 AllConditions allConditions = SO as AllConditions;
                 // Expects AllConditions.json to exist at this path.
-                MetaAllConditions metaAllConditions = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(tPath, "AllConditions");
+                MetaAllConditions metaAllConditions = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(Path, "AllConditions");
                 metaAllConditions.Apply(allConditions);
             }
         }
