@@ -16,15 +16,15 @@ namespace Quadanor.Core.Saver
         {
             get
             {
-                bool IL = false;
-                GameBot GB = FindObjectOfType<GameBot>();
-                if (GB != null)
+                bool loading = false;
+                GameBot bot = FindObjectOfType<GameBot>();
+                if (bot != null)
                 {
-                    IL = GB.isLoad;
+                    loading = bot.isLoad;
                 }
 
                 
-                return IL;
+                return loading;
             }
         }
 
