@@ -53,10 +53,10 @@ namespace Quadanor.Core.Saver
             ReactStack.Clear();
         }
 
-        public void ApplyReact(Interactable[] interactable, int Count)
+        public void ApplyReact(Interactable[] interactable, int index)
         {
-            // Count here is the index of the entry to replay, from 0 to Count - 1.
-            ReactStack[Count].Apply(interactable);
+            // index is the entry to replay, from 0 to Count - 1.
+            ReactStack[index].Apply(interactable);
         }
 
         public static PlayerReactStack GetInstance()
