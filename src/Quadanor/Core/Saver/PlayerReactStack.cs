@@ -105,11 +105,11 @@ namespace Quadanor.Core.Saver
         public bool ifSaved(string SceneName)
         {
             bool isSaved = false;
-            Profile CU = ProfilesManager.GetCurrentUser();
-            if (CU != null)
+            Profile currentUser = ProfilesManager.GetCurrentUser();
+            if (currentUser != null)
             {
                 // A missing or unreadable file gives null, which reads as not saved.
-                MetaPlayerReact save = (MetaPlayerReact)MetaSerializer.DeserializeFromJson<MetaPlayerReact>(CU.UserID + "PlayerReact/" + SceneName, "PlayerReactions");
+                MetaPlayerReact save = (MetaPlayerReact)MetaSerializer.DeserializeFromJson<MetaPlayerReact>(currentUser.UserID + "PlayerReact/" + SceneName, "PlayerReactions");
                 if (save != null)
                 {
                     isSaved = true;
