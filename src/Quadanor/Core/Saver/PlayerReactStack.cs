@@ -122,7 +122,6 @@ namespace Quadanor.Core.Saver
         public string GetSaveString(string SceneName)
         {
             Profile CurrentUser = ProfilesManager.GetCurrentUser();
-            string Save = string.Empty;
             if (CurrentUser != null)
             {
                 // Returns empty when there is no current user or no file.
