@@ -61,7 +61,7 @@ namespace Quadanor.Core.Settings
             }
             else if (m_currState == -1)
             {
-                m_currState = (int)m_statesCount - 1;
+                m_currState = m_statesCount - 1;
             }
 
             // Writes the sample count and the matching FXAA preset together so the two never

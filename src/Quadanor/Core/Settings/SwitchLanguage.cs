@@ -53,7 +53,7 @@ namespace Quadanor.Core.Settings
             }
             else if (m_currState == -1)
             {
-                m_currState = (int)m_stateCount - 1;
+                m_currState = m_stateCount - 1;
             }
 
             // Passes the language to LanguageSettings, which in turn can raise OnLanguageChanged

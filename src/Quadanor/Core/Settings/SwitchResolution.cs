@@ -51,7 +51,7 @@ namespace Quadanor.Core.Settings
             }
             else if (m_currState == -1)
             {
-                m_currState = (int)m_statesCount - 1;
+                m_currState = m_statesCount - 1;
             }
 
             Settings.GraphicsSettings.GetInstance().WriteResolution(m_keys[m_currState]);

@@ -50,7 +50,7 @@ namespace Quadanor.Core.Settings
             }
             else if (m_currState == -1)
             {
-                m_currState = (int)m_statesCount - 1;
+                m_currState = m_statesCount - 1;
             }
 
             Settings.GraphicsSettings.GetInstance().WriteFullScreen(m_keys[m_currState]);
