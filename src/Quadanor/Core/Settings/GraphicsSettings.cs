@@ -32,7 +32,7 @@ namespace Quadanor.Core.Settings
         private Resolution resolution;
         private bool isFullScreen;
         private int antiAliasing;
-        private AntialiasingModel.FxaaPreset m_antiAliasing;
+        private AntialiasingModel.FxaaPreset m_antiAliasingPreset;
         private PostProcessingProfile[] m_postProcessingProfiles;
         private ShadowResolution shadowResolution;
         private bool vSync;
@@ -94,7 +94,7 @@ namespace Quadanor.Core.Settings
         {
             get
             {
-                return m_antiAliasing;
+                return m_antiAliasingPreset;
             }
         }
 
@@ -149,7 +149,7 @@ namespace Quadanor.Core.Settings
 
         public void WriteAntiAliasing(AntialiasingModel.FxaaPreset Value)
         {
-            m_antiAliasing = Value;
+            m_antiAliasingPreset = Value;
         }
 
         public void WriteShadowResolution(ShadowResolution Value)
@@ -269,11 +269,11 @@ namespace Quadanor.Core.Settings
                     // Uses fresh settings, so any other antialiasing values in the profile are
                     // replaced by defaults.
                     var settings = new AntialiasingModel.Settings();
-                    settings.fxaaSettings.preset = m_antiAliasing;
+                    settings.fxaaSettings.preset = m_antiAliasingPreset;
                     settings.method = AntialiasingModel.Method.Fxaa;
                     profile.antialiasing.settings = settings;
 
-                    Debug.Log("Post-Processing antialiasing changed its value to: " + m_antiAliasing.ToString());
+                    Debug.Log("Post-Processing antialiasing changed its value to: " + m_antiAliasingPreset.ToString());
                 }
             }
         }
