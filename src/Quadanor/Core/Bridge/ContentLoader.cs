@@ -94,21 +94,21 @@ namespace Quadanor.Core.Bridge
         {
             // Returns true when a request was set up (Texture2D or AudioClip); for any other T it
             // returns false and leaves webRequest as it was.
-            bool Error = false;
+            bool loaded = false;
             if (typeof(T) == (typeof(Texture2D)))
             {
                 webRequest?.Dispose();
                 webRequest = UnityWebRequestTexture.GetTexture(Url);
-                Error = true;
+                loaded = true;
             }
 
             if (typeof(T) == typeof(AudioClip))
             {
                 webRequest?.Dispose();
                 webRequest = UnityWebRequestMultimedia.GetAudioClip(Url, audioType);
-                Error = true;
+                loaded = true;
             }
-            return Error;
+            return loaded;
         }
     }
 }
