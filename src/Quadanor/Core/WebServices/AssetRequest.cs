@@ -39,12 +39,12 @@ namespace Quadanor.Core.WebServices
             Callback = callback;
         }
 
-        public AssetRequest(string name, AssetRequestType type, Action<AssetRequest> callback, string custromUrl)
+        public AssetRequest(string name, AssetRequestType type, Action<AssetRequest> callback, string customUrl)
         {
             Name = name;
             Type = type;
             Callback = callback;
-            CustomUrl = custromUrl;
+            CustomUrl = customUrl;
         }
 
         public AssetRequest(string name, AssetRequestType type, Action<AssetRequest> callback, Action<string, float, ulong> progressCallback)
