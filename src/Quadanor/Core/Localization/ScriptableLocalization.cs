@@ -43,10 +43,10 @@ namespace Quadanor.Core.Localization
         {
             int curLangID = LanguageSettings.GetInstance().GetLangugeID();
             // Splits at the first '_' and keeps the rest, e.g. "3_Start" gives "Start".
-            string[] t_line = allLanguage[curLangID].line[ID].Split(new char[] { '_' }, 2);
+            string[] parts = allLanguage[curLangID].line[ID].Split(new char[] { '_' }, 2);
             // The placeholder "none" yields an empty string.
-            if (t_line[1] == "none") t_line[1] = string.Empty;
-            return t_line[1];
+            if (parts[1] == "none") parts[1] = string.Empty;
+            return parts[1];
         }
     }
    
