@@ -69,7 +69,7 @@ namespace Quadanor.Core.Audio
         }
 
         bool prevIsPlaying = false;
-        float prevSoundVolume;
+        float prevMusicVolume;
 
         private void OnDisable()
         {
@@ -84,7 +84,7 @@ namespace Quadanor.Core.Audio
             // A voice switched off while playing gives the music its volume back.
             if (prevIsPlaying)
             {
-                Settings.AudioSettings.GetInstance().MusicVolume = prevSoundVolume;
+                Settings.AudioSettings.GetInstance().MusicVolume = prevMusicVolume;
                 prevIsPlaying = false;
             }
         }
@@ -110,12 +110,12 @@ namespace Quadanor.Core.Audio
                 {
                     if (AudioSource.isPlaying)
                     {
-                        prevSoundVolume = Settings.AudioSettings.GetInstance().MusicVolume;
+                        prevMusicVolume = Settings.AudioSettings.GetInstance().MusicVolume;
                         Settings.AudioSettings.GetInstance().MusicVolume = Settings.AudioSettings.GetInstance().MusicVolume * 0.3f;
                     }
                     else
                     {
-                        Settings.AudioSettings.GetInstance().MusicVolume = prevSoundVolume;
+                        Settings.AudioSettings.GetInstance().MusicVolume = prevMusicVolume;
                     }                    
                 }                
                 prevIsPlaying = AudioSource.isPlaying;
