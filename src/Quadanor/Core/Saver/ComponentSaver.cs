@@ -12,7 +12,6 @@ namespace Quadanor.Core.Saver
         public static void Save(string Path, GameObject GO)
         {
             Component[] components = GO.GetComponents<Component>();
-            string tPath = Path;
             for (int j = 0; j < components.Length; ++j)
             {
                 // Every GameObject has a Transform. It stands for the whole object state, so the
@@ -20,16 +19,16 @@ namespace Quadanor.Core.Saver
                 if (components[j] is Transform) 
                 {
                     Transform transform = components[j] as Transform;
-                    MetaGameObject tGO = new MetaGameObject(transform.gameObject);
-                    MetaSerializer.SerializeToJson(tGO, tPath, "GameObject");
+                    MetaGameObject metaGameObject = new MetaGameObject(transform.gameObject);
+                    MetaSerializer.SerializeToJson(metaGameObject, Path, "GameObject");
                     continue;
                 }
                 // Only BoxCollider is captured; other component types are skipped.
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = new MetaBoxCollider(BoxCollider);
-                    MetaSerializer.SerializeToJson(tGO, tPath, "BoxCollider");
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = new MetaBoxCollider(boxCollider);
+                    MetaSerializer.SerializeToJson(metaBoxCollider, Path, "BoxCollider");
                 }
             }
         }
@@ -37,30 +36,29 @@ namespace Quadanor.Core.Saver
         public static void Load(string Path, GameObject GO)
         {
             Component[] components = GO.GetComponents<Component>();
-            string tPath = Path;
             for (int j = 0; j < components.Length; ++j)
             {
                 if (components[j] is Transform)
                 {
                     Transform transform = components[j] as Transform;
                     // Expects GameObject.json to exist at this path.
-                    MetaGameObject tGO = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(tPath, "GameObject");
-                    tGO.Apply(transform.gameObject);
+                    MetaGameObject metaGameObject = (MetaGameObject)MetaSerializer.DeserializeFromJson<MetaGameObject>(Path, "GameObject");
+                    metaGameObject.Apply(transform.gameObject);
                     continue;
                 }
                 if (components[j] is BoxCollider)
                 {
-                    BoxCollider BoxCollider = components[j] as BoxCollider;
-                    MetaBoxCollider tGO = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(tPath, "BoxCollider");
+                    BoxCollider boxCollider = components[j] as BoxCollider;
+                    MetaBoxCollider metaBoxCollider = (MetaBoxCollider)MetaSerializer.DeserializeFromJson<MetaBoxCollider>(Path, "BoxCollider");
                     // A missing BoxCollider file is treated as the collider not existing in the
                     // save, so it is removed.
-                    if (tGO != null)
+                    if (metaBoxCollider != null)
                     {
-                        tGO.Apply(BoxCollider);
+                        metaBoxCollider.Apply(boxCollider);
                     }
                     else 
                     {
-                        Object.Destroy(BoxCollider); 
+                        Object.Destroy(boxCollider); 
                     }
                 }
             }
@@ -71,24 +69,22 @@ namespace Quadanor.Core.Saver
         /// </summary>
         public static void Save(string Path, ScriptableObject SO)
         {
-            string tPath = Path;
             if (SO is AllConditions)
             {
-                AllConditions tSO = SO as AllConditions;
-                MetaAllConditions tAC = new MetaAllConditions(tSO);
-                MetaSerializer.SerializeToJson(tAC, tPath, "AllConditions");
+                AllConditions allConditions = SO as AllConditions;
+                MetaAllConditions metaAllConditions = new MetaAllConditions(allConditions);
+                MetaSerializer.SerializeToJson(metaAllConditions, Path, "AllConditions");
             }
         }
 
         public static void Load(string Path, ScriptableObject SO)
         {
-            string tPath = Path;
             if (SO is AllConditions)
             {
-                AllConditions tSO = SO as AllConditions;
+                AllConditions allConditions = SO as AllConditions;
                 // Expects AllConditions.json to exist at this path.
-                MetaAllConditions tAC = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(tPath, "AllConditions");
-                tAC.Apply(tSO);
+                MetaAllConditions metaAllConditions = (MetaAllConditions)MetaSerializer.DeserializeFromJson<MetaAllConditions>(Path, "AllConditions");
+                metaAllConditions.Apply(allConditions);
             }
         }
     }

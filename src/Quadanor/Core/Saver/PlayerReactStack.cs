@@ -53,10 +53,10 @@ namespace Quadanor.Core.Saver
             ReactStack.Clear();
         }
 
-        public void ApplyReact(Interactable[] interactable, int Count)
+        public void ApplyReact(Interactable[] interactable, int index)
         {
-            // Count here is the index of the entry to replay, from 0 to Count - 1.
-            ReactStack[Count].Apply(interactable);
+            // index is the entry to replay, from 0 to Count - 1.
+            ReactStack[index].Apply(interactable);
         }
 
         public static PlayerReactStack GetInstance()
@@ -105,11 +105,11 @@ namespace Quadanor.Core.Saver
         public bool ifSaved(string SceneName)
         {
             bool isSaved = false;
-            Profile CU = ProfilesManager.GetCurrentUser();
-            if (CU != null)
+            Profile currentUser = ProfilesManager.GetCurrentUser();
+            if (currentUser != null)
             {
                 // A missing or unreadable file gives null, which reads as not saved.
-                MetaPlayerReact save = (MetaPlayerReact)MetaSerializer.DeserializeFromJson<MetaPlayerReact>(CU.UserID + "PlayerReact/" + SceneName, "PlayerReactions");
+                MetaPlayerReact save = (MetaPlayerReact)MetaSerializer.DeserializeFromJson<MetaPlayerReact>(currentUser.UserID + "PlayerReact/" + SceneName, "PlayerReactions");
                 if (save != null)
                 {
                     isSaved = true;
@@ -122,7 +122,6 @@ namespace Quadanor.Core.Saver
         public string GetSaveString(string SceneName)
         {
             Profile CurrentUser = ProfilesManager.GetCurrentUser();
-            string Save = string.Empty;
             if (CurrentUser != null)
             {
                 // Returns empty when there is no current user or no file.
